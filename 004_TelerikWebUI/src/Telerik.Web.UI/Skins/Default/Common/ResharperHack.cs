@@ -1,0 +1,12 @@
+namespace Telerik.RadControlUtils
+{
+	/// <summary>
+	/// Summary description for ResharperHack.
+	/// </summary>
+	internal class ResharperHack
+	{
+		public ResharperHack()
+		{
+		}
+	}
+}

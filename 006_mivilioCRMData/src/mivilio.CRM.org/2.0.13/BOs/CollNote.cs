@@ -1,0 +1,113 @@
+using System;
+using System.Collections;
+using mivilio.CRM.Security;
+using mivilio.CRM.Data;
+
+namespace mivilio.CRM.Collections
+{
+	/// <summary>
+	/// Summary description for NotesCollection.
+	/// </summary>
+	public class NotesCollection : ICollection, System.Collections.IEnumerable, System.Collections.IEnumerator
+	{
+		private ICRMUser	_user;
+		private ArrayList	_UIDs;
+		private ArrayList	_members;
+
+		private int _position = -1;
+		internal NotesCollection(ICRMUser user, ArrayList UIDs)
+		{
+			if (user == null) throw new System.Data.NoNullAllowedException("You should provide a valid user!");
+			_user = user;
+
+			if (UIDs == null) throw new System.Data.NoNullAllowedException("UIDs cannot be null!");
+			_UIDs = UIDs;
+
+			_members = new ArrayList(_UIDs.Count);
+			for (int i=0; i<_UIDs.Count; i++) 
+				_members.Add(null);
+		}
+
+		public string UniqueID(int index)
+		{
+			return (string)_UIDs[index];
+		}
+
+		public int Count {get {return _members.Count;}}
+		public bool IsSynchronized {get {return false;}}
+		public Object SyncRoot {get {return this;}}
+		
+		public void CopyTo(Array array, int index) 
+		{
+			IEnumerator e = GetEnumerator();
+			while (e.MoveNext()) array.SetValue(e.Current, index++);
+		}
+
+		public void CopyTo(NotesCollection notes) 
+		{
+			IEnumerator e = GetEnumerator();
+			e.Reset();
+			while (e.MoveNext()) notes.Add(e.Current as Note);
+		}
+		
+		public int Add(Note note)
+		{
+			return AddAt(-1, note);
+		}		
+
+		public int AddAt(int index, Note note)
+		{
+			if (note == null) throw new System.Data.NoNullAllowedException();
+			if (_members == null) _members = new ArrayList();
+			if (_UIDs == null) _UIDs = new ArrayList();
+
+			int result = index;
+			if (index == -1) 
+			{
+				_members.Add(note);
+				result = _UIDs.Add(((IBusinessObject)note).UniqueID);
+			}
+			else
+			{
+				_members.Insert(index, note);
+				_UIDs.Insert	(index, ((IBusinessObject)note).UniqueID);
+			}
+
+			return result;
+		}
+
+		public IEnumerator GetEnumerator() {return this;}
+		public Note this[int index]
+		{
+			get 
+			{	
+				if (index < 0 || index >= _members.Count) throw new Exception("Invalid index value!");
+				if (_members[index] == null)
+				
+					_members[index] = new Note(_user, (string)_UIDs[index]);
+				
+				return (Note)_members[index]; 
+			}
+		}
+
+		public bool MoveNext()
+		{
+			if (_position < _members.Count-1)
+			{
+				_position++;
+				return true;
+			}
+			else
+				return false;
+		}
+		
+		public void Reset()
+		{
+			_position = -1;
+		}
+		
+		public Object Current { get{return this[_position];}}
+
+		
+	}
+}

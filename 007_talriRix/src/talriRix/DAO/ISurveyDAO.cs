@@ -1,0 +1,28 @@
+#region Using directives
+
+using System.Data;
+
+#endregion
+
+namespace mivilio.CRM.Data.DAO
+{
+	/// <summary>
+	/// Summary description for ISurveyDAO.
+	/// </summary>
+	public interface ISurveyDAO : IDataObject, IFindOperations
+	{
+		/// <summary>
+		/// Gets the Survey's Questions
+		/// </summary>
+		/// <param name="id">The Survey's ID</param>
+		/// <returns>A DataSet containing the Questions</returns>
+		DataSet GetQuestions(string id);
+
+		/// <summary>
+		/// Gets the Survey's Responses
+		/// </summary>
+		/// <param name="id">The Survey's ID</param>
+		/// <returns>A DataSet containing the Responses</returns>
+		DataSet GetResponses(string id);
+	}
+}

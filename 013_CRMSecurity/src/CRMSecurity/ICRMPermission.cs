@@ -1,0 +1,8 @@
+namespace mivilio.CRM.Security
+{
+	public interface ICRMPermission 
+	{
+        string Name { get;}
+        string Value { get;}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Telerik.RadControlUtils
+{
+    internal class ResharperHack
+    {
+        public ResharperHack()
+        {
+        }
+    }
+}
