@@ -139,11 +139,12 @@ namespace mivilio.CRM.Licensing
 
                 if (tmp.LastWriteTime > _fileCreateDate || tmp.Length != _fileSize)
                 {
-                    _fileCreateDate = tmp.LastWriteTime;
-                    _fileSize = tmp.Length;
-
                     if (_license != null) _license.Dispose();
                     _license = new CRMWebLicenseProvider().GetLicense(null, null, licenseLocation, false) as CRMWebLicense;
+
+                    // Remember the file only once it has been verified.
+                    _fileCreateDate = tmp.LastWriteTime;
+                    _fileSize = tmp.Length;
                 }
 
                 tmp = null;
