@@ -26,7 +26,27 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// Denotes a Full Join with the SELECT statement of SQL Server. Full Join retains all rows of both tables.
 		/// </summary>
-		[XmlEnum("FullJoin")] FullJoin = 3
+		[XmlEnum("FullJoin")] FullJoin = 3,
+		/// <summary>
+		/// Same as Default: the inner join.
+		/// </summary>
+		Inner = Default,
+		/// <summary>
+		/// Same as LeftJoin.
+		/// </summary>
+		Left = LeftJoin,
+		/// <summary>
+		/// Same as LeftJoin.
+		/// </summary>
+		LeftOuter = LeftJoin,
+		/// <summary>
+		/// Same as RightJoin.
+		/// </summary>
+		Right = RightJoin,
+		/// <summary>
+		/// Same as FullJoin.
+		/// </summary>
+		Full = FullJoin
 	}
 
 	/// <summary>
@@ -69,7 +89,19 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// Specifies the SumDistinct aggregate function.
 		/// </summary>
-		[XmlEnum("SumDistinct")] SumDistinct = 8
+		[XmlEnum("SumDistinct")] SumDistinct = 8,
+		/// <summary>
+		/// Same as AvgDistinct.
+		/// </summary>
+		DistinctAvg = AvgDistinct,
+		/// <summary>
+		/// Same as CountDistinct.
+		/// </summary>
+		DistinctCount = CountDistinct,
+		/// <summary>
+		/// Same as SumDistinct.
+		/// </summary>
+		DistinctSum = SumDistinct
 	}
 	
 	/// <summary>
@@ -141,7 +173,71 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// Specifies whether a value is NOT NULL.
 		/// </summary>
-		[XmlEnum("IsNotNULL")] IsNotNULL = 14
+		[XmlEnum("IsNotNULL")] IsNotNULL = 14,
+		/// <summary>
+		/// Same as Equal.
+		/// </summary>
+		Equals = Equal,
+		/// <summary>
+		/// Same as Equal.
+		/// </summary>
+		Eq = Equal,
+		/// <summary>
+		/// Same as NotEqual.
+		/// </summary>
+		NotEquals = NotEqual,
+		/// <summary>
+		/// Same as GreaterOrEqualThan.
+		/// </summary>
+		GreaterThanOrEquals = GreaterOrEqualThan,
+		/// <summary>
+		/// Same as GreaterOrEqualThan.
+		/// </summary>
+		GreaterOrEqual = GreaterOrEqualThan,
+		/// <summary>
+		/// Same as GreaterOrEqualThan.
+		/// </summary>
+		GreaterEqualThan = GreaterOrEqualThan,
+		/// <summary>
+		/// Same as GreaterOrEqualThan.
+		/// </summary>
+		GreaterThanEqual = GreaterOrEqualThan,
+		/// <summary>
+		/// Same as LessOrEqualThan.
+		/// </summary>
+		LessThanOrEquals = LessOrEqualThan,
+		/// <summary>
+		/// Same as LessOrEqualThan.
+		/// </summary>
+		LessOrEqual = LessOrEqualThan,
+		/// <summary>
+		/// Same as LessOrEqualThan.
+		/// </summary>
+		LessEqualThan = LessOrEqualThan,
+		/// <summary>
+		/// Same as LessOrEqualThan.
+		/// </summary>
+		LessThanEqual = LessOrEqualThan,
+		/// <summary>
+		/// Same as StartsWith.
+		/// </summary>
+		Starts = StartsWith,
+		/// <summary>
+		/// Same as EndsWith.
+		/// </summary>
+		Ends = EndsWith,
+		/// <summary>
+		/// Same as IsNULL.
+		/// </summary>
+		Null = IsNULL,
+		/// <summary>
+		/// Same as IsNULL.
+		/// </summary>
+		IsNull = IsNULL,
+		/// <summary>
+		/// Same as IsNotNULL.
+		/// </summary>
+		NotNull = IsNotNULL
 	}
 
 	/// <summary>
@@ -171,7 +267,11 @@ namespace mivilio.CRM.Data.View
 		/// The 'SOME' condition for the comparison of 2 values. This specifies that at least one value
 		/// in the indicated parameter must satisfy the defined condition.
 		/// </summary>
-		[XmlEnum("Some")] Some	= 3
+		[XmlEnum("Some")] Some	= 3,
+		/// <summary>
+		/// Same as None: the subquery gives the value to compare with.
+		/// </summary>
+		Equal = None
 
 	}
 
@@ -187,7 +287,27 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// The Descendent ordering.
 		/// </summary>
-		[XmlEnum("Descendent")] Descendent = 1
+		[XmlEnum("Descendent")] Descendent = 1,
+		/// <summary>
+		/// Same as Ascendent.
+		/// </summary>
+		Ascending = Ascendent,
+		/// <summary>
+		/// Same as Ascendent.
+		/// </summary>
+		Asc = Ascendent,
+		/// <summary>
+		/// Same as Ascendent.
+		/// </summary>
+		ASC = Ascendent,
+		/// <summary>
+		/// Same as Descendent.
+		/// </summary>
+		Descending = Descendent,
+		/// <summary>
+		/// Same as Descendent.
+		/// </summary>
+		DESC = Descendent
 	}
 
 	/// <summary>
@@ -202,7 +322,15 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// The union All operator.
 		/// </summary>
-		All = 1
+		All = 1,
+		/// <summary>
+		/// Same as Distinct: UNION.
+		/// </summary>
+		Union = Distinct,
+		/// <summary>
+		/// Same as All: UNION ALL.
+		/// </summary>
+		UnionAll = All
 	}
 
 	/// <summary>
@@ -242,6 +370,42 @@ namespace mivilio.CRM.Data.View
 		/// <summary>
 		/// The column represents an image, in need of an image tag.
 		/// </summary>
-		[XmlEnum("Image")] Image=7
+		[XmlEnum("Image")] Image=7,
+		/// <summary>
+		/// The column holds a boolean value, shown as its display flags say.
+		/// </summary>
+		[XmlEnum("Boolean")] Boolean = 8,
+		/// <summary>
+		/// Same as Unknown: the value is shown as text.
+		/// </summary>
+		None = Unknown,
+		/// <summary>
+		/// Same as Unknown: the value is shown as text.
+		/// </summary>
+		Text = Unknown,
+		/// <summary>
+		/// Same as ViewBO: a link to the business object named by the display flags.
+		/// </summary>
+		BindTo = ViewBO,
+		/// <summary>
+		/// Same as Link.
+		/// </summary>
+		Url = Link,
+		/// <summary>
+		/// Same as User.
+		/// </summary>
+		BindToUser = User,
+		/// <summary>
+		/// Same as Action: the column of row operations (display flags name them).
+		/// </summary>
+		Operation = Action,
+		/// <summary>
+		/// Same as Action.
+		/// </summary>
+		Menu = Action,
+		/// <summary>
+		/// Same as Action.
+		/// </summary>
+		MenuSelect = Action
 	}
 }
