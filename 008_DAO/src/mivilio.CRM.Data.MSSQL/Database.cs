@@ -459,7 +459,7 @@ namespace mivilio.CRM.Data.DAO.MSSQL
             if (groupby != null && groupby != string.Empty)
                 sb.AppendFormat("GROUP BY {0} ", groupby);
 
-            if (having != null && where != string.Empty)
+            if (having != null && having != string.Empty)
                 sb.AppendFormat("HAVING {0} ", having);
 
             if (orderby != null && orderby != string.Empty)
@@ -778,13 +778,13 @@ namespace mivilio.CRM.Data.DAO.MSSQL
                     {
                         string valueID = (val as string).ToUpper();
                         if (valueID.Equals(PARAMETER_TOKEN + "TODAY"))
-                            sb.AppendFormat("!( {1} >= {0}TodayStart AND {1} <= {0}TodayEnd )", PARAMETER_TOKEN, str);
+                            sb.AppendFormat("NOT ( {1} >= {0}TodayStart AND {1} <= {0}TodayEnd )", PARAMETER_TOKEN, str);
                         else if (valueID.Equals(PARAMETER_TOKEN + "TOMORROW"))
-                            sb.AppendFormat("!( {1} >= {0}TomorrowStart AND {1} <= {0}TomorrowEnd )", PARAMETER_TOKEN, str);
+                            sb.AppendFormat("NOT ( {1} >= {0}TomorrowStart AND {1} <= {0}TomorrowEnd )", PARAMETER_TOKEN, str);
                         else if (valueID.Equals(PARAMETER_TOKEN + "THISWEEK"))
-                            sb.AppendFormat("!( {1} >= {0}WeekStart AND {1} <= {0}WeekEnd )", PARAMETER_TOKEN, str);
+                            sb.AppendFormat("NOT ( {1} >= {0}WeekStart AND {1} <= {0}WeekEnd )", PARAMETER_TOKEN, str);
                         else if (valueID.Equals(PARAMETER_TOKEN + "THISMONTH"))
-                            sb.AppendFormat("!( {1} >= {0}MonthStart AND {1} <= {0}MonthEnd )", PARAMETER_TOKEN, str);
+                            sb.AppendFormat("NOT ( {1} >= {0}MonthStart AND {1} <= {0}MonthEnd )", PARAMETER_TOKEN, str);
                         else
                             sb.AppendFormat("{0} != {1}", str, val);
                     }
@@ -819,10 +819,10 @@ namespace mivilio.CRM.Data.DAO.MSSQL
                     sb.AppendFormat("{0} LIKE {1}", str, val);
                     break;
                 case Operator.In:
-                    sb.AppendFormat("{0} IN ({1})", str, val);
+                    sb.AppendFormat(filter.Value is Query ? "{0} IN {1}" : "{0} IN ({1})", str, val);
                     break;
                 case Operator.NotIn:
-                    sb.AppendFormat("{0} NOT IN ({1})", str, val);
+                    sb.AppendFormat(filter.Value is Query ? "{0} NOT IN {1}" : "{0} NOT IN ({1})", str, val);
                     break;
                 case Operator.Null:
                     sb.AppendFormat("{0} IS NULL", str);

@@ -44,7 +44,7 @@ namespace mivilio.CRM.Data.DAO.Common
 		/// <param name="dt">Source data table</param>
 		/// <param name="tableName">Target table name</param>
 		/// <param name="ignoreColumns">These columns are not written in database.</param>
-		public static void Insert( DataTable dt, String tableName, string[] ignoreColumns )
+		public static void Insert( DataTable dt, String tableName, params string[] ignoreColumns )
 		{
 			if( dt == null )
 				throw new ArgumentNullException( "dt" );

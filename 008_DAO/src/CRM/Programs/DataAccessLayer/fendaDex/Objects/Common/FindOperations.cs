@@ -45,8 +45,6 @@ namespace mivilio.CRM.Data.DAO.Common {
 			#region Return column selection
 			if(filter!=null)
 				query.Where.Add(filter);
-			if(orderBy!=null)
-				query.OrderBy=orderBy;
 			if(parameters!=null)
 				query.Parameters=parameters;
 
@@ -58,11 +56,13 @@ namespace mivilio.CRM.Data.DAO.Common {
 				virtualCount=0;
 				return null;
 			}
-			virtualCount=dataSet.Tables[0].Rows.Count;
+			virtualCount=Convert.ToInt32(dataSet.Tables[0].Rows[0][0]);
 			if (startRecord >= virtualCount)
 				return null;
 			
 			query.Select.Clear();
+			if(orderBy!=null)
+				query.OrderBy=orderBy;
 
 			#region Return column selection
 			switch(loadMode) {
