@@ -128,7 +128,12 @@ namespace mivilio.CRM.Data.View
 				XmlTextReader textReader = new XmlTextReader(stringReader);
 				textReader.XmlResolver = null;
 
-				result = ser.Deserialize(textReader) as Query;
+				XmlDocument doc = new XmlDocument();
+				doc.Load(textReader);
+				if (doc.DocumentElement.LocalName == "crmweb_find")
+					result = LoadFromFindXml(doc.DocumentElement);
+				else
+					result = ser.Deserialize(new XmlNodeReader(doc)) as Query;
 			}
 			catch (XmlException)
 			{
@@ -138,6 +143,76 @@ namespace mivilio.CRM.Data.View
 			}
 
 			return result;
+		}
+
+		/// <summary>
+		/// Reads the find XML of the web pages: the first child holds the filters
+		/// (&lt;Filter field="a,b" operator="EQUAL" value="..."/&gt;, several fields are ORed), the last child,
+		/// when there are two, the ordering (&lt;Order name="..." direction="ASCENDENT|DESCENDENT"/&gt;).
+		/// </summary>
+		private static Query LoadFromFindXml(XmlElement find)
+		{
+			Query result = new Query();
+			XmlNode filters = find.FirstChild;
+			if (filters != null)
+			{
+				foreach (XmlNode node in filters.ChildNodes)
+				{
+					XmlElement filter = node as XmlElement;
+					if (filter == null)
+						continue;
+
+					Operator op = FindOperator(filter.GetAttribute("operator"));
+					Filters fields = new Filters(Operator.Or);
+					foreach (string field in filter.GetAttribute("field").Split(','))
+						if (field.Trim().Length > 0)
+							fields.Add(new Filter(field.Trim(), op, filter.GetAttribute("value")));
+					result.Where.Add(fields);
+				}
+			}
+
+			XmlNode orders = find.LastChild;
+			if (orders != null && orders != filters)
+			{
+				foreach (XmlNode node in orders.ChildNodes)
+				{
+					XmlElement order = node as XmlElement;
+					if (order != null)
+						result.OrderBy.Add(new OrderByColumn(order.GetAttribute("name").Trim(),
+							order.GetAttribute("direction").ToUpper() == "DESCENDENT" ? OrderType.Descendent : OrderType.Ascendent));
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The operator of a find XML filter.
+		/// </summary>
+		private static Operator FindOperator(string op)
+		{
+			switch (op.ToUpper())
+			{
+				case "STARTS WITH":
+					return Operator.StartsWith;
+				case "EQUAL":
+					return Operator.Equal;
+				case "NOT EQUAL":
+					return Operator.NotEqual;
+				case "GREATER THAN":
+					return Operator.GreaterThan;
+				case "LESS THAN":
+					return Operator.LessThan;
+				case "GREATER OR EQUAL":
+					return Operator.GreaterOrEqualThan;
+				case "LESS OR EQUAL":
+					return Operator.LessOrEqualThan;
+				case "CONTAINS":
+					return Operator.Contains;
+				case "IN":
+					return Operator.In;
+				default:
+					throw new ArgumentException("Unknown find operator: " + op, "op");
+			}
 		}
 
 		/// <summary>
