@@ -343,7 +343,7 @@ sealed class Engine(SqliteConnection db)
 					bool pk = it[j].Is("PRIMARY");
 					while (!it[j].Is("(")) j++;
 					var cols = Group(it, ref j);
-					if (pk && identity != null && cols.Count(c => c.Kind != K.Sym) == 1 && cols[0].Bare == identity)
+					if (pk && identity != null && cols.Count(c => c.Kind != K.Sym && !c.Is("ASC") && !c.Is("DESC")) == 1 && cols[0].Bare == identity)
 						continue;
 					defs.Add((pk && identity == null ? "PRIMARY KEY (" : "UNIQUE (") + Rewrite(cols) + ")");
 				}

@@ -283,7 +283,7 @@ sealed class TdsSession(TcpClient client, string connectionString) : IResultSink
 			U32(0);
 			Done(0xFE, status, 0, 0);
 		}
-		else if (status == 0 && _lastDone >= 0)
+		else if (status == 0 && _lastDone >= 0 && _out.Position == _lastDone + 12)
 		{
 			var buf = _out.GetBuffer();
 			buf[_lastDone] &= 0xFE; // the last statement's DONE ends the batch
