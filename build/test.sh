@@ -12,6 +12,7 @@ pids=""
 cleanup() { [ -n "$pids" ] && kill $pids 2>/dev/null; }
 trap cleanup EXIT
 if [ -x build/sqlserver.sh ]; then
+	rm -f "$root"/build/out/test.db*
 	build/sqlserver.sh "$root/build/out/test.db" 14330 & pids="$pids $!"
 	for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 1; done
 fi
