@@ -32,7 +32,7 @@ sealed class TdsSession(TcpClient client, string connectionString) : IResultSink
 			_engine = new Engine(db);
 			while (Read(out byte type, out byte status, out byte[] p))
 			{
-				if ((status & 0x18) != 0)
+				if ((status & 0x08) != 0)
 					_engine.Reset();
 				switch (type)
 				{
@@ -491,7 +491,7 @@ sealed class TdsSession(TcpClient client, string connectionString) : IResultSink
 			if (values.Any(v => v is double)) return T.F8;
 			return values.All(v => (long)v is >= int.MinValue and <= int.MaxValue) ? T.I4 : T.I8;
 		}
-		return decl.Trim('[', ']').ToLowerInvariant() switch
+		return decl.Split('(')[0].Trim().Trim('[', ']').ToLowerInvariant() switch
 		{
 			"int" or "integer" => values.All(v => v is not long l || l is >= int.MinValue and <= int.MaxValue) ? T.I4 : T.I8,
 			"bigint" => T.I8,
