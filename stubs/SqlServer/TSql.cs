@@ -50,6 +50,8 @@ sealed class Engine(SqliteConnection db)
 	const string NewId = "(lower(hex(randomblob(4)))||'-'||lower(hex(randomblob(2)))||'-4'||substr(lower(hex(randomblob(2))),2)||'-'||"
 		+ "substr('89ab',1+(abs(random())%4),1)||substr(lower(hex(randomblob(2))),2)||'-'||lower(hex(randomblob(6))))";
 
+	static readonly System.Text.RegularExpressions.Regex IsoDate = new(@"^'\d{4}-\d\d-\d\dT\d\d:\d\d(:\d\d(\.\d{1,7})?)?'$");
+
 	readonly Dictionary<string, object> _vars = new(StringComparer.OrdinalIgnoreCase);
 	Dictionary<string, object> _params = new(StringComparer.OrdinalIgnoreCase);
 	int _tranCount;
@@ -290,6 +292,8 @@ sealed class Engine(SqliteConnection db)
 			{ o.Add(NewId); k += 2; }
 			else if (emptyCall && tok.Is("SCOPE_IDENTITY") || tok.Kind == K.Var && tok.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase))
 			{ o.Add("last_insert_rowid()"); k += tok.Kind == K.Var ? 0 : 2; }
+			else if (tok.Kind == K.Str && IsoDate.IsMatch(tok.Text))
+				o.Add("'" + DateTime.Parse(tok.Text[1..^1], CultureInfo.InvariantCulture).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'");
 			else if (call && tok.Is("ISNULL"))
 				o.Add("IFNULL");
 			else if (call && tok.Is("LEN"))
