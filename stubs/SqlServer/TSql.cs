@@ -67,8 +67,6 @@ sealed class Engine(SqliteConnection db)
 		return c;
 	}
 
-	public long Descriptor => _tranCount > 0 ? _descriptor : 0;
-
 	/// <summary>Runs one batch (SQL batch or sp_executesql statement) with its parameters.</summary>
 	public void Execute(string sql, Dictionary<string, object> parameters, IResultSink sink)
 	{
@@ -96,8 +94,15 @@ sealed class Engine(SqliteConnection db)
 		Exec("BEGIN");
 		foreach (var batch in System.Text.RegularExpressions.Regex.Split(script, @"^\s*GO\s*$",
 			System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
-			if (batch.Trim().Length > 0)
-				Execute(batch, null, sink);
+			try
+			{
+				if (batch.Trim().Length > 0)
+					Execute(batch, null, sink);
+			}
+			catch (SqlError e)
+			{
+				throw new SqlError(e.Number, e.Severity, e.Message + "\nin the batch:\n" + batch.Trim());
+			}
 		Exec("COMMIT");
 	}
 
