@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data.DAO
 {
@@ -7,7 +9,9 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IAccountDAO : IDataObject, IFindOperations, IActivityOperations, IAttachmentsSupport
 	{
-		DataSet GetContacts(string id);
-		DataSet GetOpportunities(string id);
+		DataSet GetContacts(ICRMUser user, string id);
+		DataSet GetOpportunities(ICRMUser user, string id);
+		DataSet CreateOpportunity(ICRMUser user, string accountID, string name, DateTime closeDate, double amount, string stage);
+		DataSet GetOrders(ICRMUser user, string id);
 	}
 }

@@ -1,4 +1,5 @@
 using System.Data;
+using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data.DAO
 {
@@ -7,8 +8,8 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IActivityOperations
 	{
-		DataSet GetCompletedActivities(string id);
-		DataSet GetOpenActivities(string id);
-		DataSet GetNotes(string id);
+		DataSet GetCompletedActivities(ICRMUser user, string id);
+		DataSet GetOpenActivities(ICRMUser user, string id);
+		DataSet GetNotes(ICRMUser user, string id);
 	}
 }

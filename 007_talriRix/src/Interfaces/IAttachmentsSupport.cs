@@ -1,4 +1,5 @@
 using System.Data;
+using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data.DAO
 {
@@ -7,6 +8,6 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IAttachmentsSupport
 	{
-		DataSet GetAttachments(string id);
+		DataSet GetAttachments(ICRMUser user, string id);
 	}
 }

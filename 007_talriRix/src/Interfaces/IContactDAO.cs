@@ -1,4 +1,5 @@
 using System.Data;
+using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data.DAO
 {
@@ -7,6 +8,7 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IContactDAO : IDataObject, IFindOperations, IActivityOperations, IAttachmentsSupport
 	{
-		DataSet GetCases(string id);
+		DataSet GetCases(ICRMUser user, string id);
+		DataSet GetOrders(ICRMUser user, string id);
 	}
 }

@@ -8,7 +8,5 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IEventDAO : IDataObject, IFindOperations
 	{
-		DataSet Find(DateTime date);
-		DataSet Find(DateTime beginDate, DateTime endDate);
 	}
 }

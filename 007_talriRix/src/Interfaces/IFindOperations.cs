@@ -1,4 +1,6 @@
 using System.Data;
+using mivilio.CRM.Data.View;
+using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data.DAO
 {
@@ -7,7 +9,8 @@ namespace mivilio.CRM.Data.DAO
 	/// </summary>
 	public interface IFindOperations
 	{
-		DataSet Find();
-		DataSet Find(string findXml);
+		DataSet Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode);
+		DataSet Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode, bool includeDeleted);
+		DataSet Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode, int startRecord, int maxRecordNr, out int virtualCount);
 	}
 }

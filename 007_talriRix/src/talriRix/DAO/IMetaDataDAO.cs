@@ -554,5 +554,156 @@ namespace mivilio.CRM.Data.DAO
 		/// </summary>
 		/// <param name="id">Case Origin id</param>
 		void RemoveCaseOrigin(string id);
+
+		/// <summary>
+		/// Gets the Case Priorities
+		/// </summary>
+		/// <returns>DataSet containing the Case Priorities</returns>
+		DataSet GetCasePriorities();
+
+		/// <summary>
+		/// Gets the Case Priority by the id
+		/// </summary>
+		/// <param name="id">Case Priority id</param>
+		/// <returns>A DataSet containing the Case Priority</returns>
+		DataSet GetCasePriority(string id);
+
+		/// <summary>
+		/// Adds a Case Priority
+		/// </summary>
+		/// <param name="data">DataSet containing the Case Priority fields to modify</param>
+		void AddCasePriority(DataSet data);
+
+		/// <summary>
+		/// Updates a Case Priority
+		/// </summary>
+		/// <param name="data">DataSet containing the Case Priority fields to modify</param>
+		void UpdateCasePriority(DataSet data);
+
+		/// <summary>
+		/// Removes a Case Priority.
+		/// </summary>
+		/// <param name="id">Case Priority id</param>
+		void RemoveCasePriority(string id);
+
+		/// <summary>
+		/// Gets the Document Categories
+		/// </summary>
+		/// <returns>DataSet containing the Document Categories</returns>
+		DataSet GetDocumentCategories();
+
+		/// <summary>
+		/// Gets the Document Category by the id
+		/// </summary>
+		/// <param name="id">Document Category id</param>
+		/// <returns>A DataSet containing the Document Category</returns>
+		DataSet GetDocumentCategory(string id);
+
+		/// <summary>
+		/// Adds a Document Category
+		/// </summary>
+		/// <param name="data">DataSet containing the Document Category fields to modify</param>
+		void AddDocumentCategory(DataSet data);
+
+		/// <summary>
+		/// Updates a Document Category
+		/// </summary>
+		/// <param name="data">DataSet containing the Document Category fields to modify</param>
+		void UpdateDocumentCategory(DataSet data);
+
+		/// <summary>
+		/// Removes a Document Category.
+		/// </summary>
+		/// <param name="id">Document Category id</param>
+		void RemoveDocumentCategory(string id);
+
+		/// <summary>
+		/// Gets the Order Statuses
+		/// </summary>
+		/// <returns>DataSet containing the Order Statuses</returns>
+		DataSet GetOrderStatuses();
+
+		/// <summary>
+		/// Gets the Order Status by the id
+		/// </summary>
+		/// <param name="id">Order Status id</param>
+		/// <returns>A DataSet containing the Order Status</returns>
+		DataSet GetOrderStatus(string id);
+
+		/// <summary>
+		/// Adds an Order Status
+		/// </summary>
+		/// <param name="data">DataSet containing the Order Status fields to modify</param>
+		void AddOrderStatus(DataSet data);
+
+		/// <summary>
+		/// Updates an Order Status
+		/// </summary>
+		/// <param name="data">DataSet containing the Order Status fields to modify</param>
+		void UpdateOrderStatus(DataSet data);
+
+		/// <summary>
+		/// Removes an Order Status.
+		/// </summary>
+		/// <param name="id">Order Status id</param>
+		void RemoveOrderStatus(string id);
+
+		/// <summary>
+		/// Indicates whether the status means delivered.
+		/// </summary>
+		/// <param name="status">The status</param>
+		/// <returns>A boolean indicating whether the status means delivered.</returns>
+		bool OrderStatusMeansDelivered(string status);
+
+		/// <summary>
+		/// Gets the Task Priorities
+		/// </summary>
+		/// <returns>DataSet containing the Task Priorities</returns>
+		DataSet GetTaskPriorities();
+
+		/// <summary>
+		/// Gets the Task Priority by the id
+		/// </summary>
+		/// <param name="id">Task Priority id</param>
+		/// <returns>A DataSet containing the Task Priority</returns>
+		DataSet GetTaskPriority(string id);
+
+		/// <summary>
+		/// Adds a Task Priority
+		/// </summary>
+		/// <param name="data">DataSet containing the Task Priority fields to modify</param>
+		void AddTaskPriority(DataSet data);
+
+		/// <summary>
+		/// Updates a Task Priority
+		/// </summary>
+		/// <param name="data">DataSet containing the Task Priority fields to modify</param>
+		void UpdateTaskPriority(DataSet data);
+
+		/// <summary>
+		/// Removes a Task Priority.
+		/// </summary>
+		/// <param name="id">Task Priority id</param>
+		void RemoveTaskPriority(string id);
+
+		/// <summary>
+		/// Indicates whether the priority means high.
+		/// </summary>
+		/// <param name="priority">The priority</param>
+		/// <returns>A boolean indicating whether the priority means high.</returns>
+		bool TaskPriorityMeansHigh(string priority);
+
+		/// <summary>
+		/// Indicates whether the priority means low.
+		/// </summary>
+		/// <param name="priority">The priority</param>
+		/// <returns>A boolean indicating whether the priority means low.</returns>
+		bool TaskPriorityMeansLow(string priority);
+
+		/// <summary>
+		/// Gets the value of the medium Task Priority.
+		/// </summary>
+		/// <returns>The medium Task Priority value</returns>
+		string GetTaskPriorityMediumValue();
 	}
 }

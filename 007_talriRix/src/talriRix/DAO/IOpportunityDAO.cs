@@ -2,6 +2,7 @@
 
 using System;
 using System.Data;
+using mivilio.CRM.Security;
 
 #endregion
 
@@ -15,15 +16,9 @@ namespace mivilio.CRM.Data.DAO
 		/// <summary>
 		/// Gets the opportunity's products line items.
 		/// </summary>
+		/// <param name="user">The user</param>
 		/// <param name="id">The opportunity's ID</param>
 		/// <returns>A DataSet with the opportunity's products line items</returns>
-		DataSet GetProducts(string id);
-
-		/// <summary>
-		/// Sets the opportunity's products line items.
-		/// </summary>
-		/// <param name="id">The opportunity's ID</param>
-		/// <param name="data">The opportunity's product line items</param>
-		void SetProducts(string id, DataSet data);
+		DataSet GetProducts(ICRMUser user, string id);
 	}
 }

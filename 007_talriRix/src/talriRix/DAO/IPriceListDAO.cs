@@ -2,6 +2,7 @@
 
 using System;
 using System.Data;
+using mivilio.CRM.Security;
 
 #endregion
 
@@ -15,20 +16,14 @@ namespace mivilio.CRM.Data.DAO
 		/// <summary>
 		/// Identifies what the default Price List should be.
 		/// </summary>
-		string GetDefaultPriceListID();
+		string GetDefaultPriceListID(ICRMUser user);
 
 		/// <summary>
 		/// Gets the price list's products.
 		/// </summary>
+		/// <param name="user">The user</param>
 		/// <param name="id">The price list's ID</param>
 		/// <returns>A DataSet with the price list's products</returns>
-		DataSet GetProducts(string id);
-
-		/// <summary>
-		/// Sets the price list's products.
-		/// </summary>
-		/// <param name="id">The price list's ID</param>
-		/// <param name="data">The products</param>
-		void SetProducts(string id, DataSet data);
+		DataSet GetProducts(ICRMUser user, string id);
 	}
 }

@@ -2,6 +2,7 @@
 
 using System;
 using System.Data;
+using mivilio.CRM.Security;
 
 #endregion
 
@@ -15,8 +16,9 @@ namespace mivilio.CRM.Data.DAO
 		/// <summary>
 		/// Gets the Price List associated to the Product
 		/// </summary>
+		/// <param name="user">The user</param>
 		/// <param name="id">The Product ID</param>
 		/// <returns>A DataSet containing the Product's Price List in the column "PRICELISTID"</returns>
-		DataSet GetPriceLists(string id);
+		DataSet GetPriceLists(ICRMUser user, string id);
 	}
 }

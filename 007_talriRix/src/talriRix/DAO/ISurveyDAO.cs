@@ -1,6 +1,7 @@
 #region Using directives
 
 using System.Data;
+using mivilio.CRM.Security;
 
 #endregion
 
@@ -14,15 +15,17 @@ namespace mivilio.CRM.Data.DAO
 		/// <summary>
 		/// Gets the Survey's Questions
 		/// </summary>
+		/// <param name="user">The user</param>
 		/// <param name="id">The Survey's ID</param>
 		/// <returns>A DataSet containing the Questions</returns>
-		DataSet GetQuestions(string id);
+		DataSet GetQuestions(ICRMUser user, string id);
 
 		/// <summary>
 		/// Gets the Survey's Responses
 		/// </summary>
+		/// <param name="user">The user</param>
 		/// <param name="id">The Survey's ID</param>
 		/// <returns>A DataSet containing the Responses</returns>
-		DataSet GetResponses(string id);
+		DataSet GetResponses(ICRMUser user, string id);
 	}
 }

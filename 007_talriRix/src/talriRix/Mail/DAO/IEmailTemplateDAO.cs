@@ -1,22 +1,22 @@
 #region Using directives
 
 using System.Data;
-using mivilio.CRM.Data.DAO;
+using mivilio.CRM.Security;
 
 #endregion
 
-namespace mivilio.CRM.Mail.DAO
+namespace mivilio.CRM.Data.DAO
 {
 	/// <summary>
 	/// Summary description for IEmailTemplateDAO.
 	/// </summary>
-	public interface IEmailTemplateDAO : mivilio.CRM.Data.DAO.IDataObject, mivilio.CRM.Data.DAO.IFindOperations
+	public interface IEmailTemplateDAO : IDataObject, IFindOperations
 	{
 		/// <summary>
 		/// Gets all the E-mail Templates owned by the user and those owned by the team the user belongs to.
 		/// </summary>
-		/// <param name="userID">The user ID</param>
+		/// <param name="user">The user</param>
 		/// <returns>A DataSet with all the E-mail Templates owned by the user sorted alphabetically first and then all the E-mail Templates owned by the user's team</returns>
-		DataSet GetEmailTemplates(string userID);
+		DataSet GetEmailTemplates(ICRMUser user);
 	}
 }
