@@ -6,7 +6,6 @@ namespace mivilio.CRM.Data.DAO.Common
     using mivilio.CRM.Data;
     using mivilio.CRM.Data.DAO.Exceptions;
     using mivilio.CRM.Data.View;
-    using mivilio.CRM.Data.View.WebService;
     using mivilio.CRM.Security;
     using log4net;
 

@@ -33,6 +33,11 @@ namespace mivilio.CRM.Data.DAO.Common
 			public const string UpdateDate = "updateDate";
 			public const string UpdatedByID = "updatedByID";
 		}
+		internal class IsCompleted
+		{
+			public const bool True = true;
+			public const bool False = false;
+		}
 
 		#endregion
 
@@ -274,6 +279,13 @@ namespace mivilio.CRM.Data.DAO.Common
 			filterlist.Add(new Filter("isDeleted", Operator.Equal, false));
 			return FindOperations.Find(user, filterlist, orderBy, parameters, loadMode, Table, new string[] { "uniqueID" }, "TasksGUIDs", startRecord, maxRecordNr, out virtualCount);
 		}		
+		#endregion
+		#region ITaskDAO Implementations
+
+		DataSet ITaskDAO.Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters)
+		{
+			return ((IFindOperations)this).Find(user, filter, orderBy, parameters, LoadMode.UniqueIDs);
+		}
 		#endregion
 	}
 }

@@ -4,7 +4,6 @@ using System.Reflection;
 
 using mivilio.CRM.Data.DAO.Exceptions;
 using mivilio.CRM.Data.View;
-using mivilio.CRM.Data.Metadata;
 using mivilio.CRM.Security;
 
 using log4net;
