@@ -8,10 +8,6 @@ using mivilio.CRM.Data;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.MetaData.Datatype;
 using mivilio.CRM.Data.MetaData.Collections;
-using mivilio.CRM.Data.MetaData.Credentials;
-using mivilio.CRM.DM;
-using mivilio.CRM.Base;
-using mivilio.CRM.Base.ExceptionHandling;
 
 namespace mivilio.CRM.Data.MetaData
 {
@@ -186,11 +182,13 @@ namespace mivilio.CRM.Data.MetaData
 		public void CreateProperty(CRMProperty definition, string[] assignments )
 		{
 			impl.CreateProperty( definition, assignments);
+			this.PropertyCache.Remove(definition.Key);
 		}
 
 		public void DeleteProperty( string key, bool updateInstances )
 		{
 			impl.DeleteProperty(key, updateInstances);
+			this.PropertyCache.Remove(key);
 		}
 	}
 }

@@ -1,6 +1,7 @@
-namespace mivilio.CRM.Data.MetaData.Facet
+namespace mivilio.CRM.Data.MetaData
 {
     using System;
+    using mivilio.CRM.Data.MetaData.Facet;
 
     /// <summary>
     /// This type represents a facet which is available to constrain a datatype. 
@@ -280,6 +281,18 @@ namespace mivilio.CRM.Data.MetaData.Facet
                 case "contentRegEx":
                     {
                         f = new CRMAppliedFacetContent(facet, restriction);
+                        break;
+                    }
+
+                case "isEmail":
+                case "isPhone":
+                case "isUrl":
+                case "isPercent":
+                case "isCurrency":
+                case "scale":
+                case "precision":
+                    {
+                        f = new CRMAppliedFacetDisplay(facet, restriction);
                         break;
                     }
 

@@ -1,0 +1,53 @@
+using System.Data;
+using mivilio.CRM.Security;
+
+namespace mivilio.CRM.Data.MetaData
+{
+	public class LeadSourceValuesManager : PropertyEnumValuesManager
+	{
+		private const string IDCOL = "leadSourceID";
+		private const string NAMECOL = "leadSourceName";
+
+		public LeadSourceValuesManager(ICRMUser user)
+			: base(user)
+		{}
+
+		public override EnumValue[] GetValues()
+		{
+			DataSet ds = MetaDataDAO.GetLeadSources();
+
+			EnumValue[] values = null;
+			if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+			{
+				values = new EnumValue[ds.Tables[0].Rows.Count];
+				for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
+					values[i] = new EnumValue(User, ds, i, IDCOL, NAMECOL);
+			}
+			return values;
+		}
+		public override EnumValue GetValue(string id)
+		{
+			DataSet ds = MetaDataDAO.GetLeadSource(id);
+			if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
+				return new EnumValue(User, ds, 0, IDCOL, NAMECOL);
+			else
+				return null;
+		}
+		public override void RemoveValue(string id)
+		{
+			MetaDataDAO.RemoveLeadSource(id);
+		}
+		public override EnumValue NewValue()
+		{
+			return new EnumValue(User, IDCOL, NAMECOL);
+		}
+		protected override void AddValue(EnumValue val)
+		{
+			MetaDataDAO.AddLeadSource(val.DS);
+		}
+		protected override void UpdateValue(EnumValue val)
+		{
+			MetaDataDAO.UpdateLeadSource(val.DS);
+		}
+	}
+}
