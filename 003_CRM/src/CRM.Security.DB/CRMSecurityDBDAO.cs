@@ -122,7 +122,7 @@ namespace mivilio.CRM.Security.DB
 
         #region Static accessors
 
-        internal static Database SecurityDB
+        internal Database SecurityDB
         {
             get { return DatabaseProviderFactory.GetDatabase(); }
         }
