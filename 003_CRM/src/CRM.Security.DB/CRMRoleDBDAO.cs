@@ -121,7 +121,7 @@ namespace mivilio.CRM.Security.DB
             if (dsRole == null) throw new ArgumentNullException("dsRole");
 
             DataTable dtRole = dsRole.Tables[TableName];
-            if (dtRole == null)
+            if (dtRole != null)
                 if (dtRole.Rows.Count == 0 || dtRole.Rows.Count > 1) throw new ArgumentException("dsRole");
 
             Database db = SecurityDB;

@@ -90,7 +90,7 @@ namespace mivilio.CRM.Security.DB
             if (!m_principal.IsAuthenticated) throw new UnauthorizedAccessException();
 
             DataTable dtUser = dsUser.Tables[TableName];
-            if (dtUser == null)
+            if (dtUser != null)
                 if (dtUser.Rows.Count == 0 || dtUser.Rows.Count > 1) throw new ArgumentException("dsUser");
 
             string uniqueId = (string)dtUser.Rows[0]["uniqueID"];

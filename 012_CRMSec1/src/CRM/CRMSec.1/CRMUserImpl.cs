@@ -662,7 +662,7 @@ namespace mivilio.CRM.Security
 
 		protected internal CRMUserProfile( ICRMUser authUser )
 		{
-			if ( authUser == null && ! authUser.IsAuthenticated )
+			if ( authUser == null || ! authUser.IsAuthenticated )
 				throw new ArgumentNullException("authUser");
 
 			m_authUser = authUser;
@@ -671,7 +671,7 @@ namespace mivilio.CRM.Security
 		protected internal CRMUserProfile( ICRMUser authUser, string id )
 			: this(authUser)
 		{
-			if ( authUser == null && ! authUser.IsAuthenticated )
+			if ( authUser == null || ! authUser.IsAuthenticated )
 				throw new ArgumentNullException("authUser");
 
 			if ( !authUser.IsAdministrator && ! authUser.UniqueID.Equals(id) )

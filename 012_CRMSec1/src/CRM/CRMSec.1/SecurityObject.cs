@@ -76,11 +76,21 @@ namespace mivilio.CRM.Security
 
 		#region Load and Save
 		/// <summary>
-		/// Takes the data read by the DAO, completed with the tables and columns of the schema
+		/// Takes the data read by the DAO, completed with the tables and columns of the schema it lacks
+		/// (names compared as the database does, without case)
 		/// </summary>
 		protected virtual void Load(DataSet ds)
 		{
-			ds.Merge(ObjectSchema, true, MissingSchemaAction.Add);
+			foreach (DataTable schema in ObjectSchema.Tables)
+			{
+				DataTable table = ds.Tables[schema.TableName];
+				if (table == null)
+					ds.Tables.Add(schema.Clone());
+				else
+					foreach (DataColumn column in schema.Columns)
+						if (!table.Columns.Contains(column.ColumnName))
+							table.Columns.Add(column.ColumnName, column.DataType);
+			}
 			_ds = ds;
 			_dr = null;
 		}
