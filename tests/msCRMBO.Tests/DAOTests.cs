@@ -1,0 +1,276 @@
+using System;
+using System.Data;
+using mivilio.CRM.Data.DAO;
+using mivilio.CRM.Data.DAO.Exceptions;
+using mivilio.CRM.Data.View;
+using mivilio.CRM.Licensing.Exceptions;
+using mivilio.CRM.Security;
+using Xunit;
+
+namespace mivilio.CRM.Tests
+{
+	/// <summary>
+	/// The record DAOs (007 interfaces, 008 classes, DAOManager) against the SQL Server stand-in,
+	/// behind the licence check, as the seeded administrator.
+	/// </summary>
+	[Collection("Licence")]
+	public class DAOTests : IDisposable
+	{
+		ICRMUser _admin;
+
+		public DAOTests()
+		{
+			LicenceState.Passed();
+			_admin = CRMUser.GetCRMUser("admin", "admin");
+		}
+
+		public void Dispose()
+		{
+			LicenceState.None();
+		}
+
+		#region Helpers
+
+		static DAOManager DAO
+		{
+			get { return DAOManager.GetInstance(); }
+		}
+
+		/// <summary>One new row of the given columns (name, value pairs) plus the system columns the DAOs fill in.</summary>
+		static DataSet NewData(string table, params object[] nameValues)
+		{
+			DataSet ds = new DataSet();
+			DataTable t = ds.Tables.Add(table);
+			string[] system = (table == "Products" || table == "Solutions" || table == "SurveyResponses")
+				? new string[] { "uniqueID", "createdByID", "updatedByID" }
+				: new string[] { "uniqueID", "ownerID", "createdByID", "updatedByID" };
+			foreach (string c in system)
+				if (!(table == "MSCRMEMAILTEMPLATES" && c == "uniqueID"))
+					t.Columns.Add(c, typeof(string));
+			if (table == "MSCRMEMAILTEMPLATES")
+				t.Columns.Add("templateID", typeof(string));
+			t.Columns.Add("createDate", typeof(DateTime));
+			t.Columns.Add("updateDate", typeof(DateTime));
+			for (int i = 0; i < nameValues.Length; i += 2)
+				t.Columns.Add((string)nameValues[i], nameValues[i + 1].GetType());
+			DataRow row = t.NewRow();
+			for (int i = 0; i < nameValues.Length; i += 2)
+				row[(string)nameValues[i]] = nameValues[i + 1];
+			t.Rows.Add(row);
+			return ds;
+		}
+
+		/// <summary>Adds the RelatedTo table the activity DAOs read (the objects an activity belongs to).</summary>
+		static DataSet RelatedTo(DataSet ds, string masterID, string masterType)
+		{
+			DataTable t = ds.Tables.Add("RelatedTo");
+			t.Columns.Add("boGUID", typeof(string));
+			t.Columns.Add("boType", typeof(string));
+			if (masterID != null)
+				t.Rows.Add(new object[] { masterID, masterType });
+			return ds;
+		}
+
+		static string IDColumn(DataSet ds)
+		{
+			return ds.Tables[0].Columns.Contains("uniqueID") ? "uniqueID" : "templateID";
+		}
+
+		string Create(IDataObject dao, DataSet data)
+		{
+			DataSet created = dao.Create(_admin, data);
+			return (string)created.Tables[0].Rows[0][IDColumn(created)];
+		}
+
+		static bool Contains(DataSet ds, string column, string id)
+		{
+			foreach (DataRow row in ds.Tables[0].Rows)
+				if (id.Equals(row[column]))
+					return true;
+			return false;
+		}
+
+		bool Found(IDataObject dao, string column, object value, string id)
+		{
+			DataSet ds = ((IFindOperations)dao).Find(_admin, new Filter(column, Operator.Equal, value), null, null, LoadMode.UniqueIDs);
+			return Contains(ds, ds.Tables[0].Columns[0].ColumnName, id);
+		}
+
+		static IDataObject Family(string table)
+		{
+			switch (table)
+			{
+				case "accounts": return DAO.AccountDAO;
+				case "contacts": return DAO.ContactDAO;
+				case "leads": return DAO.LeadDAO;
+				case "tasks": return DAO.TaskDAO;
+				case "events": return DAO.EventDAO;
+				case "notes": return DAO.NoteDAO;
+				case "documents": return DAO.DocumentDAO;
+				case "opportunities": return DAO.OpportunityDAO;
+				case "MSCRMORDERS": return DAO.OrderDAO;
+				case "alsaLixCampaigns": return DAO.CampaignDAO;
+				case "cases": return DAO.CaseDAO;
+				case "Products": return DAO.ProductDAO;
+				case "MSCRMPRICELISTS": return DAO.PriceListDAO;
+				case "MSCRMREPORTS": return DAO.ReportDAO;
+				case "MSCRMPAGELAYOUTS": return DAO.PageLayoutDAO;
+				case "MSCRMEMAILTEMPLATES": return DAO.EmailTemplateDAO;
+				case "Surveys": return DAO.SurveyDAO;
+				case "SurveyQuestions": return DAO.SurveyQuestionDAO;
+				case "SurveyResponses": return DAO.SurveyResponseDAO;
+				case "Solutions": return DAO.SolutionDAO;
+			}
+			throw new ArgumentException(table);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Each DAO family: create, read, find with a filter, update with the version check, remove (or mark deleted).
+		/// </summary>
+		[Theory]
+		[InlineData("accounts", "name")]
+		[InlineData("contacts", "lastName")]
+		[InlineData("leads", "lastName")]
+		[InlineData("tasks", "subject")]
+		[InlineData("events", "subject")]
+		[InlineData("notes", "subject")]
+		[InlineData("documents", "name")]
+		[InlineData("opportunities", "name")]
+		[InlineData("MSCRMORDERS", "name")]
+		[InlineData("alsaLixCampaigns", "name")]
+		[InlineData("cases", "subject")]
+		[InlineData("Products", "name")]
+		[InlineData("MSCRMPRICELISTS", "name")]
+		[InlineData("MSCRMREPORTS", "name")]
+		[InlineData("MSCRMPAGELAYOUTS", "name")]
+		[InlineData("MSCRMEMAILTEMPLATES", "templateName")]
+		[InlineData("Surveys", "name")]
+		[InlineData("SurveyQuestions", "subject")]
+		[InlineData("SurveyResponses", "surveyID")]
+		[InlineData("Solutions", "name")]
+		public void RecordRoundTrip(string table, string column)
+		{
+			IDataObject dao = Family(table);
+			string value = table + " " + Guid.NewGuid().ToString("N");
+			DataSet data = NewData(table, column, value);
+			if (dao is ITaskDAO || dao is IEventDAO || dao is INoteDAO || dao is IDocumentDAO)
+				RelatedTo(data, null, null);
+			if (dao is IOrderDAO)
+				data.Tables.Add("MSCRMPRODUCT2ORDER");
+
+			string id = Create(dao, data);
+			DataSet read = dao.GetData(_admin, id);
+			Assert.Equal(value, read.Tables[0].Rows[0][column]);
+			if (dao is IFindOperations)
+			{
+				Assert.True(Found(dao, column, value, id));
+				Assert.False(Found(dao, column, value + "x", id));
+			}
+
+			DataSet stale = dao.GetData(_admin, id);
+			read.Tables[0].Rows[0][column] = value + " changed";
+			DateTime updated = dao.Update(_admin, read);
+			Assert.Equal(value + " changed", dao.GetData(_admin, id).Tables[0].Rows[0][column]);
+			stale.Tables[0].Rows[0]["updateDate"] = updated.AddSeconds(-1);
+			Assert.Throws<ObjectOutOfDateException>(delegate { dao.Update(_admin, stale); });
+
+			dao.Remove(_admin, id);
+			if (dao is IFindOperations)
+				Assert.False(Found(dao, column, value + " changed", id));
+			else
+				Assert.Throws<DAOException>(delegate { dao.GetData(_admin, id); });
+		}
+
+		[Fact]
+		public void AccountReadsItsContactsOpportunitiesOrdersActivitiesNotesAndAttachments()
+		{
+			string account = Create(DAO.AccountDAO, NewData("accounts", "name", "Related " + Guid.NewGuid().ToString("N")));
+			string contact = Create(DAO.ContactDAO, NewData("contacts", "lastName", "Doe", "accountID", account));
+			string opportunity = Create(DAO.OpportunityDAO, NewData("opportunities", "name", "Deal", "accountID", account));
+			DataSet order = NewData("MSCRMORDERS", "name", "Order", "accountID", account);
+			order.Tables.Add("MSCRMPRODUCT2ORDER");
+			string orderID = Create(DAO.OrderDAO, order);
+			string open = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Call", "isCompleted", false, "dateDue", DateTime.Now),
+				account, "mivilio.CRM.Data.Account"));
+			string done = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Mail", "isCompleted", true, "dateDue", DateTime.Now),
+				account, "mivilio.CRM.Data.Account"));
+			string note = Create(DAO.NoteDAO, RelatedTo(NewData("notes", "subject", "Note"), account, "mivilio.CRM.Data.Account"));
+			string document = Create(DAO.DocumentDAO, RelatedTo(NewData("documents", "name", "offer.pdf"), account, "mivilio.CRM.Data.Account"));
+
+			Assert.True(Contains(DAO.AccountDAO.GetContacts(_admin, account), "uniqueID", contact));
+			Assert.True(Contains(DAO.AccountDAO.GetOpportunities(_admin, account), "uniqueID", opportunity));
+			Assert.True(Contains(DAO.AccountDAO.GetOrders(_admin, account), "uniqueID", orderID));
+			DataSet openActivities = DAO.AccountDAO.GetOpenActivities(_admin, account);
+			Assert.True(Contains(openActivities, "uniqueID", open));
+			Assert.False(Contains(openActivities, "uniqueID", done));
+			Assert.True(Contains(DAO.AccountDAO.GetCompletedActivities(_admin, account), "uniqueID", done));
+			Assert.True(Contains(DAO.AccountDAO.GetNotes(_admin, account), "uniqueID", note));
+			Assert.True(Contains(DAO.AccountDAO.GetAttachments(_admin, account), "uniqueID", document));
+
+			DAO.ContactDAO.Remove(_admin, contact);
+			Assert.False(Contains(DAO.AccountDAO.GetContacts(_admin, account), "uniqueID", contact));
+		}
+
+		[Fact]
+		public void SurveyReadsItsQuestionsAndResponses()
+		{
+			string survey = Create(DAO.SurveyDAO, NewData("Surveys", "name", "Satisfaction"));
+			string question = Create(DAO.SurveyQuestionDAO, NewData("SurveyQuestions", "subject", "Happy?", "type", 0, "surveyID", survey));
+			string response = Create(DAO.SurveyResponseDAO, NewData("SurveyResponses", "surveyID", survey));
+
+			Assert.True(Contains(DAO.SurveyDAO.GetQuestions(_admin, survey), "uniqueID", question));
+			Assert.True(Contains(DAO.SurveyDAO.GetResponses(_admin, survey), "uniqueID", response));
+		}
+
+		[Fact]
+		public void LeadConversionCreatesAccountAndContactAndMovesTheActivities()
+		{
+			string company = "Lead Co " + Guid.NewGuid().ToString("N");
+			string lead = Create(DAO.LeadDAO, NewData("leads", "firstName", "Ann", "lastName", "Lee", "companyName", company, "email", "ann@example.com"));
+			string task = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Follow up", "isCompleted", false, "dateDue", DateTime.Now),
+				lead, "mivilio.CRM.Data.Lead"));
+
+			DataSet contactDS = null;
+			DataSet accountDS = null;
+			DAO.LeadDAO.Convert(_admin, lead, ref contactDS, true, null, ref accountDS);
+
+			DataRow account = accountDS.Tables[0].Rows[0];
+			DataRow contact = contactDS.Tables[0].Rows[0];
+			Assert.Equal(company, account["name"]);
+			Assert.Equal("ann@example.com", contact["email"]);
+			Assert.Equal(account["uniqueID"], contact["accountID"]);
+			DataRow converted = DAO.LeadDAO.GetData(_admin, lead).Tables[0].Rows[0];
+			Assert.Equal(contact["uniqueID"], converted["contactID"]);
+			Assert.False(converted.IsNull("convertDate"));
+			Assert.True(Contains(DAO.AccountDAO.GetContacts(_admin, (string)account["uniqueID"]), "uniqueID", (string)contact["uniqueID"]));
+			Assert.True(Contains(DAO.ContactDAO.GetOpenActivities(_admin, (string)contact["uniqueID"]), "uniqueID", task));
+		}
+
+		[Fact]
+		public void AccountAndLeadCreationStopAtTheLicenceCheck()
+		{
+			LicenceState.None();
+			DAOException account = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("accounts", "name", "No licence")); });
+			Assert.IsType<InvalidLicenseException>(account.InnerException);
+			DAOException lead = Assert.Throws<DAOException>(delegate { DAO.LeadDAO.Create(_admin, NewData("leads", "lastName", "No licence")); });
+			Assert.IsType<InvalidLicenseException>(lead.InnerException);
+		}
+
+		[Fact]
+		public void AccountCreationIsRefusedPastTheAccountLimit()
+		{
+			Query count = new Query();
+			count.Select.Add(new SelectColumn(AggregateFunc.Count, "accounts", "uniqueID", "ACCOUNTS_COUNT"));
+			int accounts = Convert.ToInt32(DAO.Database.ExecuteQuery(count, "AccountsCount").Tables[0].Rows[0][0]);
+
+			LicenceState.Passed(-1, accounts, -1, false);
+			DAOException ex = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("accounts", "name", "Over " + Guid.NewGuid().ToString("N"))); });
+			Assert.IsType<LimitReachedException>(ex.InnerException);
+
+			LicenceState.Passed(-1, accounts + 1, -1, false);
+			Create(DAO.AccountDAO, NewData("accounts", "name", "Last " + Guid.NewGuid().ToString("N")));
+		}
+	}
+}
