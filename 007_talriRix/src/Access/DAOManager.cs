@@ -103,7 +103,6 @@ namespace mivilio.CRM.Data.DAO
 			get { return GetLicense(); }
 		}
 
-
 		/// <summary>
 		/// Reads and writes the custom properties of every business object.
 		/// </summary>
