@@ -14,7 +14,12 @@ namespace mivilio.CRM.Data.MetaData
 	/// <summary>
 	/// The metadata as stored: the custom property definitions in the database (msbaseproperties with
 	/// its facets, enumeration values and type assignments); the datatypes are fixed here and the types
-	/// are the business object classes that declare static properties
+	/// are the business object classes that declare static properties.
+	/// Tables: msbaseproperties (id identity, [key] unique, displayName, description, datatype (key of the
+	/// datatype), isMandatory bit, isEnumeration bit, defaultValue nvarchar); msbasepropertyfacets (pid, facet,
+	/// value nvarchar); msbasewellknownvalues (pid, position int, value nvarchar); msbasepropertytypes (pid,
+	/// type = business object class name); values of the records: msbasevalues{string,int,decimal,datetime,boolean}
+	/// (oid identity, pid, uniqueID nvarchar(50), value of the datatype), read and written by DAO.MSSQL.CustomProperties
 	/// </summary>
 	internal class CRMDBMetaDataManager : ICRMMetaDataManager
 	{
