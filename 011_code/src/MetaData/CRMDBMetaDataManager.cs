@@ -151,7 +151,7 @@ namespace mivilio.CRM.Data.MetaData
 					CRMApplicableFacet facet = p.Datatype.Facets[(string)f["facet"]];
 					p.AppliedFacets.Add(CRMAppliedFacet.CreateInstance(facet.Facet, facet.CreateValue(f["value"]), false));
 				}
-				foreach (DataRow v in values.Select("pid = " + row["id"], "position"))
+				foreach (DataRow v in values.Select("pid = " + row["id"]))
 					p.EnumerationRange.Add(CRMValue.CreateInstance(p.Datatype, v["value"]));
 				c.Add(p);
 			}
