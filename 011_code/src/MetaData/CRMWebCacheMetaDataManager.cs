@@ -140,7 +140,7 @@ namespace mivilio.CRM.Data.MetaData
 			object d = null;
 			if(this.DatatypesCache.ContainsKey("alldatatypes"))
 			{
-				Hashtable dts = this.DatatypesCache["alldatatypes"] as Hashtable;
+				CRMDatatypeCollection dts = this.DatatypesCache["alldatatypes"] as CRMDatatypeCollection;
 				d = dts[key] as CRMDatatype;
 			}
 			else
