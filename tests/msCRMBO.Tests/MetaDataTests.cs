@@ -116,22 +116,30 @@ namespace mivilio.CRM.Tests
 			Assert.Equal("Partner e-mail", found.DisplayName);
 			Assert.Null(manager.FindProperties("Contact")[key]);
 
-			// its value travels with a record through the DAO
-			string uniqueID = Guid.NewGuid().ToString();
+			// its value is stored and read with an account
 			DataSet data = new DataSet();
-			DataTable table = data.Tables.Add("customProperties");
-			table.Columns.Add("propertyKey", typeof(string));
-			table.Columns.Add("propertyValue", typeof(CRMValue));
-			table.Rows.Add(new object[] { key, CRMValue.CreateInstance(found.Datatype, "jane@example.com") });
-			ICustomProperties store = DAOManager.GetInstance().CustomProperties;
-			store.CreateCustomProperties(admin, data, "account", "accounts", "uniqueID", uniqueID);
-			DataTable read = store.ReadCustomProperties(admin, "account", uniqueID);
-			Assert.Equal(1, read.Rows.Count);
+			DataTable account = data.Tables.Add("accounts");
+			foreach (string column in new string[] { "uniqueID", "ownerID", "createdByID", "updatedByID", "name" })
+				account.Columns.Add(column, typeof(string));
+			account.Columns.Add("createDate", typeof(DateTime));
+			account.Columns.Add("updateDate", typeof(DateTime));
+			DataRow row = account.NewRow();
+			row["name"] = "Account " + key;
+			account.Rows.Add(row);
+			DataTable custom = data.Tables.Add("customProperties");
+			custom.Columns.Add("propertyKey", typeof(string));
+			custom.Columns.Add("propertyValue", typeof(CRMValue));
+			custom.Rows.Add(new object[] { key, CRMValue.CreateInstance(found.Datatype, "jane@example.com") });
+			IAccountDAO dao = DAOManager.GetInstance().AccountDAO;
+			string id = (string)dao.Create(admin, data).Tables[0].Rows[0]["uniqueID"];
+			DataTable read = dao.GetData(admin, id).Tables["customProperties"];
+			Assert.Equal(key, read.Rows[0]["propertyKey"]);
 			Assert.Equal("jane@example.com", ((CRMValue)read.Rows[0]["propertyValue"]).GetValue());
 
 			manager.DeleteProperty(key, true);
 			Assert.Null(manager.FindProperty(key));
-			Assert.Equal(0, store.ReadCustomProperties(admin, "account", uniqueID).Rows.Count);
+			Assert.Null(dao.GetData(admin, id).Tables["customProperties"]);
+			dao.Remove(admin, id);
 		}
 
 		[Fact]
