@@ -13,8 +13,10 @@ cleanup() { [ -n "$pids" ] && kill $pids 2>/dev/null; }
 trap cleanup EXIT
 if [ -x build/sqlserver.sh ]; then
 	rm -f "$root"/build/out/test.db*
-	build/sqlserver.sh "$root/build/out/test.db" 14330 & pids="$pids $!"
-	for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/14330) 2>/dev/null && break; sleep 1; done
+	port=${SQLPORT:-14330}
+	sed -i "s/127.0.0.1,[0-9]*;/127.0.0.1,$port;/" tests/*/bin/Release/net48/*.Tests.dll.config
+	build/sqlserver.sh "$root/build/out/test.db" $port & pids="$pids $!"
+	for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 1; done
 fi
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
