@@ -1,0 +1,1 @@
+<%@ Application Inherits="mivilio.CRM.Web.Global" Language="C#" %>
