@@ -1,0 +1,109 @@
+#!/usr/bin/env bash
+# Starts mivilio CRM on this machine and prints its URL:
+#   - builds the web project (and with it msCRMBO) when site/bin is missing or older than the sources,
+#   - the SQL Server stand-in (build/sqlserver.sh) on build/out/crm.db, port 14330 (the port in site/web.config),
+#   - fastcgi-mono-server4 serving site/ on 127.0.0.1:$CRM_FCGI_PORT (default 9000),
+#   - nginx on 127.0.0.1:$CRM_PORT (default 8080), with its own config, pid and logs in build/out/run.
+# Each runs in its own process group; Ctrl-C stops them all, so does `build/start.sh stop` from another shell.
+set -u
+cd "$(dirname "$0")/.."
+root=$(pwd)
+site=$root/site
+run=$root/build/out/run
+http_port=${CRM_PORT:-8080}
+fcgi_port=${CRM_FCGI_PORT:-9000}
+db_port=14330
+db_file=${CRM_DB_FILE:-$root/build/out/crm.db}
+
+stop() {
+	for name in nginx fastcgi sqlserver; do
+		if [ -f "$run/$name.pid" ]; then
+			pid=$(cat "$run/$name.pid")
+			# only a process this script started: its command line names this checkout
+			if tr '\0' ' ' < /proc/$pid/cmdline 2>/dev/null | grep -qF -e "$root" -e "$db_file"; then
+				kill -- -"$pid" 2>/dev/null || kill "$pid" 2>/dev/null
+				echo "stopped $name ($pid)"
+			fi
+			rm -f "$run/$name.pid"
+		fi
+	done
+}
+
+wait_port() {
+	for i in $(seq 1 "$2"); do
+		(exec 3<>/dev/tcp/127.0.0.1/$1) 2>/dev/null && return 0
+		sleep 1
+	done
+	return 1
+}
+
+if [ "${1:-}" = "stop" ]; then
+	stop
+	exit 0
+fi
+
+mkdir -p "$run" "$site/App_Data/documents" "$site/App_Data/emailattachments" "$site/App_Data/temp"
+stop >/dev/null
+
+# Build when needed
+dll=$site/bin/mivilio.CRM.Web.dll
+if [ ! -f "$dll" ] || [ -n "$(find [0-9][0-9][0-9]_*/src build stubs -newer "$dll" \( -name '*.cs' -o -name '*.resx' -o -name '*.csproj' -o -name '*.xml' \) -print -quit 2>/dev/null)" ]; then
+	echo "building..."
+	dotnet build build/Web/mivilio.CRM.Web.csproj -c Release -nologo -v q || { echo "build failed"; exit 1; }
+fi
+
+trap 'stop; exit 0' INT TERM
+
+# SQL Server stand-in
+if [ -x build/sqlserver.sh ]; then
+	mkdir -p "$(dirname "$db_file")"
+	setsid build/sqlserver.sh "$db_file" $db_port > "$run/sqlserver.log" 2>&1 &
+	echo $! > "$run/sqlserver.pid"
+	wait_port $db_port 60 || { echo "the SQL Server stand-in did not start (see $run/sqlserver.log)"; stop; exit 1; }
+else
+	echo "warning: build/sqlserver.sh is missing, no database is started"
+fi
+
+# ASP.NET host
+setsid fastcgi-mono-server4 /applications=/:"$site"/ /root="$site" /socket=tcp:127.0.0.1:$fcgi_port \
+	/logfile="$run/fastcgi.log" /loglevels=Standard > "$run/fastcgi.out" 2>&1 &
+echo $! > "$run/fastcgi.pid"
+wait_port $fcgi_port 60 || { echo "fastcgi-mono-server4 did not start (see $run/fastcgi.out)"; stop; exit 1; }
+
+# nginx in front of it
+user=""
+[ "$(id -u)" = "0" ] && user="user root;"
+cat > "$run/nginx.conf" <<EOF
+$user
+worker_processes 1;
+daemon off;
+pid $run/nginx-master.pid;
+error_log $run/nginx-error.log;
+events { worker_connections 64; }
+http {
+	access_log $run/nginx-access.log;
+	client_body_temp_path $run/nginx-body;
+	fastcgi_temp_path $run/nginx-fastcgi;
+	proxy_temp_path $run/nginx-proxy;
+	uwsgi_temp_path $run/nginx-uwsgi;
+	scgi_temp_path $run/nginx-scgi;
+	client_max_body_size 50m;
+	server {
+		listen 127.0.0.1:$http_port;
+		root $site;
+		location / {
+			include /etc/nginx/fastcgi_params;
+			fastcgi_index default.aspx;
+			fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
+			fastcgi_param PATH_INFO "";
+			fastcgi_pass 127.0.0.1:$fcgi_port;
+		}
+	}
+}
+EOF
+setsid nginx -p "$run" -e "$run/nginx-error.log" -c "$run/nginx.conf" &
+echo $! > "$run/nginx.pid"
+wait_port $http_port 20 || { echo "nginx did not start (see $run/nginx-error.log)"; stop; exit 1; }
+
+echo "mivilio CRM: http://127.0.0.1:$http_port/user/logon.aspx   (Ctrl-C or build/start.sh stop to end)"
+wait
