@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts mivilio CRM on this machine and prints its URL:
 #   - builds the web project (and with it msCRMBO) when site/bin is missing or older than the sources,
-#   - the SQL Server stand-in (build/sqlserver.sh) on build/out/crm.db, port 14330 (the port in site/web.config),
+#   - the SQL Server stand-in (build/sqlserver.sh) on build/out/crm.db, at the port of the ConnectionString in site/web.config,
 #   - fastcgi-mono-server4 serving site/ on 127.0.0.1:$CRM_FCGI_PORT (default 9000),
 #   - nginx on 127.0.0.1:$CRM_PORT (default 8080), with its own config, pid and logs in build/out/run.
 # Each runs in its own process group; Ctrl-C stops them all, so does `build/start.sh stop` from another shell.
@@ -12,7 +12,7 @@ site=$root/site
 run=$root/build/out/run
 http_port=${CRM_PORT:-8080}
 fcgi_port=${CRM_FCGI_PORT:-9000}
-db_port=14330
+db_port=$(grep -o 'Data Source=127.0.0.1,[0-9]*' "$site/web.config" | cut -d, -f2)
 db_file=${CRM_DB_FILE:-$root/build/out/crm.db}
 
 stop() {
@@ -20,7 +20,7 @@ stop() {
 		if [ -f "$run/$name.pid" ]; then
 			pid=$(cat "$run/$name.pid")
 			# only a process this script started: its command line names this checkout
-			if tr '\0' ' ' < /proc/$pid/cmdline 2>/dev/null | grep -qF -e "$root" -e "$db_file"; then
+			if [ -r /proc/$pid/cmdline ] && tr '\0' ' ' < /proc/$pid/cmdline | grep -qF -e "$root" -e "$db_file"; then
 				kill -- -"$pid" 2>/dev/null || kill "$pid" 2>/dev/null
 				echo "stopped $name ($pid)"
 			fi
@@ -53,6 +53,14 @@ if [ ! -f "$dll" ] || [ -n "$(find [0-9][0-9][0-9]_*/src build stubs \( -name bi
 fi
 
 trap 'stop; exit 0' INT TERM
+
+for port in $db_port $fcgi_port $http_port; do
+	for i in 1 2 3 4 5 6; do
+		(exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null || continue 2
+		sleep 1
+	done
+	echo "port $port is in use by another program"; exit 1
+done
 
 # SQL Server stand-in
 if [ -x build/sqlserver.sh ]; then
