@@ -120,11 +120,6 @@ namespace Telerik.WebControls
 
 		protected override void OnInit(EventArgs e)
 		{
-			if (Environment.Version.Major > 1)
-			{
-				throw new InvalidOperationException(string.Format("This control is complied for ASP.NET 1.x. Please use the ASP.NET 2.0 native version: Rad{0}.Net2.dll", ControlHelper.ControlTitle));
-			}
-
 			if (EnableAJAX)
 			{
 			    Hashtable managers = GetAjaxManagers();

@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using System.Web.Design;
 
 
 namespace Telerik.WebControls
@@ -63,6 +62,11 @@ namespace Telerik.WebControls
 		    /// Custom docking zone.
 		    /// </summary>
 		    Custom = 0xFF,		// 1111 1111
+
+		    /// <summary>
+		    /// A horizontal strip of docked objects (015's layout editor).
+		    /// </summary>
+		    Slider = Horizontal,
 	    };
     	
 	    /// <summary>
@@ -91,6 +95,11 @@ namespace Telerik.WebControls
 		    /// The <see cref="RadDockableObject"/> can be docked and undocked.
 		    /// </summary>
 		    Dockable = 3,
+
+		    /// <summary>
+		    /// The <see cref="RadDockableObject"/> moves between strip zones and is always docked.
+		    /// </summary>
+		    Slider = AlwaysDock,
 	    };
     	
 	    /// <summary>

@@ -377,14 +377,6 @@ namespace Telerik.RadDockUtils
 		protected override void OnInit(EventArgs e)
 		{
             base.OnInit(e);
-
-            if (Environment.Version.Major > 1)
-            {
-                throw new InvalidOperationException(
-                    string.Format(
-                    "This control is complied for ASP.NET 1.x. Please use the ASP.NET 2.0 native version: Rad{0}.Net2.dll",
-                    ControlHelper.ControlTitle));
-            }
 		}
 		
 		private static ControlVersion _version = new ControlVersion();
