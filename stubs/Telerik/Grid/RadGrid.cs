@@ -1,7 +1,8 @@
 // Stand-in for Telerik's RadGrid and GridTableView (Telerik.WebControls), written from their callers in
 // 015 (CRMWebGrid derives from RadGrid; pages bind through NeedDataSource/DataSource, Rebind, paging and
 // ItemDataBound). A plain HTML table: header, data rows from template columns, footer and pager. The rows
-// are rebuilt on each request before Load ends, so their controls get post data and events.
+// are rebuilt on each request before Load ends, so their controls get post data and events: from the data
+// source when NeedDataSource gives one, else (a page that bound once) from view state without binding.
 // Client calls RadGridNamespace.AsyncRequest(target, argument, gridID) become __doPostBack(target, argument).
 using System;
 using System.Collections;
@@ -315,7 +316,7 @@ namespace Telerik.WebControls
 		{
 			_dataSource = null;
 			OnNeedDataSource(new GridNeedDataSourceEventArgs());
-			CreateItems();
+			CreateItems(true);
 		}
 
 		public override void DataBind()
@@ -323,9 +324,13 @@ namespace Telerik.WebControls
 			OnDataBinding(EventArgs.Empty);
 			if (_dataSource == null)
 				OnNeedDataSource(new GridNeedDataSourceEventArgs());
-			CreateItems();
+			CreateItems(true);
 		}
 
+		/// <summary>
+		/// Makes the rows if the page has not: from the data source NeedDataSource gives, else on a postback
+		/// from view state.
+		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -333,7 +338,10 @@ namespace Telerik.WebControls
 			{
 				if (_dataSource == null)
 					OnNeedDataSource(new GridNeedDataSourceEventArgs());
-				CreateItems();
+				if (_dataSource != null || ViewState["DataSourceCount"] == null)
+					CreateItems(true);
+				else
+					CreateItems(false);
 			}
 		}
 
@@ -368,10 +376,11 @@ namespace Telerik.WebControls
 		}
 
 		/// <summary>
-		/// Makes the rows from the data source: header, the current page's data rows (or the no-records row),
-		/// footer and pager.
+		/// Makes the rows: header, the current page's data rows (or the no-records row), footer and pager.
+		/// With bind, the data rows come from the data source and are bound; without, as many rows as last
+		/// time are made and their controls take their state from view state.
 		/// </summary>
-		private void CreateItems()
+		private void CreateItems(bool bind)
 		{
 			_itemsCreated = true;
 			if (!Controls.Contains(_masterTableView))
@@ -379,25 +388,34 @@ namespace Telerik.WebControls
 			_masterTableView.Rows.Clear();
 			_items.Clear();
 
-			ArrayList data = GetData();
-			AutoGenerate(data);
-			_masterTableView._dataSourceCount = data.Count;
+			ArrayList data = null;
+			int count;
+			if (bind)
+			{
+				data = GetData();
+				AutoGenerate(data);
+				count = data.Count;
+				ViewState["DataSourceCount"] = count;
+			}
+			else
+				count = (int)ViewState["DataSourceCount"];
+			_masterTableView._dataSourceCount = count;
 			int pageCount = _masterTableView.PageCount;
 			if (CurrentPageIndex >= pageCount)
 				CurrentPageIndex = pageCount - 1;
 			if (CurrentPageIndex < 0)
 				CurrentPageIndex = 0;
 			int first = AllowPaging ? CurrentPageIndex * PageSize : 0;
-			int last = AllowPaging ? Math.Min(data.Count, first + PageSize) : data.Count;
+			int last = AllowPaging ? Math.Min(count, first + PageSize) : count;
 
-			if (ShowHeader && (data.Count > 0 || _masterTableView.ShowHeadersWhenNoRecords))
+			if (ShowHeader && (count > 0 || _masterTableView.ShowHeadersWhenNoRecords))
 			{
 				GridHeaderItem header = new GridHeaderItem(_masterTableView);
 				header.ID = "Header";
 				header.MergeStyle(HeaderStyle);
 				foreach (GridTemplateColumn column in Columns)
 					AddCell(header, new GridTableHeaderCell(), column.HeaderTemplate, column.HeaderStyle);
-				BindItem(header);
+				BindItem(header, bind);
 			}
 
 			for (int i = first; i < last; i++)
@@ -407,18 +425,19 @@ namespace Telerik.WebControls
 				item.ID = "Item" + index.ToString();
 				foreach (GridTemplateColumn column in Columns)
 					AddCell(item, new GridTableCell(), column.ItemTemplate, column.ItemStyle);
-				item.DataItem = data[i];
+				if (bind)
+					item.DataItem = data[i];
 				_items.Add(item);
-				BindItem(item);
+				BindItem(item, bind);
 			}
 
-			if (data.Count == 0 && _masterTableView.NoRecordsTemplate != null)
+			if (count == 0 && _masterTableView.NoRecordsTemplate != null)
 			{
 				GridItem noRecords = new GridItem(_masterTableView, GridItemType.NoRecordsItem, -1);
 				noRecords.ID = "NoRecords";
 				GridTableCell cell = AddCell(noRecords, new GridTableCell(), _masterTableView.NoRecordsTemplate, null);
 				cell.ColumnSpan = Math.Max(1, Columns.Count);
-				BindItem(noRecords);
+				BindItem(noRecords, bind);
 			}
 
 			if (ShowFooter)
@@ -427,7 +446,7 @@ namespace Telerik.WebControls
 				footer.ID = "Footer";
 				foreach (GridTemplateColumn column in Columns)
 					AddCell(footer, new GridTableCell(), column.FooterTemplate, column.FooterStyle);
-				BindItem(footer);
+				BindItem(footer, bind);
 			}
 
 			if (AllowPaging && PagerStyle.Visible && (pageCount > 1 || PagerStyle.AlwaysVisible))
@@ -452,11 +471,13 @@ namespace Telerik.WebControls
 		}
 
 		/// <summary>
-		/// Adds the row, binds its controls, then raises ItemDataBound.
+		/// Adds the row; with bind, binds its controls, then raises ItemDataBound.
 		/// </summary>
-		private void BindItem(GridItem item)
+		private void BindItem(GridItem item, bool bind)
 		{
 			_masterTableView.Rows.Add(item);
+			if (!bind)
+				return;
 			item.DataBind();
 			OnItemDataBound(new GridItemEventArgs(item));
 		}
