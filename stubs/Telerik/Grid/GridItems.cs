@@ -337,28 +337,91 @@ namespace Telerik.WebControls
 	/// </summary>
 	public class GridClientSettings
 	{
-		public bool ApplyStylesOnClient;
-		public GridResizing Resizing = new GridResizing();
-		public GridScrolling Scrolling = new GridScrolling();
-		public GridClientEvents ClientEvents = new GridClientEvents();
+		private bool _applyStylesOnClient;
+		private GridResizing _resizing = new GridResizing();
+		private GridScrolling _scrolling = new GridScrolling();
+		private GridClientEvents _clientEvents = new GridClientEvents();
+
+		public bool ApplyStylesOnClient
+		{
+			get { return _applyStylesOnClient; }
+			set { _applyStylesOnClient = value; }
+		}
+
+		public GridResizing Resizing
+		{
+			get { return _resizing; }
+		}
+
+		public GridScrolling Scrolling
+		{
+			get { return _scrolling; }
+		}
+
+		public GridClientEvents ClientEvents
+		{
+			get { return _clientEvents; }
+		}
 	}
 
 	public class GridResizing
 	{
-		public bool AllowRowResize;
-		public bool ClipCellContentOnResize;
-		public bool AllowColumnResize;
+		private bool _allowRowResize;
+		private bool _clipCellContentOnResize;
+		private bool _allowColumnResize;
+
+		public bool AllowRowResize
+		{
+			get { return _allowRowResize; }
+			set { _allowRowResize = value; }
+		}
+
+		public bool ClipCellContentOnResize
+		{
+			get { return _clipCellContentOnResize; }
+			set { _clipCellContentOnResize = value; }
+		}
+
+		public bool AllowColumnResize
+		{
+			get { return _allowColumnResize; }
+			set { _allowColumnResize = value; }
+		}
 	}
 
 	public class GridScrolling
 	{
-		public bool AllowScroll;
-		public bool UseStaticHeaders;
+		private bool _allowScroll;
+		private bool _useStaticHeaders;
+
+		public bool AllowScroll
+		{
+			get { return _allowScroll; }
+			set { _allowScroll = value; }
+		}
+
+		public bool UseStaticHeaders
+		{
+			get { return _useStaticHeaders; }
+			set { _useStaticHeaders = value; }
+		}
 	}
 
 	public class GridClientEvents
 	{
-		public string OnRowMouseOver;
-		public string OnRowMouseOut;
+		private string _onRowMouseOver;
+		private string _onRowMouseOut;
+
+		public string OnRowMouseOver
+		{
+			get { return _onRowMouseOver; }
+			set { _onRowMouseOver = value; }
+		}
+
+		public string OnRowMouseOut
+		{
+			get { return _onRowMouseOut; }
+			set { _onRowMouseOut = value; }
+		}
 	}
 }
