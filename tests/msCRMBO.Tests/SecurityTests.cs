@@ -78,6 +78,7 @@ namespace mivilio.CRM.Tests
 			user.FirstName = "Jane";
 			user.LastName = "Doe";
 			user.Password = "secret";
+			((CRMUserProfile)user.Profile).Company = "ACME";
 			user.AddToRole(role);
 			user.Save();
 
@@ -95,6 +96,8 @@ namespace mivilio.CRM.Tests
 			// changed by the administrator: name, role, password
 			user = new CRMUser(admin, user.UniqueID);
 			user.FirstName = "Janet";
+			Assert.Equal("ACME", ((CRMUserProfile)user.Profile).Company);
+			((CRMUserProfile)user.Profile).Company = "ACME Ltd";
 			foreach (CRMRole r in user.Roles)
 				user.RemoveFromRole(r);
 			user.AddToRole(other);
@@ -107,6 +110,7 @@ namespace mivilio.CRM.Tests
 			Assert.Null(CRMUser.GetCRMUser(logon, "secret"));
 			jane = CRMUser.GetCRMUser(logon, "changed");
 			Assert.Equal("Janet Doe", jane.Name);
+			Assert.Equal("ACME Ltd", ((CRMUserProfile)jane.Profile).Company);
 			Assert.Equal(1, jane.Roles.Count);
 			Assert.Equal(other.Name, jane.Roles[0].Name);
 			Assert.Equal("changed", new CRMRole(admin, role.UniqueID).Description);
