@@ -36,38 +36,22 @@ namespace mivilio.CRM.Tests
 			get { return DAOManager.GetInstance(); }
 		}
 
-		/// <summary>One new row of the given columns (name, value pairs) plus the system columns the DAOs fill in.</summary>
-		static DataSet NewData(string table, params object[] nameValues)
+		/// <summary>A new object's DataSet as the business objects build it (the type's embedded schema), with the given column values.</summary>
+		static DataSet NewData(string type, params object[] nameValues)
 		{
 			DataSet ds = new DataSet();
-			DataTable t = ds.Tables.Add(table);
-			string[] system = (table == "Products" || table == "Solutions" || table == "SurveyResponses")
-				? new string[] { "uniqueID", "createdByID", "updatedByID" }
-				: new string[] { "uniqueID", "ownerID", "createdByID", "updatedByID" };
-			foreach (string c in system)
-				if (!(table == "MSCRMEMAILTEMPLATES" && c == "uniqueID"))
-					t.Columns.Add(c, typeof(string));
-			if (table == "MSCRMEMAILTEMPLATES")
-				t.Columns.Add("templateID", typeof(string));
-			t.Columns.Add("createDate", typeof(DateTime));
-			t.Columns.Add("updateDate", typeof(DateTime));
-			for (int i = 0; i < nameValues.Length; i += 2)
-				t.Columns.Add((string)nameValues[i], nameValues[i + 1].GetType());
-			DataRow row = t.NewRow();
+			ds.ReadXmlSchema(typeof(DAOManager).Assembly.GetManifestResourceStream("mivilio.CRM.Data.Schema." + type + "Schema.xml"));
+			DataRow row = ds.Tables[0].NewRow();
 			for (int i = 0; i < nameValues.Length; i += 2)
 				row[(string)nameValues[i]] = nameValues[i + 1];
-			t.Rows.Add(row);
+			ds.Tables[0].Rows.Add(row);
 			return ds;
 		}
 
-		/// <summary>Adds the RelatedTo table the activity DAOs read (the objects an activity belongs to).</summary>
+		/// <summary>Relates a new activity or attachment to the object it belongs to.</summary>
 		static DataSet RelatedTo(DataSet ds, string masterID, string masterType)
 		{
-			DataTable t = ds.Tables.Add("RelatedTo");
-			t.Columns.Add("boGUID", typeof(string));
-			t.Columns.Add("boType", typeof(string));
-			if (masterID != null)
-				t.Rows.Add(new object[] { masterID, masterType });
+			ds.Tables["RelatedTo"].Rows.Add(new object[] { masterID, masterType });
 			return ds;
 		}
 
@@ -96,32 +80,9 @@ namespace mivilio.CRM.Tests
 			return Contains(ds, ds.Tables[0].Columns[0].ColumnName, id);
 		}
 
-		static IDataObject Family(string table)
+		static IDataObject Family(string type)
 		{
-			switch (table)
-			{
-				case "accounts": return DAO.AccountDAO;
-				case "contacts": return DAO.ContactDAO;
-				case "leads": return DAO.LeadDAO;
-				case "tasks": return DAO.TaskDAO;
-				case "events": return DAO.EventDAO;
-				case "notes": return DAO.NoteDAO;
-				case "documents": return DAO.DocumentDAO;
-				case "opportunities": return DAO.OpportunityDAO;
-				case "MSCRMORDERS": return DAO.OrderDAO;
-				case "alsaLixCampaigns": return DAO.CampaignDAO;
-				case "cases": return DAO.CaseDAO;
-				case "Products": return DAO.ProductDAO;
-				case "MSCRMPRICELISTS": return DAO.PriceListDAO;
-				case "MSCRMREPORTS": return DAO.ReportDAO;
-				case "MSCRMPAGELAYOUTS": return DAO.PageLayoutDAO;
-				case "MSCRMEMAILTEMPLATES": return DAO.EmailTemplateDAO;
-				case "Surveys": return DAO.SurveyDAO;
-				case "SurveyQuestions": return DAO.SurveyQuestionDAO;
-				case "SurveyResponses": return DAO.SurveyResponseDAO;
-				case "Solutions": return DAO.SolutionDAO;
-			}
-			throw new ArgumentException(table);
+			return (IDataObject)typeof(DAOManager).GetProperty(type + "DAO").GetValue(DAO, null);
 		}
 
 		#endregion
@@ -130,35 +91,31 @@ namespace mivilio.CRM.Tests
 		/// Each DAO family: create, read, find with a filter, update with the version check, remove (or mark deleted).
 		/// </summary>
 		[Theory]
-		[InlineData("accounts", "name")]
-		[InlineData("contacts", "lastName")]
-		[InlineData("leads", "lastName")]
-		[InlineData("tasks", "subject")]
-		[InlineData("events", "subject")]
-		[InlineData("notes", "subject")]
-		[InlineData("documents", "name")]
-		[InlineData("opportunities", "name")]
-		[InlineData("MSCRMORDERS", "name")]
-		[InlineData("alsaLixCampaigns", "name")]
-		[InlineData("cases", "subject")]
-		[InlineData("Products", "name")]
-		[InlineData("MSCRMPRICELISTS", "name")]
-		[InlineData("MSCRMREPORTS", "name")]
-		[InlineData("MSCRMPAGELAYOUTS", "name")]
-		[InlineData("MSCRMEMAILTEMPLATES", "templateName")]
-		[InlineData("Surveys", "name")]
-		[InlineData("SurveyQuestions", "subject")]
-		[InlineData("SurveyResponses", "surveyID")]
-		[InlineData("Solutions", "name")]
-		public void RecordRoundTrip(string table, string column)
+		[InlineData("Account", "name")]
+		[InlineData("Contact", "lastName")]
+		[InlineData("Lead", "lastName")]
+		[InlineData("Task", "subject")]
+		[InlineData("Event", "subject")]
+		[InlineData("Note", "subject")]
+		[InlineData("Document", "name")]
+		[InlineData("Opportunity", "name")]
+		[InlineData("Order", "name")]
+		[InlineData("Campaign", "name")]
+		[InlineData("Case", "subject")]
+		[InlineData("Product", "name")]
+		[InlineData("PriceList", "name")]
+		[InlineData("Report", "name")]
+		[InlineData("PageLayout", "name")]
+		[InlineData("EmailTemplate", "templateName")]
+		[InlineData("Survey", "name")]
+		[InlineData("SurveyQuestion", "subject")]
+		[InlineData("SurveyResponse", "surveyID")]
+		[InlineData("Solution", "name")]
+		public void RecordRoundTrip(string type, string column)
 		{
-			IDataObject dao = Family(table);
-			string value = table + " " + Guid.NewGuid().ToString("N");
-			DataSet data = NewData(table, column, value);
-			if (dao is ITaskDAO || dao is IEventDAO || dao is INoteDAO || dao is IDocumentDAO)
-				RelatedTo(data, null, null);
-			if (dao is IOrderDAO)
-				data.Tables.Add("MSCRMPRODUCT2ORDER");
+			IDataObject dao = Family(type);
+			string value = type + " " + Guid.NewGuid().ToString("N");
+			DataSet data = NewData(type, column, value);
 
 			string id = Create(dao, data);
 			DataSet read = dao.GetData(_admin, id);
@@ -186,18 +143,17 @@ namespace mivilio.CRM.Tests
 		[Fact]
 		public void AccountReadsItsContactsOpportunitiesOrdersActivitiesNotesAndAttachments()
 		{
-			string account = Create(DAO.AccountDAO, NewData("accounts", "name", "Related " + Guid.NewGuid().ToString("N")));
-			string contact = Create(DAO.ContactDAO, NewData("contacts", "lastName", "Doe", "accountID", account));
-			string opportunity = Create(DAO.OpportunityDAO, NewData("opportunities", "name", "Deal", "accountID", account));
-			DataSet order = NewData("MSCRMORDERS", "name", "Order", "accountID", account);
-			order.Tables.Add("MSCRMPRODUCT2ORDER");
+			string account = Create(DAO.AccountDAO, NewData("Account", "name", "Related " + Guid.NewGuid().ToString("N")));
+			string contact = Create(DAO.ContactDAO, NewData("Contact", "lastName", "Doe", "accountID", account));
+			string opportunity = Create(DAO.OpportunityDAO, NewData("Opportunity", "name", "Deal", "accountID", account));
+			DataSet order = NewData("Order", "name", "Order", "accountID", account);
 			string orderID = Create(DAO.OrderDAO, order);
-			string open = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Call", "isCompleted", false, "dateDue", DateTime.Now),
+			string open = Create(DAO.TaskDAO, RelatedTo(NewData("Task", "subject", "Call", "isCompleted", false, "dateDue", DateTime.Now),
 				account, "mivilio.CRM.Data.Account"));
-			string done = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Mail", "isCompleted", true, "dateDue", DateTime.Now),
+			string done = Create(DAO.TaskDAO, RelatedTo(NewData("Task", "subject", "Mail", "isCompleted", true, "dateDue", DateTime.Now),
 				account, "mivilio.CRM.Data.Account"));
-			string note = Create(DAO.NoteDAO, RelatedTo(NewData("notes", "subject", "Note"), account, "mivilio.CRM.Data.Account"));
-			string document = Create(DAO.DocumentDAO, RelatedTo(NewData("documents", "name", "offer.pdf"), account, "mivilio.CRM.Data.Account"));
+			string note = Create(DAO.NoteDAO, RelatedTo(NewData("Note", "subject", "Note"), account, "mivilio.CRM.Data.Account"));
+			string document = Create(DAO.DocumentDAO, RelatedTo(NewData("Document", "name", "offer.pdf"), account, "mivilio.CRM.Data.Account"));
 
 			Assert.True(Contains(DAO.AccountDAO.GetContacts(_admin, account), "uniqueID", contact));
 			Assert.True(Contains(DAO.AccountDAO.GetOpportunities(_admin, account), "uniqueID", opportunity));
@@ -216,9 +172,9 @@ namespace mivilio.CRM.Tests
 		[Fact]
 		public void SurveyReadsItsQuestionsAndResponses()
 		{
-			string survey = Create(DAO.SurveyDAO, NewData("Surveys", "name", "Satisfaction"));
-			string question = Create(DAO.SurveyQuestionDAO, NewData("SurveyQuestions", "subject", "Happy?", "type", 0, "surveyID", survey));
-			string response = Create(DAO.SurveyResponseDAO, NewData("SurveyResponses", "surveyID", survey));
+			string survey = Create(DAO.SurveyDAO, NewData("Survey", "name", "Satisfaction"));
+			string question = Create(DAO.SurveyQuestionDAO, NewData("SurveyQuestion", "subject", "Happy?", "type", 0, "surveyID", survey));
+			string response = Create(DAO.SurveyResponseDAO, NewData("SurveyResponse", "surveyID", survey));
 
 			Assert.True(Contains(DAO.SurveyDAO.GetQuestions(_admin, survey), "uniqueID", question));
 			Assert.True(Contains(DAO.SurveyDAO.GetResponses(_admin, survey), "uniqueID", response));
@@ -228,8 +184,8 @@ namespace mivilio.CRM.Tests
 		public void LeadConversionCreatesAccountAndContactAndMovesTheActivities()
 		{
 			string company = "Lead Co " + Guid.NewGuid().ToString("N");
-			string lead = Create(DAO.LeadDAO, NewData("leads", "firstName", "Ann", "lastName", "Lee", "companyName", company, "email", "ann@example.com"));
-			string task = Create(DAO.TaskDAO, RelatedTo(NewData("tasks", "subject", "Follow up", "isCompleted", false, "dateDue", DateTime.Now),
+			string lead = Create(DAO.LeadDAO, NewData("Lead", "firstName", "Ann", "lastName", "Lee", "companyName", company, "email", "ann@example.com"));
+			string task = Create(DAO.TaskDAO, RelatedTo(NewData("Task", "subject", "Follow up", "isCompleted", false, "dateDue", DateTime.Now),
 				lead, "mivilio.CRM.Data.Lead"));
 
 			DataSet contactDS = null;
@@ -241,9 +197,9 @@ namespace mivilio.CRM.Tests
 			Assert.Equal(company, account["name"]);
 			Assert.Equal("ann@example.com", contact["email"]);
 			Assert.Equal(account["uniqueID"], contact["accountID"]);
-			DataRow converted = DAO.LeadDAO.GetData(_admin, lead).Tables[0].Rows[0];
-			Assert.Equal(contact["uniqueID"], converted["contactID"]);
-			Assert.False(converted.IsNull("convertDate"));
+			Assert.Throws<DAOException>(delegate { DAO.LeadDAO.GetData(_admin, lead); });
+			Assert.False(Found(DAO.LeadDAO, "lastName", "Lee", lead));
+			Assert.True(Found(DAO.AccountDAO, "name", company, (string)account["uniqueID"]));
 			Assert.True(Contains(DAO.AccountDAO.GetContacts(_admin, (string)account["uniqueID"]), "uniqueID", (string)contact["uniqueID"]));
 			Assert.True(Contains(DAO.ContactDAO.GetOpenActivities(_admin, (string)contact["uniqueID"]), "uniqueID", task));
 		}
@@ -252,9 +208,9 @@ namespace mivilio.CRM.Tests
 		public void AccountAndLeadCreationStopAtTheLicenceCheck()
 		{
 			LicenceState.None();
-			DAOException account = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("accounts", "name", "No licence")); });
+			DAOException account = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("Account", "name", "No licence")); });
 			Assert.IsType<InvalidLicenseException>(account.InnerException);
-			DAOException lead = Assert.Throws<DAOException>(delegate { DAO.LeadDAO.Create(_admin, NewData("leads", "lastName", "No licence")); });
+			DAOException lead = Assert.Throws<DAOException>(delegate { DAO.LeadDAO.Create(_admin, NewData("Lead", "lastName", "No licence")); });
 			Assert.IsType<InvalidLicenseException>(lead.InnerException);
 		}
 
@@ -266,11 +222,11 @@ namespace mivilio.CRM.Tests
 			int accounts = Convert.ToInt32(DAO.Database.ExecuteQuery(count, "AccountsCount").Tables[0].Rows[0][0]);
 
 			LicenceState.Passed(-1, accounts, -1, false);
-			DAOException ex = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("accounts", "name", "Over " + Guid.NewGuid().ToString("N"))); });
+			DAOException ex = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("Account", "name", "Over " + Guid.NewGuid().ToString("N"))); });
 			Assert.IsType<LimitReachedException>(ex.InnerException);
 
 			LicenceState.Passed(-1, accounts + 1, -1, false);
-			Create(DAO.AccountDAO, NewData("accounts", "name", "Last " + Guid.NewGuid().ToString("N")));
+			Create(DAO.AccountDAO, NewData("Account", "name", "Last " + Guid.NewGuid().ToString("N")));
 		}
 	}
 }
