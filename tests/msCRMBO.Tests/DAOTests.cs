@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using mivilio.CRM.Data.DAO;
+using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.DAO.Exceptions;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Licensing.Exceptions;
@@ -202,6 +203,41 @@ namespace mivilio.CRM.Tests
 			Assert.True(Found(DAO.AccountDAO, "name", company, (string)account["uniqueID"]));
 			Assert.True(Contains(DAO.AccountDAO.GetContacts(_admin, (string)account["uniqueID"]), "uniqueID", (string)contact["uniqueID"]));
 			Assert.True(Contains(DAO.ContactDAO.GetOpenActivities(_admin, (string)contact["uniqueID"]), "uniqueID", task));
+		}
+
+		[Fact]
+		public void CustomPropertyIsWrittenWithTheRecordAndChangedByItsUpdate()
+		{
+			CRMMetaDataManager manager = new CRMMetaDataManager(_admin);
+			string key = "udf" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			CRMProperty property = manager.CreatePropertyDefinition();
+			property.BeginEdit();
+			property.Datatype = manager.FindDatatype("string");
+			property.Key = key;
+			property.DisplayName = "Region";
+			property.EndEdit();
+			manager.CreateProperty(property, new string[] { "Contact" });
+			try
+			{
+				DataSet data = NewData("Contact", "lastName", "Custom");
+				DataTable custom = data.Tables.Add("customProperties");
+				custom.Columns.Add("propertyKey", typeof(string));
+				custom.Columns.Add("propertyValue", typeof(CRMValue));
+				custom.Rows.Add(new object[] { key, CRMValue.CreateInstance(property.Datatype, "North") });
+				string id = Create(DAO.ContactDAO, data);
+
+				DataSet read = DAO.ContactDAO.GetData(_admin, id);
+				Assert.Equal("North", ((CRMValue)read.Tables["customProperties"].Rows[0]["propertyValue"]).GetValue());
+				read.Tables["customProperties"].Rows[0]["propertyValue"] = CRMValue.CreateInstance(property.Datatype, "South");
+				DAO.ContactDAO.Update(_admin, read);
+				DataTable changed = DAO.ContactDAO.GetData(_admin, id).Tables["customProperties"];
+				Assert.Equal(1, changed.Rows.Count);
+				Assert.Equal("South", ((CRMValue)changed.Rows[0]["propertyValue"]).GetValue());
+			}
+			finally
+			{
+				manager.DeleteProperty(key, true);
+			}
 		}
 
 		[Fact]
