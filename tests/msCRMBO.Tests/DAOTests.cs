@@ -258,8 +258,8 @@ namespace mivilio.CRM.Tests
 			int accounts = Convert.ToInt32(DAO.Database.ExecuteQuery(count, "AccountsCount").Tables[0].Rows[0][0]);
 
 			LicenceState.Passed(-1, accounts, -1, false);
-			DAOException ex = Assert.Throws<DAOException>(delegate { DAO.AccountDAO.Create(_admin, NewData("Account", "name", "Over " + Guid.NewGuid().ToString("N"))); });
-			Assert.IsType<LimitReachedException>(ex.InnerException);
+			// the business objects turn it into BusinessObjectsLimitReachedException, which the pages show
+			Assert.Throws<LimitReachedException>(delegate { DAO.AccountDAO.Create(_admin, NewData("Account", "name", "Over " + Guid.NewGuid().ToString("N"))); });
 
 			LicenceState.Passed(-1, accounts + 1, -1, false);
 			Create(DAO.AccountDAO, NewData("Account", "name", "Last " + Guid.NewGuid().ToString("N")));

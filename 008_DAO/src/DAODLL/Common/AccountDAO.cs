@@ -205,6 +205,11 @@ namespace mivilio.CRM.Data.DAO.Common
 				_log.Error("Error creating Account object!", daoEx);
 				throw;
 			}
+			catch(LimitReachedException)
+			{
+				TransactionManager.RollbackThreadTransaction();
+				throw;
+			}
 			catch(Exception ex)
 			{
 				TransactionManager.RollbackThreadTransaction();

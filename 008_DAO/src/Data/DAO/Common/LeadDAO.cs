@@ -150,6 +150,9 @@ namespace mivilio.CRM.Data.DAO.Common {
 				TransactionManager.RollbackThreadTransaction();
 				_log.Error("Error creating Lead object!", dao);
 				throw;
+			} catch(LimitReachedException) {
+				TransactionManager.RollbackThreadTransaction();
+				throw;
 			} catch(Exception ex) {
 				TransactionManager.RollbackThreadTransaction();
 				_log.Error("Error creating Lead object!", ex);
