@@ -103,7 +103,7 @@ namespace mivilio.CRM.Data
 			set
 			{
 				// to set the column update to synchronize
-				value.InferXmlSchema(this.ObjectSchema, null);
+				value.ReadXmlSchema(this.ObjectSchema);
 				_ds = value;
 				_dr = null;
 			}

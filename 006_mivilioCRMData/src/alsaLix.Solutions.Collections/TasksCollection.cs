@@ -2,10 +2,9 @@ using System;
 using System.Collections;
 using System.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.DAO;
 using mivilio.CRM.Data;
 
-namespace mivilio.CRM.Collections
+namespace mivilio.CRM.Data.Collections
 {
 	/// <summary>
 	/// Summary description for TasksCollection.
@@ -50,6 +49,7 @@ namespace mivilio.CRM.Collections
 		}
 		public IEnumerator GetEnumerator()
 		{
+			this.Reset();
 			return this;
 		}
 		public mivilio.CRM.Data.Task this[int index]

@@ -5,7 +5,7 @@ namespace mivilio.CRM.Data.DAO
 	/// <summary>
 	/// Survey Question Data Access Object Interface.
 	/// </summary>
-	public interface ISurveyQuestionDAO : IDataObject
+	public interface ISurveyQuestionDAO : IDataObject, IFindOperations
 	{
 	}
 }

@@ -5,7 +5,7 @@ namespace mivilio.CRM.Data.DAO
 	/// <summary>
 	/// Survey Response Data Access Object Interface.
 	/// </summary>
-	public interface ISurveyResponseDAO : IDataObject
+	public interface ISurveyResponseDAO : IDataObject, IFindOperations
 	{
 	}
 }

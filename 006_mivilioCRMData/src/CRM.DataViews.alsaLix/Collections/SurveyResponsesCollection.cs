@@ -1,10 +1,9 @@
 using System;
 using System.Collections;
 using mivilio.CRM.Security;
-using mivilio.CRM.DAO;
 using mivilio.CRM.Data;
 
-namespace mivilio.CRM.Collections
+namespace mivilio.CRM.Data.Collections
 {
 	/// <summary>
 	/// Summary description for SurveyResponsesCollection.

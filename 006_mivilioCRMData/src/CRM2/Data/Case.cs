@@ -8,7 +8,6 @@ using mivilio.CRM.Data.DAO;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Data.BusinessRule;
 using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data

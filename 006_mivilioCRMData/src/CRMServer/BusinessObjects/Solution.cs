@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data.DAO;
 using cola = mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data.DAO;
 using cola=mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
@@ -238,6 +237,11 @@ namespace mivilio.CRM.Data
 			{
 				throw exc;
 			}
+		}
+
+		public static cola.SurveysCollection Find(ICRMUser user, String findXml, Boolean includeDeleted)
+		{
+			return Find(user, findXml);
 		}
 
 		#endregion

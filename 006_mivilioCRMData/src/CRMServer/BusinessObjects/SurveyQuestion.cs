@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data.DAO;
 using cola=mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
@@ -176,6 +175,24 @@ namespace mivilio.CRM.Data
 		public override Boolean IsNew
 		{
 			get {return this.ID < 0;}
+		}
+
+		#endregion
+
+		#region Collection methods
+
+		public static cola.SurveyQuestionsCollection Find(ICRMUser user, String findXml, Boolean includeDeleted)
+		{
+			if (user == null)
+				throw new ArgumentNullException("Null 'user'!");
+			if (findXml == null)
+				throw new ArgumentNullException("Null 'findXml'!");
+			View.Query q = View.Query.LoadFromXml(findXml);
+			DataSet ds = SurveyQuestionDAO.Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.Normal, includeDeleted);
+			System.Collections.ArrayList lids = new System.Collections.ArrayList();
+			foreach(DataRow dr in ds.Tables[0].Rows)
+				lids.Add(dr["uniqueID"]);
+			return new cola.SurveyQuestionsCollection(user, lids);
 		}
 
 		#endregion

@@ -4,12 +4,10 @@ using System.Data;
 using System.IO;
 using log4net;
 
-using mivilio.CRM.Common;
 using mivilio.CRM.Data.DAO;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.View;
-using mivilio.CRM.Data.Interfaces;
 using mivilio.CRM.Security;
 
 namespace mivilio.CRM.Data

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Security.Principal;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Security.Exception;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.DAO;

@@ -201,5 +201,24 @@ namespace mivilio.CRM.Data.DAO.Common
 		}
 
 		#endregion
+
+		#region IFindOperations Implementations
+
+		DataSet IFindOperations.Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode)
+		{
+			return FindOperations.Find(user, filter, orderBy, parameters, loadMode, Table, new string[] { Columns.UniqueID }, "SurveyResponsesGUIDs");
+		}
+
+		DataSet IFindOperations.Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode, bool includeDeleted)
+		{
+			return FindOperations.Find(user, filter, orderBy, parameters, loadMode, Table, new string[] { Columns.UniqueID }, "SurveyResponsesGUIDs");
+		}
+
+		DataSet IFindOperations.Find(ICRMUser user, FilterBase filter, OrderBy orderBy, Parameters parameters, LoadMode loadMode, int startRecord, int maxRecordNr, out int virtualCount)
+		{
+			return FindOperations.Find(user, filter, orderBy, parameters, loadMode, Table, new string[] { Columns.UniqueID }, "SurveyResponsesGUIDs", startRecord, maxRecordNr, out virtualCount);
+		}
+
+		#endregion
 	}
 }

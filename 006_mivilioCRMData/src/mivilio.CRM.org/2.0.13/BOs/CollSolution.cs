@@ -3,7 +3,7 @@ using System.Collections;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data;
 
-namespace mivilio.CRM.Collections
+namespace mivilio.CRM.Data.Collections
 {
 	/// <summary>
 	/// Summary description for SolutionsCollection.
@@ -43,7 +43,7 @@ namespace mivilio.CRM.Collections
 			while (e.MoveNext()) array.SetValue(e.Current, index++);
 		}
 
-		public IEnumerator GetEnumerator() {return this;}
+		public IEnumerator GetEnumerator() {Reset(); return this;}
 
 		public Solution this[int index]
 		{

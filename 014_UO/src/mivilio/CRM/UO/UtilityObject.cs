@@ -75,7 +75,7 @@ namespace mivilio.CRM.UO
 			}
 			set
 			{
-				value.InferXmlSchema(ObjectSchema, null);
+				value.ReadXmlSchema(ObjectSchema);
 				_ds = value;
 				_dr = null;
 			}

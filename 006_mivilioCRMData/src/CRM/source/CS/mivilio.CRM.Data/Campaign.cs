@@ -4,15 +4,11 @@ using System.Data.SqlTypes;
 using System.IO;
 using System.Collections;
 using log4net;
-using mivilio.CRM.Util;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Data.DAO;
-using mivilio.CRM.Data.DAO.DB2;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Data.SecurityProvider;
-using mivilio.CRM.Data.DataViewAssy;
 
 namespace mivilio.CRM.Data {
 ///<summary> 
