@@ -43,14 +43,14 @@ namespace mivilio.CRM.Web {
 
 		#region _btnSave event
 		private void _btnSave_ServerClick(object sender, System.EventArgs e) {
-			PageLayoutType type = PageLayoutType.RelatedLists;
+			PageLayoutType type = PageLayoutType.View;
 			if (this._ddlLayoutType.SelectedValue == "AddEdit")
-				type = PageLayoutType.AddEditLayout;
+				type = PageLayoutType.AddEdit;
 			else
-				type = PageLayoutType.RelatedLists;
+				type = PageLayoutType.View;
 			PageLayout pl = new PageLayout((ICRMUser)User, type, this._boType, this._txtLayoutName.Text);
 			pl.IsDefault = this._chkIsDefault.Checked;
-			if (pl.LayoutType == PageLayoutType.RelatedLists) {
+			if (pl.LayoutType == PageLayoutType.View) {
 				// add a default group and column for page layout of type Related Lists
 				LayoutGroup group = new LayoutGroup();
 				group.IsRelatedListsGroup = true;

@@ -92,7 +92,7 @@ namespace mivilio.CRM.Web.UserControls {
 			_lblViewBO.Text = Resources.GetString(string.Format("AddEditBOPage.{0}._lblViewBO.Text", BusinessObject.GetType().Name));
 			_lblBOName.Text = Server.HtmlEncode(BusinessObject.DisplayName);
 	
-			PageLayout layout = PageLayout.GetLayout((ICRMUser)((alsaLixPage)this.Page).User, BusinessObject.GetType(), PageLayoutType.ViewBO);
+			PageLayout layout = PageLayout.GetLayout((ICRMUser)((alsaLixPage)this.Page).User, BusinessObject.GetType(), PageLayoutType.View);
 
 			if (layout != null) {
 				// Display groups

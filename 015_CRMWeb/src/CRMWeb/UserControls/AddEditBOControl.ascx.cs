@@ -141,7 +141,7 @@ namespace mivilio.CRM.Web.UserControls
 			// Render controls
 			this._plhBO.Controls.Clear();
 
-            PageLayout layout = PageLayout.GetLayout(this.User, this.BusinessObject.GetType(), PageLayoutType.Edit);
+            PageLayout layout = PageLayout.GetLayout(this.User, this.BusinessObject.GetType(), PageLayoutType.AddEdit);
 
 			
 			if (layout != null)
@@ -340,7 +340,7 @@ namespace mivilio.CRM.Web.UserControls
                     if(IsClone)
                         this.BusinessObject = BusinessObject.CreateBusinessObject(User, BusinessObject.GetType()); 
 
-                    PageLayout pageLayout = PageLayout.GetLayout(this.User, this.BusinessObject.GetType(), PageLayoutType.Edit);
+                    PageLayout pageLayout = PageLayout.GetLayout(this.User, this.BusinessObject.GetType(), PageLayoutType.AddEdit);
 				    SetBOProperties(BusinessObject, pageLayout);
 				    BusinessObject.Save();
                 }

@@ -413,7 +413,7 @@ namespace mivilio.CRM.Web.UserControls
 			{
 				foreach (CRMProperty property in BOProperties)
 				{
-					if (PageLayout.LayoutType == PageLayoutType.Dynamic && property.IsCollection)
+					if (PageLayout.LayoutType == PageLayoutType.AddEdit && property.IsCollection)
 						continue;
 					props.Add(property);
 					
@@ -675,13 +675,13 @@ namespace mivilio.CRM.Web.UserControls
 				itemCtrl.EditCell.Visible = true;
 				if (cellType == "property")
 				{	// for simple properties
-					if (PageLayout.LayoutType == PageLayoutType.Regular)
+					if (PageLayout.LayoutType == PageLayoutType.View)
 					{
 						string regular = "default";
 						itemCtrl.EditCell.NavigateUrl = "javascript:editCell(\"" + cellIndex + "\", \"" + ScriptArgument(cellTitle) + "\", \"" + regular + "\", \"" + regular + "\")";
 					}
 						
-					if (PageLayout.LayoutType == PageLayoutType.Dynamic)
+					if (PageLayout.LayoutType == PageLayoutType.AddEdit)
 					{
 						bool local_mandatory = false, local_readonly = false;
 						if (property.IsMandatory == true)
@@ -786,7 +786,7 @@ namespace mivilio.CRM.Web.UserControls
 				}
 				lg.Columns.Add(lc);
 			}
-			if (PageLayout.LayoutType == PageLayoutType.Regular)
+			if (PageLayout.LayoutType == PageLayoutType.View)
 				if (PageLayout.Groups.Count > 0)
 					PageLayout.Groups.AddAt(PageLayout.Groups.Count - 1, lg);
 				else
