@@ -133,7 +133,7 @@ namespace mivilio.CRM.Data.View
 				if (doc.DocumentElement.LocalName == "crmweb_find")
 					result = LoadFromFindXml(doc.DocumentElement);
 				else
-					result = ser.Deserialize(new XmlNodeReader(doc)) as Query;
+					result = ser.Deserialize(new StringReader(xml)) as Query;
 			}
 			catch (XmlException)
 			{
