@@ -322,6 +322,8 @@ namespace mivilio.CRM.Data.DAO.Common
 
             if (dt != null && dt.Rows.Count > 0)
             {
+                foreach (DataRow r in dt.Rows)
+                    r["opportunityID"] = id;
                 DataObject.Insert(dt, RelatedProductsTable, new string[0]);
             }
         }

@@ -324,6 +324,8 @@ namespace mivilio.CRM.Data.DAO.Common
 			DataObject.Delete(RelatedProductsTable, Columns.Key, id);
 			if ((dt != null) && (dt.Rows.Count > 0))
 			{
+				foreach (DataRow r in dt.Rows)
+					r[Columns.Key] = id;
 				DataObject.Insert(dt, RelatedProductsTable);
 			}
 		}
