@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using mivilio.CRM.Data;
+using mivilio.CRM.Data.DAO;
+using mivilio.CRM.Data.Exceptions;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.UO;
 using mivilio.CRM.Security;
@@ -268,6 +270,25 @@ namespace mivilio.CRM.Tests
 			Assert.True(loaded.IsPropertyUsed("Name"));
 			Assert.False(loaded.IsPropertyUsed("Code"));
 			Assert.Null(PageLayout.GetLayout(_admin, typeof(Contact), PageLayoutType.AddEdit));
+
+			// a layout given to the user wins over the default one
+			PageLayout mine = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Account), "Mine");
+			mine.Save();
+			NonQuery assign = new NonQuery();
+			assign.Insert = "MSCRMPAGELAYOUTS2USERS";
+			assign.Values.Add("layoutID", mine.UniqueID);
+			assign.Values.Add("userID", _admin.UniqueID);
+			DAOManager.GetInstance().Database.ExecuteNonQuery(assign);
+			Assert.Equal(mine.UniqueID, PageLayout.GetLayout(_admin, typeof(Account), PageLayoutType.AddEdit).UniqueID);
+		}
+
+		[Fact]
+		public void LeadPastTheLicenceLimitIsRefused()
+		{
+			LicenceState.Passed(-1, -1, 0, false);
+			Lead lead = new Lead(_admin);
+			lead.LastName = "Over the limit";
+			Assert.Throws<BusinessObjectsLimitReachedException>(delegate { lead.Save(); });
 		}
 	}
 }

@@ -278,6 +278,12 @@ namespace mivilio.CRM.Data
 			{
 				throw new BusinessObjectsLimitReachedException(ex.Message, ex);
 			}
+			catch (DAOException ex)
+			{
+				if (ex.InnerException is LimitReachedException)
+					throw new BusinessObjectsLimitReachedException(ex.InnerException.Message, ex.InnerException);
+				throw;
+			}
 			catch (Exception ex)
 			{
 				throw ex;
@@ -316,6 +322,12 @@ namespace mivilio.CRM.Data
 			catch (LimitReachedException ex)
 			{
 				throw new BusinessObjectsLimitReachedException(ex.Message, ex);
+			}
+			catch (DAOException ex)
+			{
+				if (ex.InnerException is LimitReachedException)
+					throw new BusinessObjectsLimitReachedException(ex.InnerException.Message, ex.InnerException);
+				throw;
 			}
 			catch (Exception ex)
 			{
