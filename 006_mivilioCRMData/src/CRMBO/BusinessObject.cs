@@ -278,12 +278,6 @@ namespace mivilio.CRM.Data
 			{
 				throw new BusinessObjectsLimitReachedException(ex.Message, ex);
 			}
-			catch (DAOException ex)
-			{
-				if (ex.InnerException is LimitReachedException)
-					throw new BusinessObjectsLimitReachedException(ex.InnerException.Message, ex.InnerException);
-				throw;
-			}
 			catch (Exception ex)
 			{
 				throw ex;
@@ -322,12 +316,6 @@ namespace mivilio.CRM.Data
 			catch (LimitReachedException ex)
 			{
 				throw new BusinessObjectsLimitReachedException(ex.Message, ex);
-			}
-			catch (DAOException ex)
-			{
-				if (ex.InnerException is LimitReachedException)
-					throw new BusinessObjectsLimitReachedException(ex.InnerException.Message, ex.InnerException);
-				throw;
 			}
 			catch (Exception ex)
 			{
