@@ -110,7 +110,7 @@ namespace mivilio.CRM.Tests
 		}
 
 		[Fact]
-		public void AccountListsItsContactsAndContactItsCases()
+		public void AccountListsItsContactsAndActivitiesAndContactItsCases()
 		{
 			Account account = new Account(_admin);
 			account.Name = "Account " + Guid.NewGuid().ToString("N");
@@ -126,10 +126,16 @@ namespace mivilio.CRM.Tests
 			Case other = new Case(_admin);
 			other.Subject = "Other case";
 			other.Save();
+			Task task = new Task(_admin);
+			task.Subject = "Call back";
+			task.RelatedTo.Add(account);
+			task.Save();
 
 			account = new Account(_admin, account.UniqueID);
 			Assert.Equal(1, account.Contacts.Count);
 			Assert.Equal("Contact", account.Contacts[0].LastName);
+			Assert.Equal(1, account.OpenActivities.Count);
+			Assert.Equal(task.UniqueID, account.OpenActivities[0].UniqueID);
 			contact = new Contact(_admin, contact.UniqueID);
 			Assert.Equal(account.UniqueID, contact.Account.UniqueID);
 			Assert.Equal(1, contact.Cases.Count);
