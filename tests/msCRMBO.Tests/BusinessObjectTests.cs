@@ -101,7 +101,11 @@ namespace mivilio.CRM.Tests
 				i++;
 			Assert.True(i < reports.Count);
 			Assert.Equal(report.Name, reports.GetName(i));
-			Assert.Equal(report.Name, reports[i].Name);
+			Report loaded = reports[i];
+			Assert.Equal(report.Name, loaded.Name);
+			loaded.Description = "Renamed";
+			loaded.Save();
+			Assert.Equal("Renamed", new Report(_admin, report.UniqueID).Description);
 			Assert.Equal(0, CountOf(Report.Find(_admin, typeof(Contact), false), report.UniqueID));
 			Assert.Equal(0, CountOf(Report.Find(_admin, typeof(Account), true), report.UniqueID));
 
