@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UI;
 using System.Resources;
-using mivilio.CRM.MetaData.ConfigProvider;
 using System.Xml.XPath;
 
 namespace mivilio.CRM.Web.Security

@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using mivilio.CRM.Data.BusinessOrganizer;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.utils;

@@ -101,12 +101,12 @@ namespace mivilio.CRM.Web.UI
 		#endregion
 
 		#region Security
-		public System.Security.Principal.IPrincipal User
+		public ICRMUser User
 		{
 			get	
 			{
 				if(	Session["ALSALIX_USER"] == null) Session["ALSALIX_USER"] = new CRMUser();
-				return (System.Security.Principal.IPrincipal) Session["ALSALIX_USER"];
+				return (ICRMUser) Session["ALSALIX_USER"];
 			}
 			set { Session["ALSALIX_USER"] = value; }
 		}

@@ -1,0 +1,43 @@
+using System;
+
+namespace mivilio.CRM.Web.utils
+{
+	/// <summary>
+	/// Small helpers shared by the pages: the icons of the business object types, shortened texts.
+	/// </summary>
+	public class CommonFunctions
+	{
+		private const string _mediaFolder = "~/styles/default/media/";
+
+		private CommonFunctions()
+		{
+		}
+
+		/// <summary>
+		/// The small icon of a business object type (as in the toolbox), null without a type.
+		/// </summary>
+		public static string getBOImageSmall(Type boType)
+		{
+			if (boType == null) return null;
+			return _mediaFolder + "but_" + boType.Name.ToLower() + ".gif";
+		}
+
+		/// <summary>
+		/// The big icon of a business object type (page titles), null without a type.
+		/// </summary>
+		public static string getBOImageBig(Type boType)
+		{
+			if (boType == null) return null;
+			return _mediaFolder + "but_" + boType.Name.ToLower() + "_big.gif";
+		}
+
+		/// <summary>
+		/// The text cut to the given length, ending in "..." when it was longer.
+		/// </summary>
+		public static string TruncateString(string text, int length)
+		{
+			if (text == null || text.Length <= length) return text;
+			return text.Substring(0, length) + "...";
+		}
+	}
+}

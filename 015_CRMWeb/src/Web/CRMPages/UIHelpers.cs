@@ -1,0 +1,70 @@
+using System;
+using System.Text;
+using System.Web;
+using System.Web.UI.WebControls;
+
+using mivilio.CRM.Data.MetaData;
+using mivilio.CRM.Data.MetaData.Collections;
+using mivilio.CRM.Data.View.Collections;
+
+namespace mivilio.CRM.Web
+{
+	/// <summary>
+	/// Filling of lists and the encoding of return pages in URLs, shared by the pages and controls.
+	/// </summary>
+	public class UIHelpers
+	{
+		private UIHelpers()
+		{
+		}
+
+		#region Lists
+		/// <summary>
+		/// Fills a drop-down list with the reports (saved views): the text is the report's name, the value its id.
+		/// </summary>
+		public static void _LoadDDL(ref DropDownList ddl, ReportsCollection reports)
+		{
+			ddl.Items.Clear();
+			for (int i = 0; i < reports.Count; i++)
+				ddl.Items.Add(new ListItem(reports.GetName(i), reports[i].UniqueID));
+		}
+
+		/// <summary>
+		/// Fills a combo box with the values of an enumeration; an empty first item unless a value is mandatory.
+		/// </summary>
+		public static void LoadValuesInComboBox(Telerik.WebControls.RadComboBox combo, CRMValueCollection values, bool mandatory, string selectedValue)
+		{
+			combo.Items.Clear();
+			if (!mandatory) combo.Items.Add(new Telerik.WebControls.RadComboBoxItem(string.Empty, string.Empty));
+			foreach (CRMValue value in values)
+			{
+				string s = value.ToString();
+				combo.Items.Add(new Telerik.WebControls.RadComboBoxItem(s, s));
+			}
+			if (selectedValue != null)
+			{
+				int index = combo.FindItemIndexByValue(selectedValue);
+				if (index >= 0) combo.SelectedIndex = index;
+			}
+		}
+		#endregion
+
+		#region URL parameters
+		/// <summary>
+		/// Encodes a value (a return page) so that it can be put into a query string.
+		/// </summary>
+		public static string UrlEncrypt(string input)
+		{
+			return HttpUtility.UrlEncode(Convert.ToBase64String(Encoding.UTF8.GetBytes(input)));
+		}
+
+		/// <summary>
+		/// The value UrlEncrypt encoded, as read from the query string.
+		/// </summary>
+		public static string UrlDecrypt(string input)
+		{
+			return Encoding.UTF8.GetString(Convert.FromBase64String(input));
+		}
+		#endregion
+	}
+}
