@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.utils;
-using mivilio.CRM.Web.TreeClasses;
 using mivilio.CRM.Web.UI;
 
 namespace mivilio.CRM.Web
@@ -117,7 +116,7 @@ namespace mivilio.CRM.Web
 						_params = "?boid=" + String.Join( "$" , _boids) + "&bot=" + String.Join("$" , _boTypes) ;
 					}
 
-					if(_task.DescriptionFormat == DescriptionFormat.TextOnly )
+					if(_task.DescriptionFormat == DescriptionFormat.Text )
 						this._lblDescription.Text = Server.HtmlEncode(_task.Description).Replace("\n", "<br>");
 					else
 						this._lblDescription.Text = _task.Description;
