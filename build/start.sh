@@ -5,11 +5,12 @@
 #   - fastcgi-mono-server4 serving site/ on 127.0.0.1:$CRM_FCGI_PORT (default 9000),
 #   - nginx on 127.0.0.1:$CRM_PORT (default 8080), with its own config, pid and logs in build/out/run.
 # Each runs in its own process group; Ctrl-C stops them all, so does `build/start.sh stop` from another shell.
+# CRM_SITE and CRM_RUN serve another copy of the site with its own run folder (build/test.sh: the test copy).
 set -u
 cd "$(dirname "$0")/.."
 root=$(pwd)
-site=$root/site
-run=$root/build/out/run
+site=${CRM_SITE:-$root/site}
+run=${CRM_RUN:-$root/build/out/run}
 http_port=${CRM_PORT:-8080}
 fcgi_port=${CRM_FCGI_PORT:-9000}
 db_port=$(grep -o 'Data Source=127.0.0.1,[0-9]*' "$site/web.config" | cut -d, -f2)

@@ -271,7 +271,7 @@ namespace mivilio.CRM.Web
 				}
 				
 				if (!task.DateDue.Equals(DateTime.MinValue))
-					e.Item.Cells[4].Text = e.Item.Cells[3].Text + task.DateDue.ToShortDateString(); 
+					e.Item.Cells[4].Text = task.DateDue.ToShortDateString(); 
 				
 			}
 			else if (e.Item.ItemType == ListItemType.Header)

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Specialized;
+using System.Data.SqlClient;
+using System.IO;
+using System.Xml;
+using Xunit;
+
+namespace mivilio.CRM.Web.Tests
+{
+	/// <summary>
+	/// Logon, home page, logoff and password change through the running test copy of the site (build/test.sh starts it).
+	/// </summary>
+	public class LogonTests
+	{
+		static readonly string SiteUrl = Environment.GetEnvironmentVariable("CRM_TEST_URL");
+		static readonly string SiteFolder = Environment.GetEnvironmentVariable("CRM_TEST_SITE");
+		const string AdminID = "13672fee-155a-4c2e-91e5-d61f6e9de8f4";
+
+		#region Helpers
+		/// <summary>Behind the licence check (LicenceModule in the test copy) or not.</summary>
+		static void Licence(bool passed)
+		{
+			string marker = Path.Combine(SiteFolder, Path.Combine("App_Data", "licence.passed"));
+			if (passed) File.WriteAllText(marker, "");
+			else if (File.Exists(marker)) File.Delete(marker);
+		}
+
+		static SiteClient LogOn(string user, string password)
+		{
+			SiteClient site = new SiteClient(SiteUrl);
+			site.Get("/user/logon.aspx");
+			NameValueCollection form = new NameValueCollection();
+			form["_txtUserID"] = user;
+			form["_txtPassword"] = password;
+			form["_btnLogon"] = "Log on";
+			site.PostBack(form);
+			return site;
+		}
+
+		static void ChangePassword(SiteClient site, string oldPassword, string newPassword)
+		{
+			site.Get("/user/changepassword.aspx");
+			NameValueCollection form = new NameValueCollection();
+			form["_txtOldPassword"] = oldPassword;
+			form["_txtNewPassword"] = newPassword;
+			form["_txtConfirmNewPassword"] = newPassword;
+			form["_btnSave"] = "Save";
+			site.PostBack(form);
+		}
+
+		/// <summary>A task of the administrator in the site's database.</summary>
+		static void AddTask(string subject, DateTime dateDue)
+		{
+			XmlDocument config = new XmlDocument();
+			config.Load(Path.Combine(SiteFolder, "web.config"));
+			string connectionString = config.SelectSingleNode("//appSettings/add[@key='ConnectionString']/@value").Value;
+			using (SqlConnection connection = new SqlConnection(connectionString))
+			{
+				connection.Open();
+				SqlCommand command = new SqlCommand("INSERT INTO tasks (uniqueID, subject, status, isCompleted, priority, dateDue, isDeleted, ownerID, " +
+					"createDate, createdByID, updateDate, updatedByID) VALUES (@id, @subject, N'Not Started', 0, N'Normal', @due, 0, @owner, @now, @owner, @now, @owner)", connection);
+				command.Parameters.AddWithValue("@id", Guid.NewGuid().ToString());
+				command.Parameters.AddWithValue("@subject", subject);
+				command.Parameters.AddWithValue("@due", dateDue);
+				command.Parameters.AddWithValue("@owner", AdminID);
+				command.Parameters.AddWithValue("@now", DateTime.Now);
+				command.ExecuteNonQuery();
+			}
+		}
+		#endregion
+
+		[Fact]
+		public void LogonPageRenders()
+		{
+			SiteClient site = new SiteClient(SiteUrl);
+			site.Get("/user/logon.aspx");
+			Assert.Contains("Welcome to mivilio CRM", site.Html);
+			Assert.Contains("name=\"_txtUserID\"", site.Html);
+			Assert.Contains("name=\"_txtPassword\"", site.Html);
+		}
+
+		[Fact]
+		public void LogonIsRefusedWithoutLicence()
+		{
+			Licence(false);
+			SiteClient site = LogOn("admin", "admin");
+			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+			Assert.Contains("<span id=\"_lblMessage\" class=\"errorMessage\"></span>", site.Html);
+			site.Get("/default.aspx");
+			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+		}
+
+		[Fact]
+		public void AdministratorReachesTodaysTasksAndLogsOff()
+		{
+			Licence(true);
+			AddTask("Call the customer back", DateTime.Today.AddHours(17));
+			SiteClient site = LogOn("admin", "admin");
+			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
+			Assert.Contains("class=\"userName\">System Administrator</span>", site.Html);
+			Assert.Contains(">Call the customer back</a>", site.Html);
+			Assert.Contains(DateTime.Today.ToShortDateString(), site.Html);
+
+			site.Click("_userInfo$_lnkSignOut", new NameValueCollection());
+			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+			site.Get("/default.aspx");
+			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+		}
+
+		[Fact]
+		public void WrongPasswordShowsBadLogonMessage()
+		{
+			Licence(true);
+			SiteClient site = LogOn("admin", "wrong");
+			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+			Assert.Contains("Wrong user name or password.", site.Html);
+		}
+
+		[Fact]
+		public void ChangedPasswordLogsOnAndTheOldOneNot()
+		{
+			Licence(true);
+			ChangePassword(LogOn("admin", "admin"), "admin", "n3w-Secret");
+			try
+			{
+				Assert.Equal("/default.aspx", LogOn("admin", "n3w-Secret").Url.AbsolutePath);
+				SiteClient old = LogOn("admin", "admin");
+				Assert.Equal("/user/logon.aspx", old.Url.AbsolutePath);
+				Assert.Contains("Wrong user name or password.", old.Html);
+			}
+			finally
+			{
+				ChangePassword(LogOn("admin", "n3w-Secret"), "n3w-Secret", "admin");
+			}
+		}
+	}
+}
