@@ -9,7 +9,11 @@ dotnet build mivilio.CRM.slnx -c Release -nologo -v q 2>&1 | grep -E "error|Buil
 [ ${PIPESTATUS[0]} -eq 0 ] || { echo "0 passed, 0 failed (build failed)"; exit 1; }
 
 pids=""
-cleanup() { [ -n "$pids" ] && kill $pids 2>/dev/null; }
+webtest=$root/build/out/site-test
+cleanup() {
+	[ -n "$pids" ] && kill $pids 2>/dev/null
+	[ -d "$webtest" ] && CRM_SITE=$webtest CRM_RUN=$root/build/out/run-test build/start.sh stop >/dev/null
+}
 trap cleanup EXIT
 if [ -x build/sqlserver.sh ]; then
 	rm -f "$root"/build/out/test.db*
@@ -17,6 +21,18 @@ if [ -x build/sqlserver.sh ]; then
 	sed -i "s/127.0.0.1,[0-9]*;/127.0.0.1,$port;/" tests/*/bin/Release/net48/*.Tests.dll.config
 	build/sqlserver.sh "$root/build/out/test.db" $port & pids="$pids $!"
 	for i in $(seq 1 60); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 1; done
+fi
+
+# Web tests: a copy of the site with the test-only LicenceModule (tests/mivilio.CRM.Web.Tests), on its own database and ports
+if [ -f tests/mivilio.CRM.Web.Tests/bin/Release/net48/mivilio.CRM.Web.Tests.dll ]; then
+	rm -rf "$webtest" "$root"/build/out/webtest.db*
+	mkdir -p build/out && cp -r site "$webtest"
+	cp tests/mivilio.CRM.Web.Tests/bin/Release/net48/mivilio.CRM.Web.Tests.dll "$webtest/bin/"
+	sed -i -e "s/127.0.0.1,[0-9]*;/127.0.0.1,${WEB_SQLPORT:-14331};/" -e 's|<system.web>|<system.web><httpModules><add name="TestLicence" type="mivilio.CRM.Web.Tests.LicenceModule, mivilio.CRM.Web.Tests" /></httpModules>|' "$webtest/web.config"
+	export CRM_TEST_URL=http://127.0.0.1:${WEB_PORT:-8089} CRM_TEST_SITE=$webtest
+	CRM_SITE=$webtest CRM_RUN=$root/build/out/run-test CRM_DB_FILE=$root/build/out/webtest.db CRM_PORT=${WEB_PORT:-8089} \
+		CRM_FCGI_PORT=${WEB_FCGI_PORT:-9089} setsid build/start.sh > build/out/site-test.log 2>&1 &
+	for i in $(seq 1 120); do grep -q "^mivilio CRM:" build/out/site-test.log && break; sleep 1; done
 fi
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
