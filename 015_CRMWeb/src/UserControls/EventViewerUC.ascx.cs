@@ -16,8 +16,6 @@ using Telerik.WebControls.RadCalendarHeaders;
 
 namespace mivilio.CRM.Web.UserControls
 {
-    public enum CalendarViewerMode { Daily, Weekly, Monthly }
-
     ///<summary>
     ///		Summary description for EventViewer.
     ///</summary>
