@@ -5,10 +5,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections.Specialized;
 using Telerik.WebControls;
-using mivilio.CRM.Common;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.BusinessObjects;
-using mivilio.CRM.UiObjects;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Security;
@@ -23,6 +20,7 @@ namespace mivilio.CRM.Web.ServerControls
         public const string ALL = "__All__";
         public event CRMWebGridDeleteIDs DeleteIDs;
         public event IDsDelegate Export;
+        public event IDsDelegate Delete;
 
         // DataGrid definition
         protected View _view = null;
@@ -49,6 +47,8 @@ namespace mivilio.CRM.Web.ServerControls
         {
             if (DeleteIDs != null)
                 DeleteIDs(this, new CRMWebGridDeleteIDsEventArgs(BOTypeName, uniqueIDs));
+            if (Delete != null)
+                Delete(uniqueIDs);
             Rebind();
         }
 
