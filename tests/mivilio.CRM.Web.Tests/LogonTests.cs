@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
 
@@ -48,24 +49,47 @@ namespace mivilio.CRM.Web.Tests
 			site.PostBack(form);
 		}
 
-		/// <summary>A task of the administrator in the site's database.</summary>
-		static void AddTask(string subject, DateTime dateDue)
+		/// <summary>The site's database.</summary>
+		static string ConnectionString
 		{
-			XmlDocument config = new XmlDocument();
-			config.Load(Path.Combine(SiteFolder, "web.config"));
-			string connectionString = config.SelectSingleNode("//appSettings/add[@key='ConnectionString']/@value").Value;
-			using (SqlConnection connection = new SqlConnection(connectionString))
+			get
+			{
+				XmlDocument config = new XmlDocument();
+				config.Load(Path.Combine(SiteFolder, "web.config"));
+				return config.SelectSingleNode("//appSettings/add[@key='ConnectionString']/@value").Value;
+			}
+		}
+
+		/// <summary>Runs a statement on the site's database with the parameters @id, @subject, @due, @owner, @now.</summary>
+		static string Insert(string sql, string subject, DateTime dateDue)
+		{
+			string id = Guid.NewGuid().ToString();
+			using (SqlConnection connection = new SqlConnection(ConnectionString))
 			{
 				connection.Open();
-				SqlCommand command = new SqlCommand("INSERT INTO tasks (uniqueID, subject, status, isCompleted, priority, dateDue, isDeleted, ownerID, " +
-					"createDate, createdByID, updateDate, updatedByID) VALUES (@id, @subject, N'Not Started', 0, N'Normal', @due, 0, @owner, @now, @owner, @now, @owner)", connection);
-				command.Parameters.AddWithValue("@id", Guid.NewGuid().ToString());
+				SqlCommand command = new SqlCommand(sql, connection);
+				command.Parameters.AddWithValue("@id", id);
 				command.Parameters.AddWithValue("@subject", subject);
 				command.Parameters.AddWithValue("@due", dateDue);
 				command.Parameters.AddWithValue("@owner", AdminID);
 				command.Parameters.AddWithValue("@now", DateTime.Now);
 				command.ExecuteNonQuery();
 			}
+			return id;
+		}
+
+		/// <summary>An open task of the administrator.</summary>
+		static string AddTask(string subject, DateTime dateDue)
+		{
+			return Insert("INSERT INTO tasks (uniqueID, subject, status, isCompleted, priority, dateDue, isDeleted, ownerID, createDate, createdByID, " +
+				"updateDate, updatedByID) VALUES (@id, @subject, N'Not Started', 0, N'Normal', @due, 0, @owner, @now, @owner, @now, @owner)", subject, dateDue);
+		}
+
+		/// <summary>A one-hour meeting of the administrator.</summary>
+		static string AddEvent(string subject, DateTime dateDue)
+		{
+			return Insert("INSERT INTO events (uniqueID, subject, type, isPrivate, is24hEvent, dateDue, duration, isDeleted, ownerID, createDate, createdByID, " +
+				"updateDate, updatedByID) VALUES (@id, @subject, N'Meeting', 0, 0, @due, " + TimeSpan.FromHours(1).Ticks + ", 0, @owner, @now, @owner, @now, @owner)", subject, dateDue);
 		}
 		#endregion
 
@@ -95,16 +119,38 @@ namespace mivilio.CRM.Web.Tests
 		{
 			Licence(true);
 			AddTask("Call the customer back", DateTime.Today.AddHours(17));
+			AddEvent("Team meeting", DateTime.Today.AddHours(10));
 			SiteClient site = LogOn("admin", "admin");
 			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
 			Assert.Contains("class=\"userName\">System Administrator</span>", site.Html);
 			Assert.Contains(">Call the customer back</a>", site.Html);
 			Assert.Contains(DateTime.Today.ToShortDateString(), site.Html);
+			Assert.Contains(">Team meeting</a>", site.Html);
 
 			site.Click("_userInfo$_lnkSignOut", new NameValueCollection());
 			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
 			site.Get("/default.aspx");
 			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+		}
+
+		[Fact]
+		public void ClosingATaskOnTheHomePageCompletesIt()
+		{
+			Licence(true);
+			string id = AddTask("Send the offer", DateTime.Today.AddHours(12));
+			SiteClient site = LogOn("admin", "admin");
+			Match close = Regex.Match(site.Html, "__doPostBack\\(&#39;(_dgTasks\\$ctl\\d+\\$_lbtClose)&#39;,&#39;&#39;\\)\">Close</a>(?:(?!</tr>).)*viewtask\\.aspx\\?id=" + id, RegexOptions.Singleline);
+			Assert.True(close.Success);
+			site.Click(close.Groups[1].Value, new NameValueCollection());
+
+			using (SqlConnection connection = new SqlConnection(ConnectionString))
+			{
+				connection.Open();
+				SqlCommand command = new SqlCommand("SELECT status FROM tasks WHERE uniqueID = @id", connection);
+				command.Parameters.AddWithValue("@id", id);
+				Assert.Equal("Completed", command.ExecuteScalar());
+			}
+			Assert.False(Regex.IsMatch(site.Html, ">Close</a>(?:(?!</tr>).)*viewtask\\.aspx\\?id=" + id, RegexOptions.Singleline));
 		}
 
 		[Fact]
