@@ -154,6 +154,20 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void AnErrorOfAPageIsShownOnTheErrorPage()
+		{
+			Licence(true);
+			SiteClient site = LogOn("admin", "admin");
+			site.Get("/user/changepassword.aspx");
+			NameValueCollection form = new NameValueCollection();
+			form["__VIEWSTATE"] = "not a view state";
+			form["_btnSave"] = "Save";
+			site.PostBack(form);
+			Assert.Equal("/ErrorPage.aspx", site.Url.AbsolutePath);
+			Assert.Matches("<div id=\"_errControl\" class=\"errorMessage\">\\s*<div>\\s*\\S", site.Html);
+		}
+
+		[Fact]
 		public void WrongPasswordShowsBadLogonMessage()
 		{
 			Licence(true);
