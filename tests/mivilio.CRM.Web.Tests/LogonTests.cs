@@ -2,6 +2,8 @@ using System;
 using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using Xunit;
@@ -91,6 +93,32 @@ namespace mivilio.CRM.Web.Tests
 			return Insert("INSERT INTO events (uniqueID, subject, type, isPrivate, is24hEvent, dateDue, duration, isDeleted, ownerID, createDate, createdByID, " +
 				"updateDate, updatedByID) VALUES (@id, @subject, N'Meeting', 0, 0, @due, " + TimeSpan.FromHours(1).Ticks + ", 0, @owner, @now, @owner, @now, @owner)", subject, dateDue);
 		}
+		/// <summary>A user in a role with the given permissions ("Contact=Access", ...); the password is the logon.</summary>
+		static void AddUser(string logon, params string[] permissions)
+		{
+			string role = Guid.NewGuid().ToString(), user = Guid.NewGuid().ToString();
+			StringBuilder xml = new StringBuilder("<MSCRMROLE STRUCTURE_VERSION=\"1.0\" NAME=\"" + logon + "\"><DESCRIPTION VALUE=\"\" />");
+			foreach (string permission in permissions)
+			{
+				string[] nameValue = permission.Split('=');
+				xml.AppendFormat("<PERMISSION CLASS=\"mivilio.CRM.Security.CRMPermission\" NAME=\"{0}\" VALUE=\"{1}\" />", nameValue[0], nameValue[1]);
+			}
+			xml.Append("</MSCRMROLE>");
+			string password = Convert.ToBase64String(new SHA1CryptoServiceProvider().ComputeHash(Encoding.Unicode.GetBytes(logon)));
+			using (SqlConnection connection = new SqlConnection(ConnectionString))
+			{
+				connection.Open();
+				SqlCommand command = new SqlCommand("INSERT INTO securityRoles (uniqueID, name, description, builtin, permissions) VALUES (@role, @logon, N'', 0, @xml); " +
+					"INSERT INTO securityUsers (firstName, lastName, logonID, email, uniqueID, isActive, password) VALUES (N'Sales', N'Clerk', @logon, N'clerk@localhost', @user, 1, @password); " +
+					"INSERT INTO securityUserRoles (userGUID, roleGUID) VALUES (@user, @role)", connection);
+				command.Parameters.AddWithValue("@role", role);
+				command.Parameters.AddWithValue("@user", user);
+				command.Parameters.AddWithValue("@logon", logon);
+				command.Parameters.AddWithValue("@xml", xml.ToString());
+				command.Parameters.AddWithValue("@password", password);
+				command.ExecuteNonQuery();
+			}
+		}
 		#endregion
 
 		[Fact]
@@ -131,6 +159,21 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
 			site.Get("/default.aspx");
 			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
+		}
+
+		[Fact]
+		public void TheHomePageOffersOnlyWhatTheUsersRolesAllow()
+		{
+			Licence(true);
+			AddUser("clerk", "Contact=Access", "Contact=Add", "Lead=Access");
+			SiteClient site = LogOn("clerk", "clerk");
+			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
+			Assert.Contains("id=\"_toolbox__rowContact\"", site.Html);
+			Assert.DoesNotContain("id=\"_toolbox__rowLead\"", site.Html);
+			Assert.DoesNotContain("id=\"_toolbox__rowAccount\"", site.Html);
+			Assert.Contains("id=\"_footer__cellContacts\"", site.Html);
+			Assert.Contains("id=\"_footer__cellLeads\"", site.Html);
+			Assert.DoesNotContain("id=\"_footer__cellAccounts\"", site.Html);
 		}
 
 		[Fact]
