@@ -114,6 +114,7 @@ namespace mivilio.CRM.Web
 				{
 					// Load the existing Lead
 					Lead lead = new Lead(User, id);
+					ViewState["ID"] = id;
 
                UserActions.CheckCanEdit(User, lead);
 

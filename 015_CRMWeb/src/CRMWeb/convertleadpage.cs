@@ -93,7 +93,7 @@ namespace mivilio.CRM.Web
 				_btnCancel.Attributes.Add("onclick","document.location.href='vbo.aspx?bot=Lead&id=" + Server.UrlEncode(leadID) + "';return false;");
 				
 
-				UIHelpers._LoadDDL(this.ddlOpportunityStages,new mivilio.CRM.Data.MetaData.OpportunityStageValuesManager(this.Page.User).GetValues());
+				UIHelpers._LoadDDL(this.ddlOpportunityStages,new mivilio.CRM.Data.MetaData.OpportunityStageValuesManager(this.User).GetValues());
 
 				PopulateForm();
 			}

@@ -220,7 +220,7 @@ namespace mivilio.CRM.Web
 		}
 		private void _btnConvert_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("ConvertLead.aspx?id=" + ViewState["ID"].ToString());
+			Response.Redirect("convertlead.aspx?id=" + ViewState["ID"].ToString());
 		}
 		private void _btnClone_Click(object sender, System.EventArgs e)
 		{

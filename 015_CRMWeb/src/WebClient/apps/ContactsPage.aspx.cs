@@ -10,7 +10,7 @@ using System.IO;
 using Telerik.WebControls;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data;
 using mivilio.CRM.Meta;
 using mivilio.CRM.Web.ServerControls;
@@ -44,8 +44,9 @@ namespace mivilio.CRM.Web
 		#region Events
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Context.User.Identity.IsAuthenticated) 
+			if (!User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
+			_reports.Show(typeof(Contact));
 
 			if (!IsPostBack)
 			{
@@ -66,9 +67,20 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
 		private void InitializeComponent()
 		{
 			this.Load += new System.EventHandler(this.Page_Load);
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
+			this._dgContacts.DeleteIDs += new CRMWebGridDeleteIDs(this._dgContacts_DeleteIDs);
+			this._dgContacts.Export += new IDsDelegate(this._dgContacts_Export);
+			this._dgContacts.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgContacts_NeedDataSource);
+			this._dgContacts.PreRender += new System.EventHandler(this._dgContacts_PreRender);
 		}
 		#endregion
 
@@ -82,6 +94,11 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region _dgContacts
+		private void _dgContacts_DeleteIDs(object sender, CRMWebGridDeleteIDsEventArgs e)
+		{
+			_dgContacts_Delete(e.UniqueIDs);
+		}
+
 		private void _dgContacts_Delete(string[] uniqueIDs)
 		{
 			if (uniqueIDs!=null && uniqueIDs.Length>0)

@@ -13,7 +13,7 @@ using mivilio.CRM.Util;
 using mivilio.CRM.Data;
 using mivilio.CRM.Meta;
 using mivilio.CRM.Data.Exceptions;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Util.Logger;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UserControls;
@@ -44,8 +44,9 @@ namespace mivilio.CRM.Web
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Context.User.Identity.IsAuthenticated) 
+			if (!User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
+			_reports.Show(typeof(Lead));
 
 			if (!IsPostBack)
 			{
@@ -65,9 +66,20 @@ namespace mivilio.CRM.Web
 		}
 
 		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
 		private void InitializeComponent()
 		{
 			this.Load += new System.EventHandler(this.Page_Load);
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
+			this._dgLeads.DeleteIDs += new CRMWebGridDeleteIDs(this._dgLeads_DeleteIDs);
+			this._dgLeads.Export += new IDsDelegate(this._dgLeads_Export);
+			this._dgLeads.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgLeads_NeedDataSource);
+			this._dgLeads.PreRender += new System.EventHandler(this._dgLeads_PreRender);
 		}
 		#endregion
 
@@ -81,6 +93,11 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region _dgLeads
+		private void _dgLeads_DeleteIDs(object sender, CRMWebGridDeleteIDsEventArgs e)
+		{
+			_dgLeads_Delete(e.UniqueIDs);
+		}
+
 		private void _dgLeads_Delete(string[] uniqueIDs)
 		{
 			if (uniqueIDs!=null && uniqueIDs.Length>0)

@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Common;
 using mivilio.CRM.Data;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Security;
 using mivilio.CRM.Security.Roles;
 using mivilio.CRM.Web.UI;
@@ -44,9 +44,10 @@ namespace mivilio.CRM.Web
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Request.IsAuthenticated)
+			if (!User.Identity.IsAuthenticated)
 				Response.Redirect("./user/logon.aspx");
 			UserActions.CheckCanAccess((ICRMUser)User, "Account");
+			_reports.Show(typeof(Account));
 			if (!IsPostBack)
 			{
 				HideControls((ICRMUser)User);
@@ -77,6 +78,11 @@ namespace mivilio.CRM.Web
 		private void InitializeComponent()
 		{	
 			this.Load += new System.EventHandler(this.Page_Load);
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
+			this._dgAccounts.DeleteIDs += new CRMWebGridDeleteIDs(this._dgAccounts_DeleteIDs);
+			this._dgAccounts.Export += new IDsDelegate(this._dgAccounts_Export);
+			this._dgAccounts.NeedDataSource += new Telerik.WebControls.GridNeedDataSourceEventHandler(this._dgAccounts_NeedDataSource);
+			this._dgAccounts.PreRender += new System.EventHandler(this._dgAccounts_PreRender);
 		}
 		#endregion
 
@@ -84,6 +90,11 @@ namespace mivilio.CRM.Web
 		{
 			_dgAccounts.CurrentPageIndex=0;
 			_dgAccounts.Rebind();
+		}
+
+		private void _dgAccounts_DeleteIDs(object sender, CRMWebGridDeleteIDsEventArgs e)
+		{
+			_dgAccounts_Delete(e.UniqueIDs);
 		}
 
 		private void _dgAccounts_Delete(string[] uniqueIDs)

@@ -121,6 +121,7 @@ namespace mivilio.CRM.Web
 				if(id != null)
 				{
 					Contact ctc = new Contact(User, id);
+					ViewState["ID"] = id;
 					UserActions.CheckCanEdit(User, ctc);
 					// if BO doesn't need cloning -> store it for BO update
 					string clone = Request["clone"];
