@@ -12,7 +12,6 @@ using Telerik.WebControls;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data;
-using mivilio.CRM.Meta;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Web.UserControls;
 using mivilio.CRM.Web.UI.Controls;

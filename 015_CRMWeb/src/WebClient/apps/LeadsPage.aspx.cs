@@ -9,12 +9,9 @@ using System.IO;
 
 using Telerik.WebControls;
 
-using mivilio.CRM.Util;
 using mivilio.CRM.Data;
-using mivilio.CRM.Meta;
 using mivilio.CRM.Data.Exceptions;
 using mivilio.CRM.Data.Collections;
-using mivilio.CRM.Util.Logger;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UserControls;
 using mivilio.CRM.Web.ServerControls;

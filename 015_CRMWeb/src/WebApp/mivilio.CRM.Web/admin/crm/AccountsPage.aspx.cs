@@ -7,24 +7,14 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Security;
-using mivilio.CRM.Security.Roles;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.UI.Controls;
-using mivilio.CRM.Web.UI.Constants;
-using mivilio.CRM.Web.Utils;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Web.UserControls;
-using mivilio.CRM.Web.ServerControls.DataBoundFilterControl;
-using mivilio.CRM.Web.ServerControls.DataBoundFilterControl.Filter;
-using mivilio.CRM.DataExport;
-using mivilio.CRM.DataView;
-using mivilio.CRM.Data.DataView;
 using mivilio.CRM.Web.utils;
-using mivilio.CRM.Utils;
 
 namespace mivilio.CRM.Web
 {

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
-using mivilio.CRM.Data.PropertyValues;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Security;
 using Utils = mivilio.CRM.Web.utils;

@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.UI.Controls;
 using mivilio.CRM.Data.MetaData;
