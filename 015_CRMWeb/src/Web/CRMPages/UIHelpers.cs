@@ -30,6 +30,22 @@ namespace mivilio.CRM.Web
 		}
 
 		/// <summary>
+		/// Fills a drop-down list with the values of an enumeration (an empty first item); the default value is selected.
+		/// </summary>
+		public static void _LoadDDL(DropDownList ddl, System.Collections.ICollection values)
+		{
+			ddl.Items.Clear();
+			ddl.Items.Add(new ListItem(string.Empty, string.Empty));
+			foreach (object value in values)
+			{
+				ListItem item = new ListItem(value.ToString(), value.ToString());
+				ddl.Items.Add(item);
+				EnumValue enumValue = value as EnumValue;
+				if (enumValue != null && enumValue.IsDefault) ddl.SelectedIndex = ddl.Items.Count - 1;
+			}
+		}
+
+		/// <summary>
 		/// Fills a combo box with the values of an enumeration; an empty first item unless a value is mandatory.
 		/// </summary>
 		public static void LoadValuesInComboBox(Telerik.WebControls.RadComboBox combo, CRMValueCollection values, bool mandatory, string selectedValue)
