@@ -13,7 +13,6 @@ using mivilio.CRM.Data;
 using mivilio.CRM.Data.Exceptions;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Security;
-using mivilio.CRM.Web.Application;
 using mivilio.CRM.Web.utils;
 
 namespace mivilio.CRM.Web

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using mivilio.CRM.Web.utils;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
 

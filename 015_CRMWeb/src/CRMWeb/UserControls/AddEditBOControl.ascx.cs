@@ -351,7 +351,7 @@ namespace mivilio.CRM.Web.UserControls
                 }
                 catch (mivilio.CRM.Data.Exceptions.InvalidVersionException)
                 {
-                    this.errControl.Errors.Add(new mivilio.CRM.Web.UI.Controls.ErrorMessage(string.Format(Resources.GetString("ErrorMessage.VersionAltered.Text"), Request.Url)));
+                    this.errControl.Errors.Add(new mivilio.CRM.Web.UI.Controls.ErrorMessage(string.Format(Resources.GetString("ErrorMessage.VersionAltered.Text"), BusinessObject.DisplayName, Request.Url)));
                     return string.Empty;
                 }
                 catch (mivilio.CRM.Data.Exceptions.BusinessObjectsLimitReachedException)

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Telerik.WebControls;
 
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Data.BusinessOrganizer;
 
 namespace mivilio.CRM.Web.UserControls
 {

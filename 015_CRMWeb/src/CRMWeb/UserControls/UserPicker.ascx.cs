@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using mivilio.CRM.Data;
-using mivilio.CRM.Data.Configuration;
-using mivilio.CRM.Data.BusinessOrganizer;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.utils;

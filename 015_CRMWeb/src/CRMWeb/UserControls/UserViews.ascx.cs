@@ -13,7 +13,6 @@ using mivilio.CRM.Security;
 using mivilio.CRM.Data.View.Collections;
 using mivilio.CRM.Web.utils;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Common;
 
 
 namespace mivilio.CRM.Web.UserControls

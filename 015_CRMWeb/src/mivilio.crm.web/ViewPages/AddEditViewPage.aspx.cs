@@ -647,7 +647,7 @@ namespace mivilio.CRM.Web
                 CRMPropertyCollection properties = metaMds.FindPropertiesIncludingStatic(boName, boType);
                 string dataType = "String";
                 foreach (CRMProperty selected_property in properties)
-                    if (boName + "." + selected_property.Key == _ddlFilterColumn.SelectedValue)
+                    if (selected_property.FieldName == _ddlFilterColumn.SelectedValue)
                         dataType = selected_property.Datatype.Key;
                 string text = _txtValue.Text;
                 if (text.ToUpper() == "[TODAY]" || text.ToUpper() == "[THIS WEEK]")
@@ -657,14 +657,14 @@ namespace mivilio.CRM.Web
                 {
                     switch (dataType)
                     {
-                        case "Int32":
+                        case "int":
                             int i = 0;
                             i = Convert.ToInt32(text);
                             break;
-                        case "DateTime":
+                        case "datetime":
                             DateTime d = Convert.ToDateTime(text);
                             break;
-                        case "Boolean":
+                        case "boolean":
                             if (text != "0" && text != "1" && text.ToUpper() != "TRUE" && text.ToUpper() != "FALSE")
                                 throw new Exception("Not a valid boolean");
                             break;
@@ -808,7 +808,7 @@ namespace mivilio.CRM.Web
                 }
                 catch (mivilio.CRM.Data.Exceptions.InvalidVersionException)
                 {
-                    _errControl.Errors.Add(new ErrorMessage(string.Format(Resources.GetString("ErrorMessage.VersionAltered.Text"), Request.Url)));
+                    _errControl.Errors.Add(new ErrorMessage(string.Format(Resources.GetString("ErrorMessage.VersionAltered.Text"), review.Name, Request.Url)));
                     return;
                 }
                 goToLastPage("~/default.aspx");

@@ -177,7 +177,7 @@ namespace mivilio.CRM.Web
 
 		private void _btnCreateView_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("addeditview.aspx?bopage=Responses.aspx&botype=mivilio.CRM.Data.Response");
+			Response.Redirect("addeditview.aspx?bopage=Responses.aspx&bot=mivilio.CRM.Data.Response");
 		}
 		private void _lbtDeleteSelected_Click(object sender, System.EventArgs e)
 		{

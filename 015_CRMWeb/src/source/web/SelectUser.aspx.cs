@@ -7,8 +7,6 @@ using mivilio.CRM.Security;
 using mivilio.CRM.Security.Collections;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.Collections;
-using mivilio.CRM.Data.QueryCriteria;
-using mivilio.CRM.Web.UI.WebControls;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.UI.Controls;
 using mivilio.CRM.Web.UserControls;

@@ -177,7 +177,7 @@ namespace mivilio.CRM.Web
 
 		private void _btnCreateView_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("addeditview.aspx?bopage=Surveys.aspx&botype=mivilio.CRM.Data.Survey");
+			Response.Redirect("addeditview.aspx?bopage=Surveys.aspx&bot=mivilio.CRM.Data.Survey");
 		}
 		private void _lbtDeleteSelected_Click(object sender, System.EventArgs e)
 		{

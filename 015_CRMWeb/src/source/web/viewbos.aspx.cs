@@ -9,9 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.Collections;
-using mivilio.CRM.Data.QueryCriteria;
 using mivilio.CRM.Web.UI.Controls;
-using mivilio.CRM.Web.UI.WebControls;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.UserControls;
@@ -35,7 +33,9 @@ namespace mivilio.CRM.Web {
 				Response.Redirect("./user/logon.aspx");
 			}
 
+			this.BOType = mivilio.CRM.Data.BusinessObject.GetBOType(Request["bot"]);
 			mivilio.CRM.Web.utils.UserActions.CheckCanAccess(this.User, this.BOType.Name);
+			this._reports.Show(this.BOType);
 			this._boTools.BOType = this.BOType;
 
 			if(!IsPostBack){
@@ -74,7 +74,7 @@ namespace mivilio.CRM.Web {
 
 				Data.BusinessObject bo;
 				if(uniqueIDs.Length > 0 && uniqueIDs[0].Equals("__All__")) {
-					ICollection boCol = Account.Find(this.User, this._reports.CurrentReport.FindXml());
+					ICollection boCol = BusinessObject.Find(this.User, this.BOType, this._reports.CurrentReport.FindXml());
 					foreach(mivilio.CRM.Data.BusinessObject o in boCol)
 						stream.WriteLine(o.ToCSV());
 				} else {
@@ -96,9 +96,21 @@ namespace mivilio.CRM.Web {
 			_dgBOs.Rebind();
 		}
 
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e) {
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
 		private void InitializeComponent() {    
 			this.Load += new System.EventHandler(this.Page_Load);
+			this._dgBOs.NeedDataSource += new Telerik.WebControls.GridNeedDataSourceEventHandler(this._dgBOs_NeedDataSource);
+			this._dgBOs.PreRender += new System.EventHandler(this._dgBOs_PreRender);
+			this._dgBOs.Export += new IDsDelegate(this._dgBOs_Export);
+			this._dgBOs.DeleteIDs += new CRMWebGridDeleteIDs(this._dgBOs_DeleteIDs);
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
 		}
+		#endregion
 		protected override void Render(HtmlTextWriter writer) {
 			if(Session["ExportCSVTempFile"] != null)
 				Server.Execute("~/doc/getcsv.aspx", writer);
