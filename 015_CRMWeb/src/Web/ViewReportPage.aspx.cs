@@ -7,6 +7,7 @@ using System.Data;
 using Telerik.WebControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
+using Parameter = mivilio.CRM.Data.View.Parameter;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Web.UI;

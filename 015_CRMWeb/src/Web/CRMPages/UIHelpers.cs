@@ -12,7 +12,7 @@ namespace mivilio.CRM.Web
 	/// <summary>
 	/// Filling of lists and the encoding of return pages in URLs, shared by the pages and controls.
 	/// </summary>
-	public class UIHelpers
+	public partial class UIHelpers
 	{
 		private UIHelpers()
 		{

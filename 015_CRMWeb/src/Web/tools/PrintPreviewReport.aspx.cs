@@ -4,6 +4,7 @@ using System.Web.UI.WebControls;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
+using Parameter = mivilio.CRM.Data.View.Parameter;
 using mivilio.CRM.Web.ServerControls;
 using Telerik.WebControls;
 using mivilio.CRM.Web.UI;

@@ -5,7 +5,7 @@ namespace mivilio.CRM.Web.utils
 	/// <summary>
 	/// Small helpers shared by the pages: the icons of the business object types, shortened texts.
 	/// </summary>
-	public class CommonFunctions
+	public partial class CommonFunctions
 	{
 		private const string _mediaFolder = "~/styles/default/media/";
 
