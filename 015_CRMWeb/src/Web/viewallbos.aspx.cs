@@ -108,7 +108,7 @@ namespace mivilio.CRM.Web
 			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
 			//
 			InitializeComponent();
-			_dgBOs.DeleteIDs += new CRMWebGridDeleteIDs(_dgBOs_DeleteIDs);
+			_dgBOs.Delete += new IDsDelegate(_dgBOs_Delete);
 			_dgBOs.NeedDataSource += new Telerik.WebControls.GridNeedDataSourceEventHandler(_dgBOs_NeedDataSource);
 			base.OnInit(e);
 		}
@@ -228,10 +228,6 @@ namespace mivilio.CRM.Web
 				}
 			}
 			_dgBOs.Rebind();
-		}
-		private void _dgBOs_DeleteIDs(object sender, CRMWebGridDeleteIDsEventArgs e)
-		{
-			_dgBOs_Delete(e.UniqueIDs);
 		}
 		protected sealed class AssignedBOsType
 		{
