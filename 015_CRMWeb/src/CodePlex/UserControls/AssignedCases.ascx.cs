@@ -77,7 +77,7 @@ namespace mivilio.CRM.Web.UserControls
 				alsaLixPage page = Page as alsaLixPage;
 				ICRMUser user = page.User as ICRMUser;
 				
-				Contact.Remove(user, e.CommandArgument.ToString());
+				Case.Remove(user, e.CommandArgument.ToString());
 			}
 			catch(Exception ex)
 			{

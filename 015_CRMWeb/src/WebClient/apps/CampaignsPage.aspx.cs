@@ -11,8 +11,7 @@ using Telerik.WebControls;
 
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Data;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Meta;
+using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.utils;
 using mivilio.CRM.Web.UI.Controls;
@@ -38,6 +37,8 @@ namespace mivilio.CRM.Web
 			if (!Context.User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
 
+			_reports.Show(typeof(Campaign));
+
 			if (!IsPostBack)
 			{
 				UserActions.CheckCanAccess(User,"Campaign");
@@ -47,8 +48,27 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
 		private void InitializeComponent()
 		{
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
+			this._dgCampaigns.DeleteIDs += new CRMWebGridDeleteIDs(this._dgCampaigns_Delete);
+			this._dgCampaigns.Export += new IDsDelegate(this._dgCampaigns_Export);
+			this._dgCampaigns.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgCampaigns_NeedDataSource);
+			this._dgCampaigns.PreRender += new System.EventHandler(this._dgCampaigns_PreRender);
+			this.quickCampaign.ReloadList = new QuickCreate.ReloadListHandler(this.quickCampaign_ReloadList);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
@@ -63,8 +83,9 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region _dgCampaigns
-		private void _dgCampaigns_Delete(string[] uniqueIDs)
+		private void _dgCampaigns_Delete(object sender, CRMWebGridDeleteIDsEventArgs e)
 		{
+			string[] uniqueIDs = e.UniqueIDs;
 			if (uniqueIDs!=null && uniqueIDs.Length>0)
 			{
 				if(uniqueIDs[0]=="__All__")
@@ -141,6 +162,11 @@ namespace mivilio.CRM.Web
 		{
 			if(!_dgCampaigns.DataSourceIsAssigned)
 				_dgCampaigns.Rebind();
+		}
+
+		private void quickCampaign_ReloadList()
+		{
+			_dgCampaigns.Rebind();
 		}
 		#endregion
 		#endregion

@@ -10,9 +10,8 @@ using System.IO;
 using Telerik.WebControls;
 
 using mivilio.CRM.Security;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data;
-using mivilio.CRM.Meta;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Web.UserControls;
 using mivilio.CRM.Web.UI;
@@ -44,6 +43,8 @@ namespace mivilio.CRM.Web
 			if (!Context.User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
 
+			_reports.Show(typeof(Case));
+
 			if (!IsPostBack)
 			{
 				UserActions.CheckCanAccess(User,"Case");
@@ -63,8 +64,27 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
 		private void InitializeComponent()
 		{
+			this._reports.ReportChanged += new ReportEventHandler(this._reports_ReportChanged);
+			this._dgCases.DeleteIDs += new CRMWebGridDeleteIDs(this._dgCases_Delete);
+			this._dgCases.Export += new IDsDelegate(this._dgCases_Export);
+			this._dgCases.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgCases_NeedDataSource);
+			this._dgCases.PreRender += new System.EventHandler(this._dgCases_PreRender);
+			this.quickCase.ReloadList = new QuickCreate.ReloadListHandler(this.quickCase_ReloadList);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
@@ -79,8 +99,9 @@ namespace mivilio.CRM.Web
 		#endregion
 
 		#region _dgCases
-		private void _dgCases_Delete(string[] uniqueIDs)
+		private void _dgCases_Delete(object sender, CRMWebGridDeleteIDsEventArgs e)
 		{
+			string[] uniqueIDs = e.UniqueIDs;
 			if (uniqueIDs!=null && uniqueIDs.Length>0)
 			{
 				if(uniqueIDs[0]=="__All__")
@@ -158,6 +179,11 @@ namespace mivilio.CRM.Web
 		{
 			if(!_dgCases.DataSourceIsAssigned)
 				_dgCases.Rebind();
+		}
+
+		private void quickCase_ReloadList()
+		{
+			_dgCases.Rebind();
 		}
 		#endregion
 		#endregion

@@ -63,7 +63,7 @@ namespace mivilio.CRM.Web {
 			Utils.UserActions.CheckCanAccess(User,"Campaign");
 			
 			if(!IsPostBack) {
-				_lblCampaignName.Text = Resources.GetString("AddEditCampaignPage.NewCampaign");
+				_lblCampaignName.Text = Resources.GetString("AddEditCampaignPage.NewCampaign.Text");
 				_lblOwner.Text = Server.HtmlEncode(User.Name);
 				UIHelpers._LoadDDL(_ddlCampaignType,new CampaignTypeValuesManager(User).GetValues());
 				UIHelpers._LoadDDL(_ddlCampaignStatus,new CampaignStatusValuesManager(User).GetValues());

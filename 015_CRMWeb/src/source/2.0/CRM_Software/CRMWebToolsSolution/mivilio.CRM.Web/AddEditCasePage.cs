@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.UI.Controls;
 using mivilio.CRM.Data.MetaData;
@@ -71,8 +70,8 @@ namespace mivilio.CRM.Web
 				UIHelpers._LoadDDL(_ddlCaseStatuses, new CaseStatusValuesManager(User).GetValues());
 				UIHelpers._LoadDDL(_ddlCaseTypes, new CaseTypeValuesManager(User).GetValues());
 
-				foreach(CasePriority cp in Enum.GetValues(typeof(CasePriority)))
-					this._ddlPriority.Items.Add(new ListItem(UIHelpers.GetCasePriorityName(cp), ((int)cp).ToString()));
+				UIHelpers._LoadDDL(_ddlPriority, new CasePriorityValuesManager(User).GetValues());
+				UIHelpers._LoadDDL(_ddlCaseOrigin, new CaseOriginValuesManager(User).GetValues());
 
 				this._ddlProduct.Items.Add(new ListItem(NONE, ""));
 				foreach(Product p in Product.Find(User))
@@ -95,6 +94,7 @@ namespace mivilio.CRM.Web
 				{
 					Case s = new Case(User, id);
 					UserActions.CheckCanEdit(User, s);
+					ViewState["ID"] = id;
 					// if BO doesn't need cloning -> store it for BO update
 					string clone = Request["clone"];
 					if(clone == null || clone.Length == 0)
@@ -113,7 +113,8 @@ namespace mivilio.CRM.Web
 						_ddlCaseTypes.SelectedValue = s.Type;
 
 				
-					_ddlPriority.SelectedValue = ((int) s.Priority).ToString();					
+					if((_ddlPriority.Items.FindByValue(s.Priority) != null))
+						_ddlPriority.SelectedValue = s.Priority;
 					if((_ddlCaseOrigin.Items.FindByValue(s.Origin) != null))
 						_ddlCaseOrigin.SelectedValue = s.Origin;
 				
@@ -180,7 +181,7 @@ namespace mivilio.CRM.Web
 				s.Status = this._ddlCaseStatuses.SelectedValue;
 				s.Type = this._ddlCaseTypes.SelectedValue;
 				s.Origin = this._ddlCaseOrigin.SelectedValue;
-				s.Priority = (CasePriority)Convert.ToInt32(this._ddlPriority.SelectedValue);
+				s.Priority = this._ddlPriority.SelectedValue;
 				s.ProductVersion = this._txtProductVersion.Text.Trim();
 				
 				if(this._ddlProduct.SelectedValue.Trim().Length > 0)
