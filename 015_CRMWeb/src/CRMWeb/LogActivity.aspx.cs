@@ -46,8 +46,8 @@ namespace mivilio.CRM.Web
 			if (!User.Identity.IsAuthenticated)
 				Response.Redirect("./user/logon.aspx");
 
-			_ddlBOs1.Attributes.Add("onchange","document.frmData._txtBO1.value='';document.frmData._hdnbo1ID.value=''");
-			_ddlBOs2.Attributes.Add("onchange","document.frmData._txtBO2.value='';document.frmData._hdnbo2ID.value=''");
+			_ddlBOs1.Attributes.Add("onchange", _boPicker1.ClearPickerScript);
+			_ddlBOs2.Attributes.Add("onchange", _boPicker2.ClearPickerScript);
 			if (!IsPostBack)
 			{
 				string returnPage = Request["rp"];
@@ -59,16 +59,16 @@ namespace mivilio.CRM.Web
 
 				// BO1 bizObjs
 				SortedList sl1 = new SortedList();				
-				sl1.Add("Contact", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewContact.Text"));    
-				sl1.Add("Lead", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewLead.Text"));
+				sl1.Add("Contact", Resources.GetString("Toolbox._hlkNewContact.Text"));    
+				sl1.Add("Lead", Resources.GetString("Toolbox._hlkNewLead.Text"));
 				UIHelpers.LoadValuesInComboBox(_ddlBOs1, sl1);
 
 				// BO2 bizObjs
 				SortedList sl2 = new SortedList();
-				sl2.Add("Account", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewAccount.Text"));
-				sl2.Add("Campaign", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewCampaign.Text"));
-				sl2.Add("Case", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewCase.Text"));    
-				sl2.Add("Opportunity", mivilio.CRM.Web.Resources.GetString("Toolbox._hlkNewOpportunity.Text"));
+				sl2.Add("Account", Resources.GetString("Toolbox._hlkNewAccount.Text"));
+				sl2.Add("Campaign", Resources.GetString("Toolbox._hlkNewCampaign.Text"));
+				sl2.Add("Case", Resources.GetString("Toolbox._hlkNewCase.Text"));    
+				sl2.Add("Opportunity", Resources.GetString("Toolbox._hlkNewOpportunity.Text"));
 				UIHelpers.LoadValuesInComboBox(_ddlBOs2, sl2);
 
 				string bot = Request["bot"];
@@ -108,8 +108,8 @@ namespace mivilio.CRM.Web
 						}
 					}
 				}
-				_boPicker1.BOType = BusinessObject.GetBOType(_ddlBOs1.Items[0].Value);
-				_boPicker2.BOType = BusinessObject.GetBOType(_ddlBOs2.Items[0].Value);
+				_boPicker1.BOType = BusinessObject.GetBOType(_ddlBOs1.SelectedValue);
+				_boPicker2.BOType = BusinessObject.GetBOType(_ddlBOs2.SelectedValue);
 			}
 		}
 

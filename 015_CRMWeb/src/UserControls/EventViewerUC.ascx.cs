@@ -16,8 +16,6 @@ using Telerik.WebControls.RadCalendarHeaders;
 
 namespace mivilio.CRM.Web.UserControls
 {
-    public enum CalendarViewerMode { Daily, Weekly, Monthly }
-
     ///<summary>
     ///		Summary description for EventViewer.
     ///</summary>
@@ -125,6 +123,7 @@ namespace mivilio.CRM.Web.UserControls
 
             lblTimePeriod.Text = CurrentDate.ToString("MMMM, yyyy");
 
+            cldMonthEvents.FocusedDate = CurrentDate;
             cldMonthEvents.Visible = true;
             rptWeekDays.Visible = false;
             rptCurrentDay.Visible = false;
@@ -215,6 +214,17 @@ namespace mivilio.CRM.Web.UserControls
             InitControl();
         }
 
+        private void OnRowHeaderClick(string[] args)
+        {
+            CurrentDate = new DateTime(int.Parse(args[1]), int.Parse(args[2]), int.Parse(args[3]));
+            DateTime[] weekFirstLastDay = this.GetFirstLastDayOfWeek(CurrentDate);
+            CurrentWeekFirstDay = weekFirstLastDay[0];
+            CurrentWeekLastDay = weekFirstLastDay[1];
+
+            Mode = CalendarViewerMode.Weekly;
+            InitControl();
+        }
+
         #endregion
 
         #region WebControls Events
@@ -300,7 +310,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgIcon")).ImageUrl = "~/styles/default/media/but_event_big.gif";
                     ((Label)e.Item.FindControl("lblItem")).Text = ShowEventInterval(ev.DateDue, (TimeSpan)ev.Duration);
 
-                    ((HyperLink)e.Item.FindControl("hlkElement")).NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkElement")).NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkElement")).Text = ev.DisplayName;
                 }
                 if (e.Item.DataItem is Task)
@@ -309,7 +319,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgIcon")).ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((Label)e.Item.FindControl("lblItem")).Visible = false;
 
-                    ((HyperLink)e.Item.FindControl("hlkElement")).NavigateUrl = "~/ViewTask.aspx?id=" + task.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkElement")).NavigateUrl = "~/viewtask.aspx?id=" + task.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkElement")).Text = task.DisplayName;
                 }
             }
@@ -321,7 +331,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgAltIcon")).ImageUrl = "~/styles/default/media/but_event_big.gif";
                     ((Label)e.Item.FindControl("lblAltItem")).Text = ShowEventInterval(ev.DateDue, (TimeSpan)ev.Duration);
 
-                    ((HyperLink)e.Item.FindControl("hlkAltElement")).NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkAltElement")).NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkAltElement")).Text = ev.DisplayName;
                 }
                 if (e.Item.DataItem is Task)
@@ -330,7 +340,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgAltIcon")).ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((Label)e.Item.FindControl("lblAltItem")).Visible = false;
 
-                    ((HyperLink)e.Item.FindControl("hlkAltElement")).NavigateUrl = "~/ViewTask.aspx?id=" + task.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkAltElement")).NavigateUrl = "~/viewtask.aspx?id=" + task.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkAltElement")).Text = task.DisplayName;
                 }
             }
@@ -388,7 +398,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgOneWeekDayIcon")).ImageUrl = "~/styles/default/media/but_event_big.gif";
                     ((Label)e.Item.FindControl("lblOneWeekDayItem")).Text = ShowEventInterval(ev.DateDue, (TimeSpan)ev.Duration);
 
-                    ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).Text = ev.DisplayName;
                 }
                 if (e.Item.DataItem is Task)
@@ -398,7 +408,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgOneWeekDayIcon")).ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((Label)e.Item.FindControl("lblOneWeekDayItem")).Visible = false;
 
-                    ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).NavigateUrl = "~/ViewTask.aspx?id=" + task.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).NavigateUrl = "~/viewtask.aspx?id=" + task.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkOneWeekDayElement")).Text = task.DisplayName;
                 }
             }
@@ -411,7 +421,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgAltOneWeekDayIcon")).ImageUrl = "~/styles/default/media/but_event_big.gif";
                     ((Label)e.Item.FindControl("lblAltOneWeekDayItem")).Text = ShowEventInterval(ev.DateDue, (TimeSpan)ev.Duration);
 
-                    ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).Text = ev.DisplayName;
                 }
                 if (e.Item.DataItem is Task)
@@ -421,7 +431,7 @@ namespace mivilio.CRM.Web.UserControls
                     ((Image)e.Item.FindControl("imgAltOneWeekDayIcon")).ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((Label)e.Item.FindControl("lblAltOneWeekDayItem")).Visible = false;
 
-                    ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).NavigateUrl = "~/ViewTask.aspx?id=" + task.UniqueID;
+                    ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).NavigateUrl = "~/viewtask.aspx?id=" + task.UniqueID;
                     ((HyperLink)e.Item.FindControl("hlkAltOneWeekDayElement")).Text = task.DisplayName;
                 }
             }
@@ -516,6 +526,8 @@ namespace mivilio.CRM.Web.UserControls
         private void RenderCalendarDay(object sender, Telerik.WebControls.Base.Calendar.Events.DayRenderEventArgs e)
         {
             DateTime date = e.Day.Date;
+            startDate = new DateTime(cldMonthEvents.FocusedDate.Year, cldMonthEvents.FocusedDate.Month, 1);
+            endDate = startDate.AddMonths(1).AddDays(-1);
 
             if (startDate <= date && date <= endDate)
             {

@@ -167,12 +167,12 @@ namespace mivilio.CRM.Web.UserControls
 				// set the edit link to the real bo edit page
 				HyperLink hlkEdit = (HyperLink)e.Item.FindControl("_hlkEdit");
 				if(hlkEdit!=null)
-					hlkEdit.NavigateUrl = "../addedit" + activity.GetType().Name + ".aspx?id=" + ((IBusinessObject) activity).UniqueID;
+					hlkEdit.NavigateUrl = "../addedit" + activity.GetType().Name.ToLower() + ".aspx?id=" + ((IBusinessObject) activity).UniqueID;
 
 				// set the view link to the real bo view page
 				HyperLink hlView = e.Item.FindControl("hlView") as HyperLink;
 				hlView.Text = Server.HtmlEncode(activity.Subject);
-				hlView.NavigateUrl = "../view" + activity.GetType().Name + ".aspx?id=" + ((IBusinessObject) activity).UniqueID;
+				hlView.NavigateUrl = "../view" + activity.GetType().Name.ToLower() + ".aspx?id=" + ((IBusinessObject) activity).UniqueID;
 
 				// add "Related To" button
 				RelatedToCollection relatedToCol = null;
@@ -196,7 +196,7 @@ namespace mivilio.CRM.Web.UserControls
 
 						HyperLink hyperlink = new HyperLink();
 						hyperlink.Text = Server.HtmlEncode(relatedToCol[i].DisplayName);
-						hyperlink.NavigateUrl = "." + ViewTaskPage.BuildViewBOUrl(relatedToCol[i]);
+						hyperlink.NavigateUrl = ViewTaskPage.BuildViewBOUrl(relatedToCol[i]);
 						((TableRow)e.Item).Cells[2].Controls.Add(hyperlink);
 						bFirst = false;
 					}

@@ -387,8 +387,8 @@ namespace mivilio.CRM.Web
 			if (!User.Identity.IsAuthenticated)
 				Response.Redirect("./user/logon.aspx");
             
-			_ddlBOs1.Attributes.Add("onchange", "document.frmData._txtBO1.value='';document.frmData._hdnbo1ID.value=''");
-			_ddlBOs2.Attributes.Add("onchange", "document.frmData._txtBO2.value='';document.frmData._hdnbo2ID.value=''");
+			_ddlBOs1.Attributes.Add("onchange", _boPicker1.ClearPickerScript);
+			_ddlBOs2.Attributes.Add("onchange", _boPicker2.ClearPickerScript);
             
 			if (_properties.Count == 0)
 				plhAditionalInformation.Visible = false;
@@ -615,8 +615,8 @@ namespace mivilio.CRM.Web
 					}
 				}
 
-				_boPicker1.BOType = BusinessObject.GetBOType(this._ddlBOs1.Items[0].Value);
-				_boPicker2.BOType = BusinessObject.GetBOType(this._ddlBOs2.Items[0].Value);
+				_boPicker1.BOType = BusinessObject.GetBOType(this._ddlBOs1.SelectedValue);
+				_boPicker2.BOType = BusinessObject.GetBOType(this._ddlBOs2.SelectedValue);
 				#endregion
 
 				#region Party relacionated				
@@ -686,7 +686,7 @@ namespace mivilio.CRM.Web
 			string sAccountGuid = Save();
 
 			if (sAccountGuid != "")
-				Response.Redirect("AddEditTask.aspx");
+				Response.Redirect("addedittask.aspx");
 		}
 
         private void _btnSaveAndNewEvent_Click(object sender, EventArgs e)
@@ -694,7 +694,7 @@ namespace mivilio.CRM.Web
             string sAccountGuid = Save();
 
             if (sAccountGuid != "")
-                Response.Redirect("AddEditEvent.aspx");
+                Response.Redirect("addeditevent.aspx");
         }
 		
 		private void _btnCancel_Click(object sender, EventArgs e)

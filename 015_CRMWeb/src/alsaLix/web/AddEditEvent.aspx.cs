@@ -17,7 +17,6 @@ using mivilio.CRM.Security;
 using mivilio.CRM.UO;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.UI.Controls;
-using mivilio.Web.UI;
 using Telerik.WebControls;
 
 namespace mivilio.CRM.Web
@@ -98,8 +97,8 @@ namespace mivilio.CRM.Web
             if (!User.Identity.IsAuthenticated)
                 Response.Redirect("./user/logon.aspx");
 
-            _ddlBOs1.Attributes.Add("onchange","document.frmData._txtBO1.value='';document.frmData._hdnbo1ID.value=''");
-            _ddlBOs2.Attributes.Add("onchange","document.frmData._txtBO2.value='';document.frmData._hdnbo2ID.value=''");
+            _ddlBOs1.Attributes.Add("onchange", _boPicker1.ClearPickerScript);
+            _ddlBOs2.Attributes.Add("onchange", _boPicker2.ClearPickerScript);
 
             if (_properties.Count == 0)
                 plhAditionalInformation.Visible = false;
@@ -145,9 +144,9 @@ namespace mivilio.CRM.Web
                     _txtAssignedTo.Text = User.Name;
                 }
 
-                CRMProperty prop = MetaDataManager.FindPropertyIncludingStatic("mivilio.CRM.Data.Event","Type");
-                if (prop != null)
-                    UIHelpers.LoadValuesInComboBox( _ddlType, prop.EnumerationRange, prop.IsMandatory, prop.DefaultValue != null ? prop.DefaultValue.ToString() : string.Empty);
+                CRMProperty typeProp = MetaDataManager.FindPropertyIncludingStatic("mivilio.CRM.Data.Event","Type");
+                if (typeProp != null)
+                    UIHelpers.LoadValuesInComboBox( _ddlType, typeProp.EnumerationRange, typeProp.IsMandatory, typeProp.DefaultValue != null ? typeProp.DefaultValue.ToString() : string.Empty);
 
 
 
@@ -288,8 +287,8 @@ namespace mivilio.CRM.Web
                         }
                     }
                 }
-                _boPicker1.BOType = BusinessObject.GetBOType( _ddlBOs1.Items[0].Value );
-                _boPicker2.BOType = BusinessObject.GetBOType( _ddlBOs2.Items[0].Value );
+                _boPicker1.BOType = BusinessObject.GetBOType( _ddlBOs1.SelectedValue );
+                _boPicker2.BOType = BusinessObject.GetBOType( _ddlBOs2.SelectedValue );
 
 
                 // By default
@@ -344,14 +343,14 @@ namespace mivilio.CRM.Web
         {
 	        string id = Save();
             if (id != "")
-                Response.Redirect("AddEditTask.aspx");
+                Response.Redirect("addedittask.aspx");
         }
 
         private void _btnSaveNewEvent_Click(object sender, EventArgs e)
         {
             string id = Save();
             if (id != "")
-                Response.Redirect("AddEditEvent.aspx");
+                Response.Redirect("addeditevent.aspx");
         }
 
         private void _btnCancel_Click(object sender, EventArgs e)

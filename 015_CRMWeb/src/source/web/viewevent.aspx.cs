@@ -116,8 +116,8 @@ namespace mivilio.CRM.Web {
 					}
 
 
-					btnCreateFollowupTask.Attributes.Add("onclick", "document.location.href='AddEditTask.aspx" + strQueryString + "';return false;");
-					btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='AddEditEvent.aspx" + strQueryString + "';return false;");
+					btnCreateFollowupTask.Attributes.Add("onclick", "document.location.href='addedittask.aspx" + strQueryString + "';return false;");
+					btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='addeditevent.aspx" + strQueryString + "';return false;");
 
 
 

@@ -70,7 +70,7 @@ namespace mivilio.CRM.Web.UserControls
                     Label lblEventInterval = (Label)e.Item.FindControl("_lblElement");
                     lblEventInterval.Text = ShowEventInterval(ev.DateDue, ev.Duration);
                     HyperLink hlkEventInterval = (HyperLink)e.Item.FindControl("_hlkElement");
-                    hlkEventInterval.NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    hlkEventInterval.NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     hlkEventInterval.Text = Truncate(ev.DisplayName, 4);
                     ((HtmlTableCell)e.Item.FindControl("_tdViewElementCell")).Style.Add("width", "40% !important");
                 }
@@ -81,7 +81,7 @@ namespace mivilio.CRM.Web.UserControls
                     imgIcon.ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((HtmlTableCell)e.Item.FindControl("_tdEventIntervalCell")).Visible = false;
                     HyperLink hlkEventInterval = (HyperLink)e.Item.FindControl("_hlkElement");
-                    hlkEventInterval.NavigateUrl = "~/ViewTask.aspx?id=" + tsk.UniqueID;
+                    hlkEventInterval.NavigateUrl = "~/viewtask.aspx?id=" + tsk.UniqueID;
                     hlkEventInterval.Text = Truncate(tsk.DisplayName, 4);
                     ((HtmlTableCell)e.Item.FindControl("_tdViewElementCell")).Style.Add("width", "90% !important");
                     ((HtmlTableCell)e.Item.FindControl("_tdViewElementCell")).Attributes.Add("colspan", "2");
@@ -97,7 +97,7 @@ namespace mivilio.CRM.Web.UserControls
                     Label lblEventInterval = (Label)e.Item.FindControl("_lblAltElement");
                     lblEventInterval.Text = ShowEventInterval(ev.DateDue, ev.Duration);
                     HyperLink hlkEventInterval = (HyperLink)e.Item.FindControl("_hlkAltElement");
-                    hlkEventInterval.NavigateUrl = "~/ViewEvent.aspx?id=" + ev.UniqueID;
+                    hlkEventInterval.NavigateUrl = "~/viewevent.aspx?id=" + ev.UniqueID;
                     hlkEventInterval.Text = Truncate(ev.DisplayName, 4);
                     ((HtmlTableCell)e.Item.FindControl("_tdAltViewElementCell")).Style.Add("width", "40% !important");
                 }
@@ -108,7 +108,7 @@ namespace mivilio.CRM.Web.UserControls
                     imgIcon.ImageUrl = "~/styles/default/media/but_task_big.gif";
                     ((HtmlTableCell)e.Item.FindControl("_tdAltEventIntervalCell")).Visible = false;
                     HyperLink hlkEventInterval = (HyperLink)e.Item.FindControl("_hlkAltElement");
-                    hlkEventInterval.NavigateUrl = "~/ViewTask.aspx?id=" + tsk.UniqueID;
+                    hlkEventInterval.NavigateUrl = "~/viewtask.aspx?id=" + tsk.UniqueID;
                     hlkEventInterval.Text = Truncate(tsk.DisplayName, 4);
                     ((HtmlTableCell)e.Item.FindControl("_tdAltViewElementCell")).Style.Add("width", "90% !important");
                     ((HtmlTableCell)e.Item.FindControl("_tdAltViewElementCell")).Attributes.Add("colspan", "2");

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.utils;
-using mivilio.CRM.Web.TreeClasses;
 using mivilio.CRM.Web.UI;
 
 namespace mivilio.CRM.Web
@@ -127,8 +126,8 @@ namespace mivilio.CRM.Web
 					this._lblCreatedBy.Text = Server.HtmlEncode(_task.CreatedBy.Name);
 					this._lblLastModifiedBy.Text = Server.HtmlEncode(_task.UpdatedBy.Name);
 
-					this.btnCreateFollowupTask.Attributes.Add("onclick" , "document.location.href='AddEditTask.aspx" + _params + "';return false;") ;
-                    this.btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='AddEditEvent.aspx" + _params + "';return false;");
+					this.btnCreateFollowupTask.Attributes.Add("onclick" , "document.location.href='addedittask.aspx" + _params + "';return false;") ;
+                    this.btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='addeditevent.aspx" + _params + "';return false;");
 				}
 				else
 					throw new System.Exception("You should specify a task ID!") ;

@@ -90,11 +90,13 @@ namespace mivilio.CRM.Web
 				}
 			}
 
-			Note = null;
+			if (!IsPostBack)
+				Note = null;
 			string id = Request["id"];
-			if (id != null)
+			if (!IsPostBack && id != null)
 			{
 				//edit
+				ViewState["ID"] = id;
 				Note nt = new Note(User, id);
 				if (nt.IsDeleted)
 					throw new Exception(Resources.GetString("ErrorMessage.AccessDeletedObject.Text"));
