@@ -116,7 +116,7 @@ namespace mivilio.CRM.Web
 						_params = "?boid=" + String.Join( "$" , _boids) + "&bot=" + String.Join("$" , _boTypes) ;
 					}
 
-					if(_task.DescriptionFormat == DescriptionFormat.TextOnly )
+					if(_task.DescriptionFormat == DescriptionFormat.Text )
 						this._lblDescription.Text = Server.HtmlEncode(_task.Description).Replace("\n", "<br>");
 					else
 						this._lblDescription.Text = _task.Description;
