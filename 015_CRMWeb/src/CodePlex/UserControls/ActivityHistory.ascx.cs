@@ -9,7 +9,6 @@ namespace mivilio.CRM.Web.UserControls
     using System.Web.UI.HtmlControls;
     using System.Web.UI.WebControls;
 
-    using mivilio.CRM.Collections;
     using mivilio.CRM.Data;
     using mivilio.CRM.Data.Collections;
     using mivilio.CRM.Security;

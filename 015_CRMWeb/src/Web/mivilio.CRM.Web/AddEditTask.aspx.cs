@@ -12,7 +12,6 @@ using System.Web.UI.WebControls;
 using System.Security;
 using System.Security.Principal;
 using Telerik.WebControls;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.MetaData.Collections;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.Collections;
 using mivilio.CRM.Web.UI;
 using System.Text;
 using System.Web.UI;

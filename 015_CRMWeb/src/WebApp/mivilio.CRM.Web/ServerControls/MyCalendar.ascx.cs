@@ -8,7 +8,6 @@ using System.Collections;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.ServerControls;
 using mivilio.CRM.Data;
-using mivilio.CRM.Collections;
 
 namespace mivilio.CRM.Web.ServerControls
 {

@@ -4,10 +4,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
-using mivilio.CRM.Data.PropertyValues;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Data.HistoryObjects;
-using mivilio.CRM.Data.HistoryObjects.InformationStructs;
 using mivilio.CRM.Security;
 using Utils = mivilio.CRM.Web.utils;
 
