@@ -68,7 +68,7 @@ namespace mivilio.CRM.Web
 		
 			//Create views
 			mivilio.CRM.Data.View.View view=new mivilio.CRM.Data.View.View();
-			view.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Menu, "Select|Edit|Delete|Download"));
+			view.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Select|Edit|Delete|Download"));
 			view.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Document.Name"));
 			view.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Document.Category"));
 			view.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Document.Description"));

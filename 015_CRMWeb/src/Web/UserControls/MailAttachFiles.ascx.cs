@@ -101,7 +101,7 @@ namespace mivilio.CRM.Web.UserControls
                 foreach (FileAttachment attachment in attachments)
                     if (!attachment.IsInternalDocument)
                     {
-                        ma = LoadControl("~/Controls/MailAttachmentUC.ascx") as MailAttachmentUC;
+                        ma = LoadControl("~/controls/MailAttachmentUC.ascx") as MailAttachmentUC;
                         if (ma != null)
                         {
                             count++;

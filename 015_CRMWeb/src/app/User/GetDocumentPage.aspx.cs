@@ -59,6 +59,7 @@ namespace mivilio.CRM.Web.UI
                         doc.Name,doc.Extension.IndexOf(".")<0?".":string.Empty,doc.Extension));
                     this.Response.WriteFile(Path.Combine(Global.DocumentsStore,doc.UniqueID));
                     this.Response.Flush();
+                    this.Response.End();
                 }
                 catch(Exception){}
 

@@ -159,12 +159,12 @@ namespace mivilio.CRM.Web.UI
 			{
 				string ret = this.ViewState["ReturnPage"].ToString().ToLower();
 				if(ret.IndexOf("documentupload.aspx") != -1 || ret.IndexOf("epdoc.aspx") != -1)
-					Response.Redirect("Documents.aspx",true);
+					Response.Redirect("documents.aspx",true);
 				else
 					Response.Redirect(this.ViewState["ReturnPage"].ToString(),true);
 			}
 			else
-				Response.Redirect("Documents.aspx",true);
+				Response.Redirect("documents.aspx",true);
 		}
 
 

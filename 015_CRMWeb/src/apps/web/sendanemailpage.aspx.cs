@@ -237,7 +237,7 @@ namespace mivilio.CRM.Web
             // Load the attachments
             foreach (FileAttachment fa in attachedFiles)
             {
-                mailAttachmentUC = LoadControl("../Controls/MailAttachmentUC.ascx") as MailAttachmentUC;
+                mailAttachmentUC = LoadControl("../controls/MailAttachmentUC.ascx") as MailAttachmentUC;
 
                 mailAttachmentUC.MailFile = fa;
                 mailAttachmentUC.OnRemoveFile += new mivilio.CRM.Web.UserControls.MailAttachmentUC.RemoveFileEventHandler(ma_OnRemoveFile);
@@ -602,7 +602,7 @@ namespace mivilio.CRM.Web
 
         private void _btnCancel_Click(object sender, System.EventArgs e)
         {
-            goToLastPage("default.aspx");
+            goToLastPage("../default.aspx");
         }
 
         private void _pickerContacts_TextChanged(object sender, System.EventArgs e)

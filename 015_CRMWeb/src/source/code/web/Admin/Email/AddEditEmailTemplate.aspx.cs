@@ -104,6 +104,8 @@ namespace mivilio.CRM.Web.UI
 			if (!IsPostBack)
 			{
 				this._txtBody.Language = CultureInfo.CurrentCulture.Name;
+				this._ddlEmailFormat.Items.Add(new Telerik.WebControls.RadComboBoxItem("HTML", "html"));
+				this._ddlEmailFormat.Items.Add(new Telerik.WebControls.RadComboBoxItem("Text", "text"));
 
 				// Load Business Objects
 				SortedList sl =  new SortedList();

@@ -1,0 +1,29 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.UserControls.Letters" %>
+<asp:LinkButton id="hlAll" runat="server" CommandArgument="" CausesValidation="false" Text="All" />
+<asp:LinkButton id="hlA" runat="server" CommandArgument="A" CausesValidation="false" Text="A" />
+<asp:LinkButton id="hlB" runat="server" CommandArgument="B" CausesValidation="false" Text="B" />
+<asp:LinkButton id="hlC" runat="server" CommandArgument="C" CausesValidation="false" Text="C" />
+<asp:LinkButton id="hlD" runat="server" CommandArgument="D" CausesValidation="false" Text="D" />
+<asp:LinkButton id="hlE" runat="server" CommandArgument="E" CausesValidation="false" Text="E" />
+<asp:LinkButton id="hlF" runat="server" CommandArgument="F" CausesValidation="false" Text="F" />
+<asp:LinkButton id="hlG" runat="server" CommandArgument="G" CausesValidation="false" Text="G" />
+<asp:LinkButton id="hlH" runat="server" CommandArgument="H" CausesValidation="false" Text="H" />
+<asp:LinkButton id="hlI" runat="server" CommandArgument="I" CausesValidation="false" Text="I" />
+<asp:LinkButton id="hlJ" runat="server" CommandArgument="J" CausesValidation="false" Text="J" />
+<asp:LinkButton id="hlK" runat="server" CommandArgument="K" CausesValidation="false" Text="K" />
+<asp:LinkButton id="hlL" runat="server" CommandArgument="L" CausesValidation="false" Text="L" />
+<asp:LinkButton id="hlM" runat="server" CommandArgument="M" CausesValidation="false" Text="M" />
+<asp:LinkButton id="hlN" runat="server" CommandArgument="N" CausesValidation="false" Text="N" />
+<asp:LinkButton id="hlO" runat="server" CommandArgument="O" CausesValidation="false" Text="O" />
+<asp:LinkButton id="hlP" runat="server" CommandArgument="P" CausesValidation="false" Text="P" />
+<asp:LinkButton id="hlQ" runat="server" CommandArgument="Q" CausesValidation="false" Text="Q" />
+<asp:LinkButton id="hlR" runat="server" CommandArgument="R" CausesValidation="false" Text="R" />
+<asp:LinkButton id="hlS" runat="server" CommandArgument="S" CausesValidation="false" Text="S" />
+<asp:LinkButton id="hlT" runat="server" CommandArgument="T" CausesValidation="false" Text="T" />
+<asp:LinkButton id="hlU" runat="server" CommandArgument="U" CausesValidation="false" Text="U" />
+<asp:LinkButton id="hlV" runat="server" CommandArgument="V" CausesValidation="false" Text="V" />
+<asp:LinkButton id="hlW" runat="server" CommandArgument="W" CausesValidation="false" Text="W" />
+<asp:LinkButton id="hlX" runat="server" CommandArgument="X" CausesValidation="false" Text="X" />
+<asp:LinkButton id="hlY" runat="server" CommandArgument="Y" CausesValidation="false" Text="Y" />
+<asp:LinkButton id="hlZ" runat="server" CommandArgument="Z" CausesValidation="false" Text="Z" />
+<asp:Label id="_lblAccountsCount" runat="server" />
