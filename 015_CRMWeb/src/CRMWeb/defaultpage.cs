@@ -9,11 +9,9 @@ using Telerik.WebControls.Base.Calendar;
 using Telerik.WebControls.Base.Calendar.Events;
 using mivilio.CRM.Web.UI;
 using mivilio.CRM.Web.UserControls;
-using mivilio.CRM.Web.Application;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.Collections;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Db;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.utils;
 using log4net;
@@ -273,7 +271,7 @@ namespace mivilio.CRM.Web
 				}
 				
 				if (!task.DateDue.Equals(DateTime.MinValue))
-					e.Item.Cells[4].Text = e.Item.Cells[3].Text + task.DateDue.ToShortDateString(); 
+					e.Item.Cells[4].Text = task.DateDue.ToShortDateString(); 
 				
 			}
 			else if (e.Item.ItemType == ListItemType.Header)
