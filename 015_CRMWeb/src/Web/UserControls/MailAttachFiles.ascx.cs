@@ -15,7 +15,6 @@ namespace mivilio.CRM.Web.UserControls
     using mivilio.CRM.Data.View;
     using mivilio.CRM.Security;
     using mivilio.CRM.Utilities.CSV;
-    using mivilio.CRM.BusinessLayer.DataAccess;
     using mivilio.CRM.Web.UI;
     using mivilio.CRM.Web.UI.Controls;
     using mivilio.CRM.Web.Controls;

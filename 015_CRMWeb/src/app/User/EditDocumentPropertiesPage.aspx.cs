@@ -9,8 +9,6 @@ using mivilio.CRM.Data;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.utils;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Util;
-using mivilio.CRM.Util.Encoding;
 
 
 using Telerik.WebControls;

@@ -14,7 +14,6 @@ using mivilio.CRM.Web.UI;
 using mivilio.CRM.Mail;
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.Configuration;
 using mivilio.CRM.Web.UserControls;
 using mivilio.CRM.Web.utils;
 using mivilio.CRM.Web.UI.Controls;
