@@ -9,9 +9,9 @@ namespace mivilio.CRM.Web.UserControls
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
 
-    using mivilio.CRM.Collections;
     using mivilio.CRM.Data;
     using mivilio.CRM.Data.Collections;
+    using mivilio.CRM.Data.MetaData;
     using mivilio.CRM.Security;
     using mivilio.CRM.Web.UI;
     using mivilio.CRM.Web.utils;
@@ -182,7 +182,7 @@ namespace mivilio.CRM.Web.UserControls
             }
 		    else if(e.Item.ItemType == ListItemType.Header) // Display Header Item
 			{
-				DataFieldsCollection fields = Data.Case.GetDataModel().Fields;
+				CRMMetaDataManager fields = new CRMMetaDataManager((ICRMUser) ((alsaLixPage)this.Page).User);
 				TableCell cell = null;
 				CRMWebResourceManager resource = (Page as alsaLixPage).Resources;
 
@@ -191,16 +191,16 @@ namespace mivilio.CRM.Web.UserControls
 					cell.Text = "&nbsp;" + resource.GetString("Header.Action");
 				cell = ((DataGridItem)e.Item).Cells[1];
 				if(cell!=null)
-					cell.Text = "&nbsp;" + fields["Subject"].DisplayName;
+					cell.Text = "&nbsp;" + fields.FindPropertyIncludingStatic(typeof(Case).FullName, "Subject").DisplayName;
 				cell = ((DataGridItem)e.Item).Cells[2];
 				if(cell!=null)
-					cell.Text = "&nbsp;" + fields["Status"].DisplayName;
+					cell.Text = "&nbsp;" + fields.FindPropertyIncludingStatic(typeof(Case).FullName, "Status").DisplayName;
 				cell = ((DataGridItem)e.Item).Cells[3];
 				if(cell!=null)
-					cell.Text = "&nbsp;" + fields["Type"].DisplayName;
+					cell.Text = "&nbsp;" + fields.FindPropertyIncludingStatic(typeof(Case).FullName, "Type").DisplayName;
 				cell = ((DataGridItem)e.Item).Cells[4];
 				if(cell!=null)
-					cell.Text = "&nbsp;" + fields["CreateDate"].DisplayName;
+					cell.Text = "&nbsp;" + fields.FindPropertyIncludingStatic(typeof(Case).FullName, "CreateDate").DisplayName;
 			}
 		}
 
