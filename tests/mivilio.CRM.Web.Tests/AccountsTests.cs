@@ -81,7 +81,7 @@ namespace mivilio.CRM.Web.Tests
 			}
 			foreach (Match m in Regex.Matches(site.Html, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
 			{
-				Match option = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+				Match option = Regex.Match(m.Groups[2].Value, "<option value=\"([^\"]*)\" selected=\"selected\"");
 				if (!option.Success) option = Regex.Match(m.Groups[2].Value, "<option [^>]*value=\"([^\"]*)\"");
 				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(option.Groups[1].Value);
 			}

@@ -80,6 +80,7 @@ namespace mivilio.CRM.Web
 			this._dgContacts.Export += new IDsDelegate(this._dgContacts_Export);
 			this._dgContacts.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgContacts_NeedDataSource);
 			this._dgContacts.PreRender += new System.EventHandler(this._dgContacts_PreRender);
+			this.quickContact.ReloadList += new QuickCreate.ReloadListHandler(this._dgContacts.Rebind);
 		}
 		#endregion
 

@@ -77,6 +77,7 @@ namespace mivilio.CRM.Web
 			this._dgLeads.Export += new IDsDelegate(this._dgLeads_Export);
 			this._dgLeads.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgLeads_NeedDataSource);
 			this._dgLeads.PreRender += new System.EventHandler(this._dgLeads_PreRender);
+			this.quickLead.ReloadList += new QuickCreate.ReloadListHandler(this._dgLeads.Rebind);
 		}
 		#endregion
 

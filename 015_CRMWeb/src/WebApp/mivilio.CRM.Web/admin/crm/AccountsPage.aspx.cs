@@ -73,6 +73,7 @@ namespace mivilio.CRM.Web
 			this._dgAccounts.Export += new IDsDelegate(this._dgAccounts_Export);
 			this._dgAccounts.NeedDataSource += new Telerik.WebControls.GridNeedDataSourceEventHandler(this._dgAccounts_NeedDataSource);
 			this._dgAccounts.PreRender += new System.EventHandler(this._dgAccounts_PreRender);
+			this.quickAccount.ReloadList += new QuickCreate.ReloadListHandler(this._dgAccounts.Rebind);
 		}
 		#endregion
 
