@@ -81,9 +81,9 @@ namespace mivilio.CRM.Web.Tests
 			}
 			foreach (Match m in Regex.Matches(site.Html, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
 			{
-				Match option = Regex.Match(m.Groups[2].Value, "<option value=\"([^\"]*)\" selected=\"selected\"");
-				if (!option.Success) option = Regex.Match(m.Groups[2].Value, "<option [^>]*value=\"([^\"]*)\"");
-				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(option.Groups[1].Value);
+				Match option = Regex.Match(m.Groups[2].Value, "<option [^>]*selected=\"selected\"[^>]*>");
+				if (!option.Success) option = Regex.Match(m.Groups[2].Value, "<option [^>]*>");
+				form[m.Groups[1].Value] = Attribute(option.Value, "value");
 			}
 			foreach (Match m in Regex.Matches(site.Html, "<textarea [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
 				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
@@ -99,6 +99,23 @@ namespace mivilio.CRM.Web.Tests
 		{
 			Match m = Regex.Match(tag, " " + name + "=\"([^\"]*)\"");
 			return m.Success ? HttpUtility.HtmlDecode(m.Groups[1].Value) : null;
+		}
+
+		/// <summary>
+		/// Opens a list page (accounts.aspx ...) on a view of all records of the type, made with the view editor
+		/// (addeditview.aspx) the first time and chosen in the page's view list.
+		/// </summary>
+		public static void OpenList(SiteClient site, string page, string boType, string column)
+		{
+			string view = "All " + boType + " records";
+			if (Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE name = @p", view) == null)
+			{
+				site.Get("/addeditview.aspx?bot=" + boType);
+				Submit(site, Form("_txtName", view, "_ddlDisplayColumn1", boType + "." + column, "_btnSave", "Save"));
+			}
+			site.Get(page);
+			Submit(site, Form("_reports$_ddlViews", view, "__EVENTTARGET", "_reports$_ddlViews"));
+			Assert.Contains("value=\"" + view + "\" selected=\"selected\"", site.Html);
 		}
 
 		/// <summary>Adds an account through addeditaccount.aspx and returns its id.</summary>
@@ -141,6 +158,51 @@ namespace mivilio.CRM.Web.Tests
 			CRMSite.Submit(site, CRMSite.Form("_txtPhone", "555-0199", "_btnSave", "Save"));
 
 			Assert.Equal("555-0199", CRMSite.Scalar("SELECT telefon FROM accounts WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
+		public void AccountIsShownWithItsContacts()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Viewed");
+			string id = CRMSite.AddAccount(site, name);
+			site.Get("/viewaccount.aspx?id=" + id);
+			CRMSite.Submit(site, CRMSite.Form("_assignedContacts$_btnAddContact", "New Contact"));
+			Assert.Equal("/addeditcontact.aspx", site.Url.AbsolutePath);
+			string lastName = CRMSite.Unique("Employee");
+			CRMSite.Submit(site, CRMSite.Form("_txtLastName", lastName, "_btnSave", "Save"));
+
+			site.Get("/viewaccount.aspx?id=" + id);
+			Assert.Contains("<span id=\"_lblViewAccount\">" + name + "</span>", site.Html);
+			Assert.Contains(">" + lastName + " </a>", site.Html);
+			Assert.Contains("<span id=\"_lblPhone\">555-0100</span>", site.Html);
+		}
+
+		[Fact]
+		public void AccountsAreListedAndQuickCreated()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string listed = CRMSite.Unique("Listed");
+			CRMSite.AddAccount(site, listed);
+			CRMSite.OpenList(site, "/accounts.aspx", "Account", "Name");
+			Assert.Contains(">" + listed + "</a>", site.Html);
+
+			string quick = CRMSite.Unique("Quick");
+			CRMSite.Submit(site, CRMSite.Form("quickAccount$txtName", quick, "quickAccount$txtPhone", "555-0400", "quickAccount$btnSave", "Save"));
+			Assert.Equal("555-0400", CRMSite.Scalar("SELECT telefon FROM accounts WHERE name = @p", quick));
+			Assert.Contains(">" + quick + "</a>", site.Html);
+		}
+
+		[Fact]
+		public void AccountIsDeleted()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = CRMSite.AddAccount(site, CRMSite.Unique("Deleted"));
+			site.Get("/viewaccount.aspx?id=" + id);
+			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
+
+			Assert.Equal("/accounts.aspx", site.Url.AbsolutePath);
+			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM accounts WHERE uniqueID = @p", id)));
 		}
 
 		[Fact]

@@ -50,6 +50,52 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void ContactIsShown()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string accountName = CRMSite.Unique("Shown at");
+			string accountID = CRMSite.AddAccount(site, accountName);
+			string lastName = CRMSite.Unique("Shown");
+			string id = AddContact(site, accountID, lastName);
+
+			site.Get("/viewcontact.aspx?id=" + id);
+			Assert.Contains("<span id=\"_lblContactName\">Mr. Carl " + lastName + " </span>", site.Html);
+			Assert.Contains("href=\"./viewaccount.aspx?id=" + accountID + "\">" + accountName + "</a>", site.Html);
+			Assert.Contains("<span id=\"_lblLeadSource\">Web</span>", site.Html);
+		}
+
+		[Fact]
+		public void ContactsAreListedAndQuickCreated()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string listed = CRMSite.Unique("Listed");
+			AddContact(site, CRMSite.AddAccount(site, CRMSite.Unique("Lister")), listed);
+			CRMSite.OpenList(site, "/contacts.aspx", "Contact", "LastName");
+			Assert.Contains(listed, site.Html);
+
+			string quick = CRMSite.Unique("Quick");
+			CRMSite.Submit(site, CRMSite.Form("quickContact$txtLastName", quick, "quickContact$txtEmail", "quick@example.com", "quickContact$btnSave", "Save"));
+			Assert.Equal("quick@example.com", CRMSite.Scalar("SELECT email FROM contacts WHERE lastName = @p", quick));
+			Assert.Contains(quick, site.Html);
+		}
+
+		[Fact]
+		public void ContactIsDeletedFromItsAccount()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string accountID = CRMSite.AddAccount(site, CRMSite.Unique("Former employer"));
+			string lastName = CRMSite.Unique("Leaving");
+			string id = AddContact(site, accountID, lastName);
+
+			site.Get("/viewaccount.aspx?id=" + accountID);
+			CRMSite.Submit(site, CRMSite.Form("_assignedContacts$_dgContacts$ctl01$_ibtDel.x", "5", "_assignedContacts$_dgContacts$ctl01$_ibtDel.y", "5"));
+
+			Assert.Equal("/viewaccount.aspx", site.Url.AbsolutePath);
+			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM contacts WHERE uniqueID = @p", id)));
+			Assert.DoesNotContain(lastName, site.Html);
+		}
+
+		[Fact]
 		public void ContactWithoutLastNameIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();

@@ -43,6 +43,48 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void LeadIsShown()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string lastName = CRMSite.Unique("Shown lead");
+			string id = AddLead(site, lastName, "Shown company");
+
+			site.Get("/viewlead.aspx?id=" + id);
+			Assert.Contains("<span id=\"_lblLeadName\">Lena " + lastName + " </span>", site.Html);
+			Assert.Contains("<span id=\"_lblCompanyName\">Shown company</span>", site.Html);
+			Assert.Contains("<span id=\"_lblRating\">Hot</span>", site.Html);
+			CRMSite.Submit(site, CRMSite.Form("_btnConvert", "Convert"));
+			Assert.Equal("/convertlead.aspx", site.Url.AbsolutePath);
+		}
+
+		[Fact]
+		public void LeadsAreListedAndQuickCreated()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string listed = CRMSite.Unique("Listed lead");
+			AddLead(site, listed, "Listed company");
+			CRMSite.OpenList(site, "/leads.aspx", "Lead", "LastName");
+			Assert.Contains(listed, site.Html);
+
+			string quick = CRMSite.Unique("Quick lead");
+			CRMSite.Submit(site, CRMSite.Form("quickLead$txtLastName", quick, "quickLead$txtCompanyName", "Quick company", "quickLead$btnSave", "Save"));
+			Assert.Equal("Quick company", CRMSite.Scalar("SELECT companyName FROM leads WHERE lastName = @p", quick));
+			Assert.Contains(quick, site.Html);
+		}
+
+		[Fact]
+		public void LeadIsDeleted()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddLead(site, CRMSite.Unique("Deleted lead"), "Gone company");
+			site.Get("/viewlead.aspx?id=" + id);
+			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
+
+			Assert.Equal("/leads.aspx", site.Url.AbsolutePath);
+			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM leads WHERE uniqueID = @p", id)));
+		}
+
+		[Fact]
 		public void LeadWithoutLastNameIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
