@@ -16,7 +16,7 @@
 			</ItemTemplate>
 		</asp:TemplateColumn>
 		<asp:BoundColumn DataField="Stage" />
-		<asp:BoundColumn DataField="Amount" />
+		<asp:BoundColumn DataField="Amount" DataFormatString="{0:N2}" />
 		<asp:BoundColumn DataField="CloseDate" DataFormatString="{0:d}" />
 	</Columns>
 </asp:DataGrid>

@@ -108,6 +108,8 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("value=\"" + company + "\"", site.Html);
 			CRMSite.Submit(site, CRMSite.Form("chkNewOpportunity", "on", "txtOpportunityName", company + " deal", "txtAmmount", "1500",
 				"closeDate$_txtDate", "12/31/2026", "btnConvert", "Convert"));
+			Assert.Equal("/vbo.aspx", site.Url.AbsolutePath);
+			Assert.Contains("Lena " + lastName, site.Html);
 
 			string accountID = (string)CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", company);
 			Assert.NotNull(accountID);
@@ -115,6 +117,9 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Equal(accountID, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
 			Assert.Equal(accountID, CRMSite.Scalar("SELECT accountID FROM opportunities WHERE name = @p", company + " deal"));
 			Assert.Equal(1500m, Convert.ToDecimal(CRMSite.Scalar("SELECT amount FROM opportunities WHERE name = @p", company + " deal")));
+			site.Get("/viewaccount.aspx?id=" + accountID);
+			Assert.Contains(">" + company + " deal</a>", site.Html);
+			Assert.Contains(">1,500.00<", site.Html);
 		}
 
 		[Fact]
