@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.SearchResultsPage" %>
+<%@ Page Language="C#" AutoEventWireup="false" EnableEventValidation="false" Inherits="mivilio.CRM.Web.SearchResultsPage" %>
 <%@ Register TagPrefix="grid" Namespace="mivilio.CRM.Web.ServerControls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="uc" TagName="Search" Src="~/controls/Search.ascx" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.ViewAssignedBOsPage" %>
+<%@ Page Language="C#" AutoEventWireup="false" EnableEventValidation="false" Inherits="mivilio.CRM.Web.ViewAssignedBOsPage" %>
 <%@ Register TagPrefix="grid" Namespace="mivilio.CRM.Web.ServerControls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>
 <%@ Register TagPrefix="uc" TagName="UserInfo" Src="~/controls/UserInfo.ascx" %>
