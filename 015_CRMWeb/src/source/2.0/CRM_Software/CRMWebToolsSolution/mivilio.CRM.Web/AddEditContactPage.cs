@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using mivilio.CRM.Common;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.UI.Controls;
 using mivilio.CRM.Data.MetaData;
@@ -121,6 +120,7 @@ namespace mivilio.CRM.Web
 				if(id != null)
 				{
 					Contact ctc = new Contact(User, id);
+					ViewState["ID"] = id;
 					UserActions.CheckCanEdit(User, ctc);
 					// if BO doesn't need cloning -> store it for BO update
 					string clone = Request["clone"];
