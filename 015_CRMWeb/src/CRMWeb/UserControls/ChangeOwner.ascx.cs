@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Web.UI.WebControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
@@ -59,7 +60,8 @@ namespace mivilio.CRM.Web.UserControls
 			ICRMUser user = ((alsaLixPage)Page).User;
 			BusinessObject bo = BusinessObject.GetBusinessObject(user, BOType, BOID);
 			UserActions.CheckCanEdit(user, bo);
-			BusinessObject.SetProperty(bo, "Owner", false, new CRMUser(user, _userPicker.UserID));
+			bo.GetType().InvokeMember("SetOwner", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, bo,
+				new object[] { user, new CRMUser(user, _userPicker.UserID) });
 			bo.Save();
 
 			if (ReloadInfoHandler != null)
