@@ -100,7 +100,7 @@ namespace mivilio.CRM.Web
 
 					// Disallow the editing of value until all the products are deleted
 					string strAmount = null;
-					if (opportunity.Amount != double.MinValue) strAmount = opportunity.Amount.ToString();
+					if (opportunity.Amount != decimal.MinValue) strAmount = opportunity.Amount.ToString();
 					// Is there any line item (product) on the opportunity
 					if (opportunity.Products != null && opportunity.Products.Count > 0)
 					{
@@ -200,8 +200,8 @@ namespace mivilio.CRM.Web
 				if (_pnlEditableAmount.Visible) //Only update amount if the field is editable
 				{
 				if (_txtAmount.Text.Trim().Length>0)
-					opp.Amount = Convert.ToDouble( _txtAmount.Text );
-				else opp.Amount = Double.MinValue;
+					opp.Amount = Convert.ToDecimal( _txtAmount.Text );
+				else opp.Amount = Decimal.MinValue;
 
 				}
 				opp.CloseDate = _CloseDate.SelectedDate;

@@ -52,6 +52,7 @@ namespace mivilio.CRM.Web
 				{
 					Product product = new Product(User, id);
 					Product = product;
+					ViewState["ID"] = id;
 
                UserActions.CheckCanEdit(User, product);
 

@@ -94,7 +94,7 @@ namespace mivilio.CRM.Web
 				_hlkOpportunityAccount.Text = Server.HtmlEncode(opportunity.Account.Name);
 				_hlkOpportunityAccount.NavigateUrl = "./viewaccount.aspx?id="+opportunity.Account.UniqueID;
 
-				if (opportunity.Amount != double.MinValue)
+				if (opportunity.Amount != decimal.MinValue)
 					_lblAmount.Text = Server.HtmlEncode(opportunity.Amount.ToString());
 
 				_lblCloseDate.Text = Server.HtmlEncode(opportunity.CloseDate.ToShortDateString());

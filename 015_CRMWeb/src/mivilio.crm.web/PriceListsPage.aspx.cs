@@ -50,7 +50,7 @@ namespace mivilio.CRM.Web
 
 		private void _btnCreatePriceList_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect( this.ResolveUrl("~/AddEditPriceList.aspx"), true);
+			Response.Redirect( this.ResolveUrl("~/addeditpricelist.aspx"), true);
 		}
 
 		private void HideControls(ICRMUser _user, System.Web.UI.WebControls.DataGridItem _item)
@@ -122,7 +122,7 @@ namespace mivilio.CRM.Web
 				System.Web.UI.WebControls.ImageButton btnDel = (System.Web.UI.WebControls.ImageButton)e.Item.FindControl("_ibtDel");
 				if(btnDel != null)
 				{
-					string message = mivilio.CRM.Web.Resources.GetString("DeleteButton.Confirm").Replace("{0}", JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
+					string message = Resources.GetString("DeleteButton.Confirm").Replace("{0}", JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
 					btnDel.Attributes.Add("onclick","return window.confirm(" + message + ")");
 				}
 					break;
@@ -130,13 +130,13 @@ namespace mivilio.CRM.Web
 					System.Web.UI.WebControls.TableCell cell = null;
 					cell = e.Item.Cells[0];
 					if (cell != null)
-						cell.Text = "&nbsp;" + mivilio.CRM.Web.Resources.GetString("Header.Action");
+						cell.Text = "&nbsp;" + Resources.GetString("Header.Action");
 					cell = e.Item.Cells[1];
 					if (cell != null)
-						cell.Text = "&nbsp;" + mivilio.CRM.Web.Resources.GetString("PriceList.Name");
+						cell.Text = "&nbsp;" + Resources.GetString("Header.PriceList.Name");
 					cell = e.Item.Cells[2];
 					if (cell != null)
-						cell.Text = "&nbsp;" + mivilio.CRM.Web.Resources.GetString("PriceList.Description");
+						cell.Text = "&nbsp;" + Resources.GetString("Header.PriceList.Description");
 					break;
 			}
 		}

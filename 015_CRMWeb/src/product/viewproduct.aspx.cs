@@ -115,6 +115,7 @@ namespace mivilio.CRM.Web
 		private void InitializeComponent()
 		{    
 			this._btnEdit.Click += new System.EventHandler(this._btnEdit_Click);
+			this._btnDelete.Click += new System.EventHandler(this._btnDelete_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
@@ -122,6 +123,13 @@ namespace mivilio.CRM.Web
 		private void _btnEdit_Click(object sender, System.EventArgs e)
 		{
 			Response.Redirect("addeditproduct.aspx?id=" + (string)ViewState["ID"]);
+		}
+
+		private void _btnDelete_Click(object sender, System.EventArgs e)
+		{
+			Product.Remove(User, (string)ViewState["ID"]);
+			RemoveRecentVisitedBO((string)ViewState["ID"],typeof(Product));
+			Response.Redirect("products.aspx");
 		}
 	}
 }

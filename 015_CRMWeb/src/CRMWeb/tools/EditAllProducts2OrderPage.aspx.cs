@@ -142,7 +142,7 @@ namespace mivilio.CRM.Web.tools
 
                 Order.Save();
 
-                Response.Redirect("~/vbo.aspx?bot=Order&id= " + Order.UniqueID, true);
+                Response.Redirect("~/vbo.aspx?bot=Order&id=" + Order.UniqueID, true);
             }
         }
 

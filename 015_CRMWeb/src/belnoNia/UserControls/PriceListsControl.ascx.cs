@@ -38,7 +38,7 @@ namespace mivilio.CRM.Web.UserControls {
     public void LoadData(Product product) {
       this.ViewState["ID"] = product.UniqueID;
       _product = product;
-      PriceListCollection collection = product.GetPriceLists();
+      PriceListCollection collection = product.PriceLists;
       if (collection != null && collection.Count > 0)
       {
         this._dgPriceLists.DataSource = collection;
@@ -65,7 +65,7 @@ namespace mivilio.CRM.Web.UserControls {
         _item.Visible = false;
       if (!mivilio.CRM.Web.utils.UserActions.CanEdit(_user, "Product", false))
       {
-        c = _item.FindControl("_hlkEdit");
+        c = _item.FindControl("_hlkEditPriceList");
         if (c != null)
           c.Visible = false;
         c = _item.FindControl("_ibtDel");

@@ -36,6 +36,7 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	{
             if (!this.User.Identity.IsAuthenticated) Response.Redirect("./user/logon.aspx");
 		UserActions.CheckCanAccess(User, "Opportunity");
+		_reports.Show(typeof(mivilio.CRM.Data.Opportunity));
 		if (!IsPostBack)
 		{
 			this.HideControls(User);
@@ -68,6 +69,11 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	/// </summary>
 	private void InitializeComponent()
 	{    
+		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
+		this._dgOpportunities.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgOpportunities_NeedDataSource);
+		this._dgOpportunities.PreRender += new System.EventHandler(this._dgOpportunities_PreRender);
+		this._dgOpportunities.DeleteIDs += new mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDs(this._dgOpportunities_Delete);
+		this._dgOpportunities.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Export);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion
@@ -85,8 +91,9 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	#region Grid
 	
 	protected mivilio.CRM.Web.UserControls.BOReports _boReports;
-	private void _dgOpportunities_Delete(string[] uniqueIDs)
+	private void _dgOpportunities_Delete(object sender, mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDsEventArgs e)
 	{
+		string[] uniqueIDs = e.UniqueIDs;
 		if (uniqueIDs != null && uniqueIDs.Length > 0)
 		{
 			if (uniqueIDs[0] == "__All__") {

@@ -34,6 +34,7 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	{
         if (!this.User.Identity.IsAuthenticated) Response.Redirect("./user/logon.aspx");
 		UserActions.CheckCanAccess(User, "Product");
+		_reports.Show(typeof(mivilio.CRM.Data.Product));
 
 		if (!IsPostBack)
 		{			
@@ -57,8 +58,19 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	}	
 
 	#region Web Form Designer generated code
+	protected override void OnInit(EventArgs e)
+	{
+		InitializeComponent();
+		base.OnInit(e);
+	}
+
 	private void InitializeComponent()
 	{    
+		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
+		this._dgProducts.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgProducts_NeedDataSource);
+		this._dgProducts.PreRender += new System.EventHandler(this._dgProducts_PreRender);
+		this._dgProducts.DeleteIDs += new mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDs(this._dgProducts_Delete);
+		this._dgProducts.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Export);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion
@@ -75,8 +87,9 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	
 	#region Grid
 	
-	private void _dgProducts_Delete(string[] uniqueIDs)
+	private void _dgProducts_Delete(object sender, mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDsEventArgs e)
 	{
+		string[] uniqueIDs = e.UniqueIDs;
 		if (uniqueIDs != null && uniqueIDs.Length > 0)
 		{
 			if (uniqueIDs[0] == "__All__") {

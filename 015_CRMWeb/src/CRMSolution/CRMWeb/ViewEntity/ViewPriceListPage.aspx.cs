@@ -61,7 +61,7 @@ namespace mivilio.CRM.Web
       
 				this._lblViewPriceList.Text = Server.HtmlEncode(pricelist.Name);
                 this._lblName.Text = Server.HtmlEncode(pricelist.Name);
-                this._lblDescription.Text = pricelist.Description;
+                this._lblDescription.Text = Server.HtmlEncode(pricelist.Description);
                 if(pricelist.CreatedBy != null)
                     this._lblCreatedBy.Text = Server.HtmlEncode(pricelist.CreatedBy.Name);
                 if(pricelist.CreateDate.CompareTo(System.DateTime.MinValue) > 0)

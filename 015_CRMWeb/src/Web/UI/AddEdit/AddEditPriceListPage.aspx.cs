@@ -124,7 +124,7 @@ namespace mivilio.CRM.Web
 			if(ViewState["ID"] != null)
 				goToLastPage("viewpricelist.aspx?id=" + (string)ViewState["ID"]);
 			else
-				goToLastPage("opportunities.aspx");
+				goToLastPage("PriceLists.aspx");
 		}
 	}
 }

@@ -136,7 +136,7 @@ namespace mivilio.CRM.Web.tools
 				order.SetProductPriceList(productID, new PriceList((ICRMUser)User, _ddlPriceLists.SelectedValue));
 				order.Save();
 
-				goToLastPage("~/vieworder.aspx?id=" + Request["orderID"]);
+				goToLastPage("~/vbo.aspx?bot=Order&id=" + Request["orderID"]);
 			}
 		}
 		#endregion
@@ -145,7 +145,7 @@ namespace mivilio.CRM.Web.tools
 
 		private void _btnCancel_Click(object sender, System.EventArgs e)
 		{
-			goToLastPage("~/vieworder.aspx?id=" + Request["orderID"]);
+			goToLastPage("~/vbo.aspx?bot=Order&id=" + Request["orderID"]);
 		}
 		#endregion
     }

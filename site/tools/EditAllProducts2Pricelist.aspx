@@ -1,0 +1,35 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.tools.EditAllProducts2PriceListPage" %>
+<%@ Register TagPrefix="crm" Namespace="mivilio.CRM.Web.UI.Controls" Assembly="mivilio.CRM.Web" %>
+<!DOCTYPE html>
+<html>
+<head>
+	<title>mivilio CRM - Edit Prices</title>
+</head>
+<body>
+	<form id="frmData" runat="server">
+		<h2><asp:Label id="_lblPriceList" runat="server" Translate="true" Text="Price List:" />&nbsp;<asp:Label id="_lblPriceListName" runat="server" /></h2>
+		<asp:Label id="_lblEditProducts" runat="server" Translate="true" Text="Edit the prices of the products." />
+		<crm:Error id="errError" runat="server" />
+		<asp:DataGrid id="_dgProducts" runat="server" AutoGenerateColumns="false" Width="100%">
+			<Columns>
+				<asp:TemplateColumn>
+					<ItemTemplate>
+						<%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "Name"))) %>
+						<input type="hidden" id="_hdnProductID" runat="server" value='<%# DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
+					</ItemTemplate>
+				</asp:TemplateColumn>
+				<asp:TemplateColumn>
+					<ItemTemplate>
+						<asp:TextBox id="_txtPrice" runat="server" Columns="10" />
+						<asp:RequiredFieldValidator id="_vldPrice" runat="server" ControlToValidate="_txtPrice" Display="Dynamic" Text="*" />
+						<asp:CompareValidator id="_vldComparePrice" runat="server" ControlToValidate="_txtPrice" Operator="DataTypeCheck" Type="Double" Display="Dynamic" Text="*" />
+					</ItemTemplate>
+				</asp:TemplateColumn>
+			</Columns>
+		</asp:DataGrid>
+		<br />
+		<asp:Button id="_btnSubmit" runat="server" Translate="true" Text="Save" />
+		<asp:Button id="_btnCancel" runat="server" Translate="true" Text="Cancel" CausesValidation="false" />
+	</form>
+</body>
+</html>
