@@ -4,7 +4,6 @@ using System.Web.Security;
 using mivilio.CRM.UO;
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.MetaData;
 
 namespace mivilio.CRM.Web {
 	public class NewPageLayout : mivilio.CRM.Web.UI.alsaLixPage {

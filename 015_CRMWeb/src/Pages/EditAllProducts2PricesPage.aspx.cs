@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.Common;
 
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Web.utils;

@@ -3,13 +3,12 @@ namespace mivilio.CRM.Web.tools
     using System;
     using System.Data;
     using System.Web;
+    using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
-    using mivilio.CRM.Common;
     using mivilio.CRM.Data;
     using mivilio.CRM.Data.Collections;
     using mivilio.CRM.Security;
-    using mivilio.CRM.Web.http;
     using mivilio.CRM.Web.utils;
     using mivilio.CRM.Web.UI;
     using mivilio.CRM.Web.UI.Controls;

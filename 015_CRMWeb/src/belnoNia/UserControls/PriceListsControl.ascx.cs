@@ -8,8 +8,7 @@ using System.Web.UI.WebControls;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Common;
+using mivilio.CRM.Data.Collections;
 
 namespace mivilio.CRM.Web.UserControls {
   public class PriceListsControl : System.Web.UI.UserControl {

@@ -11,8 +11,7 @@ using mivilio.CRM.Security;
 using Telerik.WebControls;
 using System.Xml.Serialization;
 using System.Net.Mail;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Data.Communication;
+using mivilio.CRM.Data.Collections;
 using System.Xml.Xsl;
 using mivilio.CRM.Web.utils;
 
