@@ -126,8 +126,8 @@ namespace mivilio.CRM.Web
 					this._lblCreatedBy.Text = Server.HtmlEncode(_task.CreatedBy.Name);
 					this._lblLastModifiedBy.Text = Server.HtmlEncode(_task.UpdatedBy.Name);
 
-					this.btnCreateFollowupTask.Attributes.Add("onclick" , "document.location.href='AddEditTask.aspx" + _params + "';return false;") ;
-                    this.btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='AddEditEvent.aspx" + _params + "';return false;");
+					this.btnCreateFollowupTask.Attributes.Add("onclick" , "document.location.href='addedittask.aspx" + _params + "';return false;") ;
+                    this.btnCreateFollowupEvent.Attributes.Add("onclick", "document.location.href='addeditevent.aspx" + _params + "';return false;");
 				}
 				else
 					throw new System.Exception("You should specify a task ID!") ;
