@@ -71,7 +71,7 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
 		this._dgOpportunities.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgOpportunities_NeedDataSource);
 		this._dgOpportunities.PreRender += new System.EventHandler(this._dgOpportunities_PreRender);
-		this._dgOpportunities.DeleteIDs += new mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDs(this._dgOpportunities_Delete);
+		this._dgOpportunities.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Delete);
 		this._dgOpportunities.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Export);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
@@ -90,9 +90,8 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	#region Grid
 	
 	protected mivilio.CRM.Web.UserControls.BOReports _boReports;
-	private void _dgOpportunities_Delete(object sender, mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDsEventArgs e)
+	private void _dgOpportunities_Delete(string[] uniqueIDs)
 	{
-		string[] uniqueIDs = e.UniqueIDs;
 		if (uniqueIDs != null && uniqueIDs.Length > 0)
 		{
 			if (uniqueIDs[0] == "__All__") {

@@ -68,7 +68,7 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
 		this._dgProducts.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgProducts_NeedDataSource);
 		this._dgProducts.PreRender += new System.EventHandler(this._dgProducts_PreRender);
-		this._dgProducts.DeleteIDs += new mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDs(this._dgProducts_Delete);
+		this._dgProducts.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Delete);
 		this._dgProducts.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Export);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
@@ -86,9 +86,8 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	
 	#region Grid
 	
-	private void _dgProducts_Delete(object sender, mivilio.CRM.Web.ServerControls.CRMWebGridDeleteIDsEventArgs e)
+	private void _dgProducts_Delete(string[] uniqueIDs)
 	{
-		string[] uniqueIDs = e.UniqueIDs;
 		if (uniqueIDs != null && uniqueIDs.Length > 0)
 		{
 			if (uniqueIDs[0] == "__All__") {
