@@ -73,6 +73,7 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 		this._dgOpportunities.PreRender += new System.EventHandler(this._dgOpportunities_PreRender);
 		this._dgOpportunities.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Delete);
 		this._dgOpportunities.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Export);
+		this.quickOpportunity.ReloadList += new mivilio.CRM.Web.UserControls.QuickCreate.ReloadListHandler(this._dgOpportunities.Rebind);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion

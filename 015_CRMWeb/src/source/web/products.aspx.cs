@@ -70,6 +70,7 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 		this._dgProducts.PreRender += new System.EventHandler(this._dgProducts_PreRender);
 		this._dgProducts.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Delete);
 		this._dgProducts.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Export);
+		this.quickProduct.ReloadList += new mivilio.CRM.Web.UserControls.QuickCreate.ReloadListHandler(this._dgProducts.Rebind);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion
