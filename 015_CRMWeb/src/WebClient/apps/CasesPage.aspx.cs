@@ -40,7 +40,7 @@ namespace mivilio.CRM.Web
 		#region Events
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Context.User.Identity.IsAuthenticated) 
+			if (!User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
 
 			_reports.Show(typeof(Case));
