@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.CasesPage" %>
+<%@ Page Language="C#" AutoEventWireup="false" EnableEventValidation="false" Inherits="mivilio.CRM.Web.CasesPage" %>
 <%@ Register TagPrefix="crm" Namespace="mivilio.CRM.Web.UI.Controls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="sc" Namespace="mivilio.CRM.Web.ServerControls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>
