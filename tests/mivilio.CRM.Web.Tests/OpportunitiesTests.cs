@@ -126,13 +126,15 @@ namespace mivilio.CRM.Web.Tests
 			SiteClient site = CRMSite.Administrator();
 			string name = CRMSite.Unique("Listed");
 			AddOpportunity(site, name);
-			string account = CRMSite.AddAccount(site, CRMSite.Unique("Customer"));
+			string accountName = CRMSite.Unique("Customer");
+			string account = CRMSite.AddAccount(site, accountName);
 			ProductsTests.AddView(site, "Opportunity", "Opportunity.Name");
 
 			site.Get("/opportunities.aspx");
 			Assert.Contains(">" + name + "</a>", site.Html);
 			string quick = CRMSite.Unique("Quick");
 			CRMSite.Submit(site, CRMSite.Form("quickOpportunity$txtName", quick, "quickOpportunity$_boPicker$_ID", account,
+				"quickOpportunity$_boPicker$_txtName", accountName,
 				"quickOpportunity$txtAmmount", "300", "quickOpportunity$btnSave", "Save"));
 
 			Assert.Equal(account, CRMSite.Scalar("SELECT accountID FROM opportunities WHERE name = @p", quick));

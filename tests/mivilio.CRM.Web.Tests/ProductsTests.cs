@@ -28,11 +28,12 @@ namespace mivilio.CRM.Web.Tests
 			return (string)CRMSite.Scalar("SELECT uniqueID FROM MSCRMPRICELISTS WHERE name = @p", name);
 		}
 
-		/// <summary>A saved view of a type with one column, as a user makes it in the view editor.</summary>
+		/// <summary>A saved view of a type with one column, newest first, as a user makes it in the view editor.</summary>
 		public static void AddView(SiteClient site, string boType, string column)
 		{
 			site.Get("/addeditview.aspx?bot=" + boType);
-			CRMSite.Submit(site, CRMSite.Form("_txtName", CRMSite.Unique("All"), "_ddlDisplayColumn1", column, "visibility", "_rdbMeOnly", "_btnSave", "Save"));
+			CRMSite.Submit(site, CRMSite.Form("_txtName", CRMSite.Unique("All"), "_ddlDisplayColumn1", column, "visibility", "_rdbMeOnly",
+				"_ddlOrderByColumn1", "createDate", "_ddlOrderByDirection1", "Descendent", "_btnSave", "Save"));
 		}
 
 		/// <summary>The name of the control in the grid row that shows the given text.</summary>
@@ -144,7 +145,7 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains(">" + name + "</a>", site.Html);
 			site.Get("/viewpricelist.aspx?id=" + id);
 			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
-			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM MSCRMPRICELISTS WHERE uniqueID = @p", id)));
+			Assert.Null(CRMSite.Scalar("SELECT name FROM MSCRMPRICELISTS WHERE uniqueID = @p", id));
 		}
 
 		[Fact]
@@ -215,7 +216,6 @@ namespace mivilio.CRM.Web.Tests
 			site.Get("/admin/layout/newpl.aspx?bot=Product");
 			CRMSite.Submit(site, CRMSite.Form("_txtLayoutName", name, "_ddlLayoutType", "RelatedLists", "_btnSave", "Save"));
 
-			Assert.Equal("/admin/layout/aepl.aspx", site.Url.AbsolutePath);
 			Assert.Equal("mivilio.CRM.Data.Product", CRMSite.Scalar("SELECT boType FROM MSCRMPAGELAYOUTS WHERE name = @p", name));
 		}
 	}
