@@ -88,6 +88,8 @@ namespace mivilio.CRM.Web
 				
 				foreach(DataGridItem item in _dgPriceLists.Items)
 				{
+					if (!item.Visible)
+						continue;
 					TextBox txtPrice = (TextBox) item.FindControl("_txtPrice");
 					HtmlInputHidden hdnID = (HtmlInputHidden) item.FindControl("_hdnPriceListID");
 
