@@ -101,7 +101,11 @@ namespace mivilio.CRM.Tests
 				i++;
 			Assert.True(i < reports.Count);
 			Assert.Equal(report.Name, reports.GetName(i));
-			Assert.Equal(report.Name, reports[i].Name);
+			Report loaded = reports[i];
+			Assert.Equal(report.Name, loaded.Name);
+			loaded.Description = "Renamed";
+			loaded.Save();
+			Assert.Equal("Renamed", new Report(_admin, report.UniqueID).Description);
 			Assert.Equal(0, CountOf(Report.Find(_admin, typeof(Contact), false), report.UniqueID));
 			Assert.Equal(0, CountOf(Report.Find(_admin, typeof(Account), true), report.UniqueID));
 
@@ -110,7 +114,7 @@ namespace mivilio.CRM.Tests
 		}
 
 		[Fact]
-		public void AccountListsItsContactsAndContactItsCases()
+		public void AccountListsItsContactsAndActivitiesAndContactItsCases()
 		{
 			Account account = new Account(_admin);
 			account.Name = "Account " + Guid.NewGuid().ToString("N");
@@ -126,10 +130,16 @@ namespace mivilio.CRM.Tests
 			Case other = new Case(_admin);
 			other.Subject = "Other case";
 			other.Save();
+			Task task = new Task(_admin);
+			task.Subject = "Call back";
+			task.RelatedTo.Add(account);
+			task.Save();
 
 			account = new Account(_admin, account.UniqueID);
 			Assert.Equal(1, account.Contacts.Count);
 			Assert.Equal("Contact", account.Contacts[0].LastName);
+			Assert.Equal(1, account.OpenActivities.Count);
+			Assert.Equal(task.UniqueID, account.OpenActivities[0].UniqueID);
 			contact = new Contact(_admin, contact.UniqueID);
 			Assert.Equal(account.UniqueID, contact.Account.UniqueID);
 			Assert.Equal(1, contact.Cases.Count);
