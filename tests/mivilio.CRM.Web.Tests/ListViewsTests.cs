@@ -1,0 +1,183 @@
+using System;
+using System.Text.RegularExpressions;
+using mivilio.CRM.Data.View;
+using Xunit;
+
+namespace mivilio.CRM.Web.Tests
+{
+	/// <summary>
+	/// List pages with saved views (vbos.aspx), the view editor (addeditview.aspx), reports, print previews and the
+	/// CSV export, through the running test copy of the site behind the licence check.
+	/// </summary>
+	public class ListViewsTests
+	{
+		const string AdminID = "13672fee-155a-4c2e-91e5-d61f6e9de8f4";
+
+		#region Helpers
+		/// <summary>
+		/// Makes a view of the accounts whose name starts with the prefix, with the view editor, and returns its id.
+		/// </summary>
+		static string AddView(SiteClient site, string name, string prefix)
+		{
+			site.Get("/addeditview.aspx?bot=Account");
+			CRMSite.Submit(site, CRMSite.Form("_ddlFilterColumn1", "name", "__EVENTTARGET", "_ddlFilterColumn1"));
+			CRMSite.Submit(site, CRMSite.Form("_txtName", name, "_ddlDisplayColumn1", "Account.Name", "_ddlDisplayColumn2", "Account.Phone",
+				"_ddlOperators1", "STARTS WITH", "_txtValue1", prefix, "_btnSave", "Save"));
+			return (string)CRMSite.Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE name = @p", name);
+		}
+
+		/// <summary>Opens the account list on the named view.</summary>
+		static void OpenList(SiteClient site, string view)
+		{
+			site.Get("/vbos.aspx?bot=Account");
+			CRMSite.Submit(site, CRMSite.Form("_reports$_ddlViews", view, "__EVENTTARGET", "_reports$_ddlViews", "_search$_btnSearch", null));
+			Assert.Contains("<option value=\"" + view + "\" selected=\"selected\"", site.Html);
+		}
+
+		/// <summary>A data report listing the names of the accounts that start with the prefix; returns its id.</summary>
+		static string AddReport(string name, string prefix)
+		{
+			View view = new View();
+			view.Grid.ShowHeader = true;
+			view.Grid.ShowPager = true;
+			view.Grid.ShowExportMenu = true;
+			view.Grid.Add(new GridColumn("name", "Name", GridColumnType.BindTo, "Account|uniqueID"));
+			view.Query.Select.Add(new SelectColumn("accounts", "name"));
+			view.Query.Select.Add(new SelectColumn("accounts", "uniqueID"));
+			view.Query.Where.Add(new Filter("accounts", "name", Operator.StartsWith, prefix));
+			string id = Guid.NewGuid().ToString();
+			RecordPagesTests.Execute("INSERT INTO MSCRMREPORTS (uniqueID, name, description, xml, boType, isDataReport, ownerID) VALUES (@p0, @p1, N'Accounts by name', @p2, N'mivilio.CRM.Data.Account', 1, N'')",
+				id, name, view.ToString());
+			return id;
+		}
+		#endregion
+
+		[Fact]
+		public void ListShowsTheRecordsOfTheChosenView()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string prefix = CRMSite.Unique("Zed");
+			string inView = RecordPagesTests.AddAccount(site, prefix + " One");
+			RecordPagesTests.AddAccount(site, CRMSite.Unique("Other"));
+			string view = CRMSite.Unique("View");
+
+			Assert.NotNull(AddView(site, view, prefix));
+			OpenList(site, view);
+
+			Assert.Contains(">" + prefix + " One</a>", site.Html);
+			Assert.Contains("1 records", site.Html);
+			Assert.Contains("id=" + inView, site.Html);
+		}
+
+		[Fact]
+		public void ViewIsEdited()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddView(site, CRMSite.Unique("Before"), "B");
+			string name = CRMSite.Unique("After");
+
+			site.Get("/addeditview.aspx?id=" + id);
+			Assert.Contains("<option value=\"Account.Name\" selected=\"selected\"", site.Html);
+			CRMSite.Submit(site, CRMSite.Form("_txtName", name, "_btnSave", "Save"));
+
+			Assert.Equal(name, CRMSite.Scalar("SELECT name FROM MSCRMREPORTS WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
+		public void FilterValueNotFittingItsColumnIsRefused()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Employees");
+			site.Get("/addeditview.aspx?bot=Account");
+			CRMSite.Submit(site, CRMSite.Form("_ddlFilterColumn1", "noOfEmployees", "__EVENTTARGET", "_ddlFilterColumn1"));
+			CRMSite.Submit(site, CRMSite.Form("_txtName", name, "_ddlDisplayColumn1", "Account.Name", "_ddlOperators1", "EQUAL",
+				"_txtValue1", "many", "_btnSave", "Save"));
+
+			Assert.Equal("/addeditview.aspx", site.Url.AbsolutePath);
+			Assert.Contains("The value of filter 1 does not fit its column.", site.Html);
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE name = @p", name));
+		}
+
+		[Fact]
+		public void ListIsExportedToCSV()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string prefix = CRMSite.Unique("Csv");
+			RecordPagesTests.AddAccount(site, prefix + " Export");
+			string view = CRMSite.Unique("Export view");
+			AddView(site, view, prefix);
+			OpenList(site, view);
+
+			Match export = Regex.Match(site.Html, "\"ExportAllFromView\" \\)\\{__doPostBack \\( '([^']*)', '([^']*)' \\)");
+			site.PostBack(CRMSite.Form("__EVENTTARGET", export.Groups[1].Value, "__EVENTARGUMENT", export.Groups[2].Value));
+
+			Assert.StartsWith(CRMSite.Scalar("SELECT accountID FROM accounts WHERE name = @p", prefix + " Export") + ",", site.Html);
+			Assert.Contains("," + prefix + " Export,", site.Html);
+			Assert.DoesNotContain("<html", site.Html);
+		}
+
+		[Fact]
+		public void ReportIsListedAndRun()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string prefix = CRMSite.Unique("Rpt");
+			RecordPagesTests.AddAccount(site, prefix + " Alpha");
+			string name = CRMSite.Unique("Accounts report");
+			string id = AddReport(name, prefix);
+
+			site.Get("/rep/reports.aspx");
+			Assert.Contains("href=\"vrep.aspx?id=" + id + "\"", site.Html);
+
+			site.Get("/rep/vrep.aspx?id=" + id);
+			Assert.Contains("<span id=\"_lblTitle\">" + name + "</span>", site.Html);
+			Assert.Contains(prefix + " Alpha", site.Html);
+		}
+
+		[Fact]
+		public void ReportIsPrintPreviewed()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string prefix = CRMSite.Unique("Print");
+			RecordPagesTests.AddAccount(site, prefix + " Beta");
+			string id = AddReport(CRMSite.Unique("Printed report"), prefix);
+
+			site.Get("/tools/PrintPreviewReport.aspx?ID=" + id);
+
+			Assert.Contains(prefix + " Beta", site.Html);
+			Assert.Contains("System Administrator", site.Html);
+			Assert.DoesNotContain("ExportAllFromView", site.Html);
+		}
+
+		[Fact]
+		public void RecordIsPrintPreviewed()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Preview");
+			string id = RecordPagesTests.AddAccount(site, name);
+
+			site.Get("/ppbo.aspx?bot=Account&id=" + id);
+
+			Assert.Contains(name, site.Html);
+			Assert.Contains("555-0300", site.Html);
+			Assert.DoesNotContain("value=\"Edit\"", site.Html);
+			Assert.DoesNotContain("New Contact", site.Html);
+		}
+
+		[Fact]
+		public void AllOpenCasesOfAContactAreListed()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string contactID = Guid.NewGuid().ToString();
+			string subject = CRMSite.Unique("Printer jam");
+			RecordPagesTests.Execute("INSERT INTO contacts (uniqueID, firstName, lastName, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, N'Cas', N'Owner', 0, @p1, @p2, @p1, @p2, @p1)", contactID, AdminID, DateTime.Now);
+			RecordPagesTests.Execute("INSERT INTO cases (uniqueID, subject, contactID, status, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, @p1, @p2, N'Open', 0, @p3, @p4, @p3, @p4, @p3)", Guid.NewGuid().ToString(), subject, contactID, AdminID, DateTime.Now);
+
+			site.Get("/ViewAssignedBOs.aspx?bot=Contact&boid=" + contactID + "&at=cases");
+
+			Assert.Contains(subject, site.Html);
+			Assert.Contains("Cas Owner", site.Html);
+		}
+	}
+}
