@@ -17,6 +17,7 @@ namespace mivilio.CRM.Web.Tests
 	{
 		const string AdminID = "13672fee-155a-4c2e-91e5-d61f6e9de8f4";
 		static bool _layouts;
+		static bool _contactLayout;
 
 		#region Helpers
 		/// <summary>Runs a statement on the site's database with the parameters @p0, @p1 ...</summary>
@@ -80,6 +81,27 @@ namespace mivilio.CRM.Web.Tests
 				Execute("INSERT INTO MSCRMPAGELAYOUTS2USERS (layoutID, userID) VALUES (@p0, @p1)", id, AdminID);
 			}
 			_layouts = true;
+		}
+
+		/// <summary>The administrator's contact edit layout: first name, last name (mandatory) and account.</summary>
+		static void ContactLayout()
+		{
+			if (_contactLayout) return;
+			Layout layout = new Layout();
+			layout.BOType = typeof(Contact);
+			LayoutGroup group = new LayoutGroup();
+			group.Title = "Contact Information";
+			LayoutColumn column = new LayoutColumn();
+			column.ColumnItems.Add(Property("FirstName", false));
+			column.ColumnItems.Add(Property("LastName", true));
+			column.ColumnItems.Add(Property("Account", false));
+			group.Columns.Add(column);
+			layout.Groups.Add(group);
+			string id = Guid.NewGuid().ToString();
+			Execute("INSERT INTO MSCRMPAGELAYOUTS (uniqueID, name, botype, layouttype, isDefault, xml, ownerID) VALUES (@p0, N'Contact edit', @p1, N'AddEdit', 0, @p2, @p3)",
+				id, typeof(Contact).FullName, layout.ToString(), AdminID);
+			Execute("INSERT INTO MSCRMPAGELAYOUTS2USERS (layoutID, userID) VALUES (@p0, @p1)", id, AdminID);
+			_contactLayout = true;
 		}
 
 		/// <summary>Adds an account through the generic page and returns its id (read from the view page it opens).</summary>
@@ -177,6 +199,40 @@ namespace mivilio.CRM.Web.Tests
 
 			Assert.Contains(lastName, site.Html);
 			Assert.Contains("value=\"New Contact\"", site.Html);
+		}
+
+		[Fact]
+		public void RelatedRecordIsAddedFromTheViewPage()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Employer");
+			string id = AddAccount(site, name);
+			ContactLayout();
+			site.Get("/vbo.aspx?bot=Account&id=" + id);
+			string button = Regex.Match(site.Html, "name=\"([^\"]+)\" value=\"New Contact\"").Groups[1].Value;
+
+			CRMSite.Submit(site, CRMSite.Form(button, "New Contact"));
+			Assert.Equal("/aebo.aspx", site.Url.AbsolutePath);
+			Assert.Contains("value=\"" + name + "\"", site.Html);
+			string lastName = CRMSite.Unique("Worker");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_LastName", lastName, "_aeBO$_btnSave", "Save"));
+
+			Assert.Equal("/vbo.aspx", site.Url.AbsolutePath);
+			Assert.Equal(id, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
+		}
+
+		[Fact]
+		public void PickedRecordIsSaved()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddAccount(site, CRMSite.Unique("Picked"));
+			ContactLayout();
+			string lastName = CRMSite.Unique("Picker");
+
+			site.Get("/aebo.aspx?bot=Contact");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_LastName", lastName, "_aeBO$_boCtrl_Account$_ID", id, "_aeBO$_btnSave", "Save"));
+
+			Assert.Equal(id, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
 		}
 
 		[Fact]
