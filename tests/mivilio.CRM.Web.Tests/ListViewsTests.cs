@@ -164,6 +164,35 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void SearchBoxFindsRecordsOfEveryType()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string word = "Qz" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			RecordPagesTests.AddAccount(site, word + " Holdings");
+			RecordPagesTests.Execute("INSERT INTO contacts (uniqueID, firstName, lastName, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, N'Zoe', @p1, 0, @p2, @p3, @p2, @p3, @p2)", Guid.NewGuid().ToString(), word, AdminID, DateTime.Now);
+
+			site.Get("/vbos.aspx?bot=Account");
+			site.PostBack(CRMSite.Form("_search$_txtSearchText", word, "__EVENTTARGET", "_search$_btnSearch"));
+
+			Assert.Equal("/SearchResults.aspx", site.Url.AbsolutePath);
+			Assert.Contains("Search results for \"" + word + "\"", site.Html);
+			Assert.Contains(">" + word + " Holdings</a>", site.Html);
+			Assert.Contains("id=\"_Contacts\"", site.Html);
+			Assert.DoesNotContain("id=\"_Leads\"", site.Html);
+		}
+
+		[Fact]
+		public void TooShortSearchTextIsRefused()
+		{
+			SiteClient site = CRMSite.Administrator();
+			site.Get("/SearchResults.aspx?stxt=a");
+
+			Assert.Contains("Please enter at least 2 characters to search.", site.Html);
+			Assert.DoesNotContain("id=\"_Accounts\"", site.Html);
+		}
+
+		[Fact]
 		public void AllOpenCasesOfAContactAreListed()
 		{
 			SiteClient site = CRMSite.Administrator();

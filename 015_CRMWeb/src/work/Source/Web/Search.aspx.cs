@@ -140,16 +140,19 @@ namespace mivilio.CRM.Web
 
 		private int CreateSearchUserViews(Type type)
 		{
-			_Accounts.Visible = false;
-			_Documents.Visible = false;
-			_Products.Visible = false;
-			_Cases.Visible = false;
-			_Opportunities.Visible = false;
-			_Leads.Visible = false;
-			_Campaigns.Visible = false;
-			_Contacts.Visible = false;
-			_Tasks.Visible = false;
-			_Events.Visible = false;
+			if(type == null)
+			{
+				_Accounts.Visible = false;
+				_Documents.Visible = false;
+				_Products.Visible = false;
+				_Cases.Visible = false;
+				_Opportunities.Visible = false;
+				_Leads.Visible = false;
+				_Campaigns.Visible = false;
+				_Contacts.Visible = false;
+				_Tasks.Visible = false;
+				_Events.Visible = false;
+			}
 
 			Report rep = null;
 			int RecordsFound = 0;
@@ -251,7 +254,7 @@ namespace mivilio.CRM.Web
 						RecordsFound++;
 					}
 				}
-			if(UserActions.CanAccess(User, "Documents"))
+			if(UserActions.CanAccess(User, "Document"))
 				if(type == typeof(Document) || type == null)
 				{
 					rep = new Report(User);
@@ -296,7 +299,8 @@ namespace mivilio.CRM.Web
 
 		private void Grid_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
 		{
-			CreateSearchUserViews(GridType((CRMWebGrid)source));
+			if(searchText.Length >= minSearchTextLength)
+				CreateSearchUserViews(GridType((CRMWebGrid)source));
 		}
 
 		private void _dgAccounts_Delete(string[] uniqueIDs)
