@@ -211,7 +211,7 @@ namespace mivilio.CRM.Web
 		}
 		public static string DocumentsStore
 		{
-			get { return _documentsStore; }
+			get { return Path.Combine(HttpRuntime.AppDomainAppPath, _documentsStore); }
 		}
 		public static int PageSizeReportGrid
 		{

@@ -61,6 +61,7 @@ namespace mivilio.CRM.Web.UI
                     this.Response.Flush();
                     this.Response.End();
                 }
+                catch(System.Threading.ThreadAbortException){ throw; }
                 catch(Exception){}
 
                 if(doc != null)

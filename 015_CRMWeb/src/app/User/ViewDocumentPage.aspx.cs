@@ -133,6 +133,7 @@ namespace mivilio.CRM.Web.UI
 		private void _lnkDownload_Click(object sender, System.EventArgs e)
 		{
 			Server.Execute("getdoc.aspx?id=" + (string)ViewState["ID"]);
+			Response.End();
 		}
 
 		private void _btnUpdate_Click(object sender, System.EventArgs e)

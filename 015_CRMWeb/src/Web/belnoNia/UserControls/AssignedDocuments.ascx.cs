@@ -134,6 +134,7 @@ namespace mivilio.CRM.Web.UserControls
         public void DownloadDocument_Command(object sender, CommandEventArgs e)
         {
             Server.Execute("./doc/getdoc.aspx?id=" + e.CommandArgument.ToString());
+            Response.End();
         }
         private void _dgAttachments_ItemDataBound(object sender, DataGridItemEventArgs e)
         {
