@@ -169,6 +169,32 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void TaskIsAddedToACaseEditedAndDeleted()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string caseID = AddCase(site);
+			site.Get("/viewcase.aspx?id=" + caseID);
+			site.PostBack(CRMSite.Form("_activityOpen$_btnAddTask", "New Task"));
+			Assert.Equal("/addedittask.aspx", site.Url.AbsolutePath);
+			string subject = CRMSite.Unique("Send quote");
+			Submit(site, CRMSite.Form("_txtSubject", subject, "_ddlPriority", "High", "_datePicker$_txtDate", DateTime.Today.AddDays(2).ToString("MM/dd/yyyy"), "_btnSave", "Save"));
+			string id = (string)CRMSite.Scalar("SELECT uniqueID FROM tasks WHERE subject = @p", subject);
+			Assert.Equal("/viewtask.aspx", site.Url.AbsolutePath);
+			Assert.Contains("<span id=\"_lblPriority\">High</span>", site.Html);
+			Assert.Equal(id, CRMSite.Scalar("SELECT slaveBOGUID FROM bo2bo WHERE masterBOGUID = @p", caseID));
+
+			site.PostBack(CRMSite.Form("_btnEdit", "Edit"));
+			Assert.Contains("bopicker.aspx?bot=Case&amp;", site.Html);
+			Submit(site, CRMSite.Form("_ddlStatus", "In Progress", "_btnSave", "Save"));
+			Assert.Equal("In Progress", CRMSite.Scalar("SELECT status FROM tasks WHERE uniqueID = @p", id));
+			Assert.Equal(id, CRMSite.Scalar("SELECT slaveBOGUID FROM bo2bo WHERE masterBOGUID = @p", caseID));
+
+			site.PostBack(CRMSite.Form("_btnDelete", "Delete"));
+			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
+			Assert.Equal(true, CRMSite.Scalar("SELECT isDeleted FROM tasks WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
 		public void NoteIsAddedEditedAndDeleted()
 		{
 			SiteClient site = CRMSite.Administrator();
