@@ -43,6 +43,23 @@ namespace mivilio.CRM.Web.Tests
 			return Send(new Uri(Url, HttpUtility.HtmlDecode(action.Groups[1].Value)), body.ToString());
 		}
 
+		/// <summary>Posts the last page's form back as multipart/form-data (an upload) with a file in the given field.</summary>
+		public string PostBackFile(NameValueCollection fields, string fileField, string fileName, string content)
+		{
+			NameValueCollection form = new NameValueCollection();
+			foreach (Match m in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+			foreach (string key in fields.Keys) form[key] = fields[key];
+			string boundary = "----mivilio" + Guid.NewGuid().ToString("N");
+			StringBuilder body = new StringBuilder();
+			foreach (string key in form.Keys)
+				body.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(key).Append("\"\r\n\r\n").Append(form[key]).Append("\r\n");
+			body.Append("--").Append(boundary).Append("\r\nContent-Disposition: form-data; name=\"").Append(fileField).Append("\"; filename=\"").Append(fileName)
+				.Append("\"\r\nContent-Type: text/plain\r\n\r\n").Append(content).Append("\r\n--").Append(boundary).Append("--\r\n");
+			Match action = Regex.Match(Html, "<form [^>]*action=\"([^\"]*)\"");
+			return Send(new Uri(Url, HttpUtility.HtmlDecode(action.Groups[1].Value)), body.ToString(), "multipart/form-data; boundary=" + boundary);
+		}
+
 		/// <summary>Posts back as a button or link of the page does.</summary>
 		public string Click(string eventTarget, NameValueCollection fields)
 		{
@@ -53,16 +70,22 @@ namespace mivilio.CRM.Web.Tests
 
 		string Send(Uri url, string body)
 		{
+			return Send(url, body, "application/x-www-form-urlencoded");
+		}
+
+		string Send(Uri url, string body, string contentType)
+		{
 			for (int i = 0; i < 10; i++)
 			{
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 				request.CookieContainer = _cookies;
 				request.AllowAutoRedirect = false;
 				request.Timeout = 120000;
+				if (Url != null) request.Referer = Url.ToString();
 				if (body != null)
 				{
 					request.Method = "POST";
-					request.ContentType = "application/x-www-form-urlencoded";
+					request.ContentType = contentType;
 					byte[] bytes = Encoding.UTF8.GetBytes(body);
 					using (Stream s = request.GetRequestStream()) s.Write(bytes, 0, bytes.Length);
 				}
