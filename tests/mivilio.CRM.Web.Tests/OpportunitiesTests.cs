@@ -16,10 +16,23 @@ namespace mivilio.CRM.Web.Tests
 	public class OpportunitiesTests
 	{
 		#region Helpers
-		/// <summary>Adds an opportunity of a new account through addeditopportunity.aspx and returns its id.</summary>
+		static string _accountName;
+
+		/// <summary>The account of these tests' opportunities, added once per test run.</summary>
+		static string Account(SiteClient site)
+		{
+			if (_accountName == null)
+			{
+				_accountName = CRMSite.Unique("Customer");
+				CRMSite.AddAccount(site, _accountName);
+			}
+			return (string)CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", _accountName);
+		}
+
+		/// <summary>Adds an opportunity of the tests' account through addeditopportunity.aspx and returns its id.</summary>
 		static string AddOpportunity(SiteClient site, string name)
 		{
-			string account = CRMSite.AddAccount(site, CRMSite.Unique("Customer"));
+			string account = Account(site);
 			site.Get("/addeditopportunity.aspx?accid=" + account);
 			CRMSite.Submit(site, CRMSite.Form("_txtName", name, "_txtAmount", "1500.5", "_txtProbability", "40", "_btnSave", "Save"));
 			return (string)CRMSite.Scalar("SELECT uniqueID FROM opportunities WHERE name = @p", name);
@@ -99,13 +112,13 @@ namespace mivilio.CRM.Web.Tests
 		public void OpportunityWithoutNameIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
-			string account = CRMSite.AddAccount(site, CRMSite.Unique("Customer"));
-			site.Get("/addeditopportunity.aspx?accid=" + account);
-			CRMSite.Submit(site, CRMSite.Form("_txtName", "", "_btnSave", "Save"));
+			site.Get("/addeditopportunity.aspx?accid=" + Account(site));
+			string nextStep = CRMSite.Unique("Step");
+			CRMSite.Submit(site, CRMSite.Form("_txtName", "", "_txtNextStep", nextStep, "_btnSave", "Save"));
 
 			Assert.Equal("/addeditopportunity.aspx", site.Url.AbsolutePath);
 			Assert.Contains("The opportunity name is required.", site.Html);
-			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM opportunities WHERE accountID = @p", account));
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM opportunities WHERE nextStep = @p", nextStep));
 		}
 
 		[Fact]
@@ -126,18 +139,18 @@ namespace mivilio.CRM.Web.Tests
 			SiteClient site = CRMSite.Administrator();
 			string name = CRMSite.Unique("Listed");
 			AddOpportunity(site, name);
-			string accountName = CRMSite.Unique("Customer");
-			string account = CRMSite.AddAccount(site, accountName);
+			string account = Account(site);
 			ProductsTests.AddView(site, "Opportunity", "Opportunity.Name");
 
 			site.Get("/opportunities.aspx");
 			Assert.Contains(">" + name + "</a>", site.Html);
 			string quick = CRMSite.Unique("Quick");
 			CRMSite.Submit(site, CRMSite.Form("quickOpportunity$txtName", quick, "quickOpportunity$_boPicker$_ID", account,
-				"quickOpportunity$_boPicker$_txtName", accountName,
+				"quickOpportunity$_boPicker$_txtName", _accountName,
 				"quickOpportunity$txtAmmount", "300", "quickOpportunity$btnSave", "Save"));
 
 			Assert.Equal(account, CRMSite.Scalar("SELECT accountID FROM opportunities WHERE name = @p", quick));
+			Assert.Equal(300, Convert.ToDouble(CRMSite.Scalar("SELECT amount FROM opportunities WHERE name = @p", quick)));
 			Assert.Contains(">" + quick + "</a>", site.Html);
 		}
 
