@@ -111,7 +111,8 @@ namespace mivilio.CRM.Web.Tests
 			if (Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE name = @p", view) == null)
 			{
 				site.Get("/addeditview.aspx?bot=" + boType);
-				Submit(site, Form("_txtName", view, "_ddlDisplayColumn1", boType + "." + column, "_btnSave", "Save"));
+				Submit(site, Form("_txtName", view, "_ddlDisplayColumn1", boType + "." + column,
+					"_ddlOrderByColumn1", "createDate", "_ddlOrderByDirection1", "Descendent", "_btnSave", "Save"));
 			}
 			site.Get(page);
 			Submit(site, Form("_reports$_ddlViews", view, "__EVENTTARGET", "_reports$_ddlViews"));
