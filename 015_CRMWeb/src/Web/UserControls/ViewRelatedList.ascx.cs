@@ -563,7 +563,7 @@ namespace mivilio.CRM.Web.UserControls
                                 {
                                     foreach (Control c2 in c.Controls)
                                         if (c2 is HyperLink)
-                                            (c2 as HyperLink).NavigateUrl = string.Format("~/viewPriceList.aspx?id={0}", Server.UrlEncode(pricelist.UniqueID));
+                                            (c2 as HyperLink).NavigateUrl = string.Format("~/viewpricelist.aspx?id={0}", Server.UrlEncode(pricelist.UniqueID));
                                 }
                         }
                     }
