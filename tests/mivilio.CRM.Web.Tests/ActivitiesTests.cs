@@ -115,6 +115,12 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("MMMM, yyyy") + "</span>", site.Html);
 			Assert.Contains("viewevent.aspx?id=", site.Html);
 			Assert.Contains("Calendar_ViewDay(&quot;" + DateTime.Today.Year + "&quot;,&quot;" + DateTime.Today.Month + "&quot;,&quot;" + DateTime.Today.Day + "&quot;)", site.Html);
+
+			// a day of the month opens that day (Calendar_ViewDay posts back to the calendar panel)
+			site.PostBack(CRMSite.Form("__EVENTTARGET", "ucEventViewer$pnlCalendar", "__EVENTARGUMENT",
+				"ViewDay?" + DateTime.Today.Year + "?" + DateTime.Today.Month + "?" + DateTime.Today.Day));
+			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("M/d/yyyy") + "</span>", site.Html);
+			Assert.Contains(">" + subject + "</a>", site.Html);
 		}
 
 		[Fact]
