@@ -11,8 +11,7 @@ using mivilio.CRM.Security;
 using Telerik.WebControls;
 using System.Xml.Serialization;
 using System.Net.Mail;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Data.Communication;
+using mivilio.CRM.Data.Collections;
 using System.Xml.Xsl;
 using mivilio.CRM.Web.utils;
 
@@ -36,6 +35,7 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	{
             if (!this.User.Identity.IsAuthenticated) Response.Redirect("./user/logon.aspx");
 		UserActions.CheckCanAccess(User, "Opportunity");
+		_reports.Show(typeof(mivilio.CRM.Data.Opportunity));
 		if (!IsPostBack)
 		{
 			this.HideControls(User);
@@ -68,6 +68,12 @@ public class OpportunitiesPage : mivilio.CRM.Web.UI.alsaLixPage
 	/// </summary>
 	private void InitializeComponent()
 	{    
+		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
+		this._dgOpportunities.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgOpportunities_NeedDataSource);
+		this._dgOpportunities.PreRender += new System.EventHandler(this._dgOpportunities_PreRender);
+		this._dgOpportunities.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Delete);
+		this._dgOpportunities.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgOpportunities_Export);
+		this.quickOpportunity.ReloadList += new mivilio.CRM.Web.UserControls.QuickCreate.ReloadListHandler(this._dgOpportunities.Rebind);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion
