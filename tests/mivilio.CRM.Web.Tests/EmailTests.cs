@@ -152,6 +152,19 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void TemplateForAllUsersHasNoOwner()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Shared");
+			site.Get("/admin/email/aeemailt.aspx");
+			CRMSite.Submit(site, CRMSite.Form("_txtTemplateName", name, "_txtSubject", "Shared", "Visibility", "_rdbAllUsers", "_btnSave", "Save"));
+
+			Assert.Equal(DBNull.Value, CRMSite.Scalar("SELECT ownerID FROM MSCRMEMAILTEMPLATES WHERE templateName = @p", name));
+			site.Get("/admin/email/emailtemplates.aspx");
+			Assert.Contains(">" + name + "</a>", site.Html);
+		}
+
+		[Fact]
 		public void TemplateWithoutNameIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();

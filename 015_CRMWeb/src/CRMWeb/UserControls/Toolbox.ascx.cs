@@ -64,7 +64,7 @@ namespace mivilio.CRM.Web.UserControls
                 _hlkNewOrder.NavigateUrl = Page.ResolveUrl("~/aebo.aspx?bot=Order");
                 _hlkNewCase.NavigateUrl = Page.ResolveUrl("~/aebo.aspx?bot=Case");
                 _hlkNewProduct.NavigateUrl = Page.ResolveUrl("~/aebo.aspx?bot=Product");
-                _hlkNewDocument.NavigateUrl = Page.ResolveUrl("~/doc/DocumentUpload.aspx");
+                _hlkNewDocument.NavigateUrl = Page.ResolveUrl("~/doc/documentupload.aspx");
 
                 _imgAccountIcon.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_account.gif");
                 _imgContactIcon.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_contact.gif");

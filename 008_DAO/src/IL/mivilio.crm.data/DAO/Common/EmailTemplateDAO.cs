@@ -68,7 +68,6 @@ namespace mivilio.CRM.Data.DAO.Common
 				
 				string userGUID = user.UniqueID;
 				row[Columns.TemplateID] = guid;
-				row[Columns.OwnerID] = userGUID;
 				row[Columns.CreateDate] = DateTime.Now;
 				row[Columns.CreatedByID] = userGUID;
 				row[Columns.UpdateDate] = DateTime.Now;
