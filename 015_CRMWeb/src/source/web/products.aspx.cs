@@ -11,8 +11,7 @@ using mivilio.CRM.Security;
 using Telerik.WebControls;
 using System.Xml.Serialization;
 using System.Net.Mail;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Data.Communication;
+using mivilio.CRM.Data.Collections;
 using System.Xml.Xsl;
 using mivilio.CRM.Web.utils;
 
@@ -34,6 +33,7 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	{
         if (!this.User.Identity.IsAuthenticated) Response.Redirect("./user/logon.aspx");
 		UserActions.CheckCanAccess(User, "Product");
+		_reports.Show(typeof(mivilio.CRM.Data.Product));
 
 		if (!IsPostBack)
 		{			
@@ -57,8 +57,20 @@ public class ProductsPage : mivilio.CRM.Web.UI.alsaLixPage
 	}	
 
 	#region Web Form Designer generated code
+	protected override void OnInit(EventArgs e)
+	{
+		InitializeComponent();
+		base.OnInit(e);
+	}
+
 	private void InitializeComponent()
 	{    
+		this._reports.ReportChanged += new mivilio.CRM.Web.UserControls.ReportEventHandler(this._reports_ReportChanged);
+		this._dgProducts.NeedDataSource += new GridNeedDataSourceEventHandler(this._dgProducts_NeedDataSource);
+		this._dgProducts.PreRender += new System.EventHandler(this._dgProducts_PreRender);
+		this._dgProducts.Delete += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Delete);
+		this._dgProducts.Export += new mivilio.CRM.Web.ServerControls.IDsDelegate(this._dgProducts_Export);
+		this.quickProduct.ReloadList += new mivilio.CRM.Web.UserControls.QuickCreate.ReloadListHandler(this._dgProducts.Rebind);
 		this.Load += new System.EventHandler(this.Page_Load);
 	}
 	#endregion
