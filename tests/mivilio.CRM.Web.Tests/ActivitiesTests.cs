@@ -10,8 +10,15 @@ namespace mivilio.CRM.Web.Tests
 	/// Activities through the running test copy of the site: events, the calendar, logging an activity, the open and
 	/// completed activities of a record, tasks, notes.
 	/// </summary>
-	public class ActivitiesTests
+	public class ActivitiesTests : IClassFixture<MailServer>
 	{
+		readonly MailServer _mail;
+
+		public ActivitiesTests(MailServer mail)
+		{
+			_mail = mail;
+		}
+
 		/// <summary>
 		/// Posts the form as CRMSite.Submit does, with the hidden inputs whose attributes SiteClient.PostBack does not
 		/// read in their order (the record pickers' ids: name, id, type, value).
@@ -198,6 +205,23 @@ namespace mivilio.CRM.Web.Tests
 			site.PostBack(CRMSite.Form("_btnDelete", "Delete"));
 			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
 			Assert.Equal(true, CRMSite.Scalar("SELECT isDeleted FROM tasks WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
+		public void AssignedUserIsNotifiedOfANewTask()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string subject = CRMSite.Unique("Notified");
+			site.Get("/addedittask.aspx");
+			Submit(site, CRMSite.Form("_txtSubject", subject, "ckEmail", "on", "_btnSave", "Save"));
+			string id = (string)CRMSite.Scalar("SELECT uniqueID FROM tasks WHERE subject = @p", subject);
+
+			Assert.Equal("/viewtask.aspx", site.Url.AbsolutePath);
+			string message = null;
+			foreach (string m in _mail.MessagesTo("admin@localhost"))
+				if (m.IndexOf("New task assigned to you: " + subject) >= 0) message = m;
+			Assert.NotNull(message);
+			Assert.Contains("/viewtask.aspx?id=" + id, message);
 		}
 
 		[Fact]
