@@ -10,8 +10,15 @@ namespace mivilio.CRM.Web.Tests
 	/// Activities through the running test copy of the site: events, the calendar, logging an activity, the open and
 	/// completed activities of a record, tasks, notes.
 	/// </summary>
-	public class ActivitiesTests
+	public class ActivitiesTests : IClassFixture<MailServer>
 	{
+		readonly MailServer _mail;
+
+		public ActivitiesTests(MailServer mail)
+		{
+			_mail = mail;
+		}
+
 		/// <summary>
 		/// Posts the form as CRMSite.Submit does, with the hidden inputs whose attributes SiteClient.PostBack does not
 		/// read in their order (the record pickers' ids: name, id, type, value).
@@ -115,6 +122,12 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("MMMM, yyyy") + "</span>", site.Html);
 			Assert.Contains("viewevent.aspx?id=", site.Html);
 			Assert.Contains("Calendar_ViewDay(&quot;" + DateTime.Today.Year + "&quot;,&quot;" + DateTime.Today.Month + "&quot;,&quot;" + DateTime.Today.Day + "&quot;)", site.Html);
+
+			// a day of the month opens that day (Calendar_ViewDay posts back to the calendar panel)
+			site.PostBack(CRMSite.Form("__EVENTTARGET", "ucEventViewer$pnlCalendar", "__EVENTARGUMENT",
+				"ViewDay?" + DateTime.Today.Year + "?" + DateTime.Today.Month + "?" + DateTime.Today.Day));
+			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("M/d/yyyy") + "</span>", site.Html);
+			Assert.Contains(">" + subject + "</a>", site.Html);
 		}
 
 		[Fact]
@@ -192,6 +205,23 @@ namespace mivilio.CRM.Web.Tests
 			site.PostBack(CRMSite.Form("_btnDelete", "Delete"));
 			Assert.Equal("/default.aspx", site.Url.AbsolutePath);
 			Assert.Equal(true, CRMSite.Scalar("SELECT isDeleted FROM tasks WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
+		public void AssignedUserIsNotifiedOfANewTask()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string subject = CRMSite.Unique("Notified");
+			site.Get("/addedittask.aspx");
+			Submit(site, CRMSite.Form("_txtSubject", subject, "ckEmail", "on", "_btnSave", "Save"));
+			string id = (string)CRMSite.Scalar("SELECT uniqueID FROM tasks WHERE subject = @p", subject);
+
+			Assert.Equal("/viewtask.aspx", site.Url.AbsolutePath);
+			string message = null;
+			foreach (string m in _mail.MessagesTo("admin@localhost"))
+				if (m.IndexOf("New task assigned to you: " + subject) >= 0) message = m;
+			Assert.NotNull(message);
+			Assert.Contains("/viewtask.aspx?id=" + id, message);
 		}
 
 		[Fact]
