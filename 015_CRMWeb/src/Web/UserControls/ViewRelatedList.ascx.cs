@@ -55,12 +55,12 @@ namespace mivilio.CRM.Web.UserControls
 
         private void _btnAddTask_Click(object sender, System.EventArgs e)
         {
-            Response.Redirect("~/AddEditTask.aspx?" + MasterBOType.Name + "=" + Server.UrlEncode(MasterBOID));
+            Response.Redirect("~/addedittask.aspx?" + MasterBOType.Name + "=" + Server.UrlEncode(MasterBOID));
         }
 
         private void _btnAddEvent_Click(object sender, System.EventArgs e)
         {
-            Response.Redirect("~/AddEditEvent.aspx?" + Server.UrlEncode(MasterBOType.Name) + "=" + Server.UrlEncode(MasterBOID));
+            Response.Redirect("~/addeditevent.aspx?" + Server.UrlEncode(MasterBOType.Name) + "=" + Server.UrlEncode(MasterBOID));
         }
 
         private void _btnAddDocument_Click(object sender, System.EventArgs e)
