@@ -84,6 +84,25 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void ViewEditorIsOpenedFromTheListAndDeletesTheView()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string view = CRMSite.Unique("Short lived");
+			string id = AddView(site, view, "S");
+			OpenList(site, view);
+
+			site.Click("_reports$_btnCreateView", CRMSite.Form());
+			Assert.Equal("/addeditview.aspx?bot=Account", site.Url.PathAndQuery);
+
+			OpenList(site, view);
+			site.Click("_reports$_btnEditView", CRMSite.Form());
+			Assert.Equal("/addeditview.aspx?id=" + id, site.Url.PathAndQuery);
+			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
+
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
 		public void FilterValueNotFittingItsColumnIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
@@ -146,6 +165,34 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains(prefix + " Beta", site.Html);
 			Assert.Contains("System Administrator", site.Html);
 			Assert.DoesNotContain("ExportAllFromView", site.Html);
+		}
+
+		[Fact]
+		public void ReportRunsWithTheParameterTheUserGives()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string wanted = CRMSite.Unique("Wanted");
+			RecordPagesTests.AddAccount(site, wanted);
+			RecordPagesTests.AddAccount(site, CRMSite.Unique("Unwanted"));
+			View view = new View();
+			view.Grid.ShowHeader = true;
+			view.Grid.Add(new GridColumn("name", "Name", GridColumnType.BindTo, "Account|uniqueID"));
+			view.Query.Select.Add(new SelectColumn("accounts", "name"));
+			view.Query.Select.Add(new SelectColumn("accounts", "uniqueID"));
+			view.Query.Where.Add(new Filter("accounts", "name", Operator.Equal, "[AccountName]"));
+			view.Query.Parameters.Add(new Parameter("AccountName", typeof(string)));
+			string id = Guid.NewGuid().ToString();
+			RecordPagesTests.Execute("INSERT INTO MSCRMREPORTS (uniqueID, name, xml, boType, isDataReport, ownerID) VALUES (@p0, @p1, @p2, N'mivilio.CRM.Data.Account', 1, N'')",
+				id, CRMSite.Unique("Account by name"), view.ToString());
+
+			site.Get("/rep/vrep.aspx?id=" + id);
+			Assert.Contains("name=\"AccountName\"", site.Html);
+			CRMSite.Submit(site, CRMSite.Form("AccountName", wanted, "_btnExecuteReport", "Run"));
+
+			Assert.Contains(">" + wanted + "</a>", site.Html);
+			Assert.DoesNotContain("Unwanted", site.Html);
+			site.Get("/tools/PrintPreviewReport.aspx?ID=" + id);
+			Assert.Contains(wanted, site.Html);
 		}
 
 		[Fact]
