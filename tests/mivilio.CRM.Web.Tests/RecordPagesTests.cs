@@ -264,6 +264,19 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void UsersAreChosenForAnEmail()
+		{
+			SiteClient site = CRMSite.Administrator();
+			site.Get("/tools/SelectUsers.aspx?IDCtrl=_txtCC&IDUsers=_hdnCCUsers&Users=");
+			string box = Regex.Match(site.Html, "name=\"([^\"]*chkUser)\"").Groups[1].Value;
+
+			CRMSite.Submit(site, CRMSite.Form(box, "on", "btnReturn", "OK"));
+
+			Assert.Contains("updateEmailsList( window.opener.document.forms[0]['_txtCC'].value,'admin@localhost',''", site.Html);
+			Assert.Contains("window.opener.document.forms[0]['_hdnCCUsers'].value='" + AdminID + ",admin@localhost'", site.Html);
+		}
+
+		[Fact]
 		public void OwnerIsChanged()
 		{
 			SiteClient site = CRMSite.Administrator();
