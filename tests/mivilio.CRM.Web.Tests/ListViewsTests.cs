@@ -211,6 +211,29 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void OpenEventIsDeletedFromTheViewAllList()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string contactID = Guid.NewGuid().ToString();
+			string eventID = Guid.NewGuid().ToString();
+			string subject = CRMSite.Unique("Meeting");
+			RecordPagesTests.Execute("INSERT INTO contacts (uniqueID, firstName, lastName, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, N'Eve', N'Planner', 0, @p1, @p2, @p1, @p2, @p1)", contactID, AdminID, DateTime.Now);
+			RecordPagesTests.Execute("INSERT INTO events (uniqueID, subject, isPrivate, is24hEvent, dateDue, duration, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, @p1, 0, 0, @p2, 0, 0, @p3, @p4, @p3, @p4, @p3)", eventID, subject, DateTime.Now.AddDays(2), AdminID, DateTime.Now);
+			RecordPagesTests.Execute("INSERT INTO bo2bo (masterBOGUID, masterBOType, slaveBOGUID, slaveBOType) VALUES (@p0, N'mivilio.CRM.Data.Contact', @p1, N'mivilio.CRM.Data.Event')",
+				contactID, eventID);
+
+			site.Get("/ViewAssignedBOs.aspx?bot=Contact&boid=" + contactID + "&at=openActivities");
+			Assert.Contains(subject, site.Html);
+			Match delete = Regex.Match(site.Html, "AsyncRequest\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;");
+			site.PostBack(CRMSite.Form("__EVENTTARGET", delete.Groups[1].Value, "__EVENTARGUMENT", delete.Groups[2].Value, "_dgBOs__SelectedIDs", ""));
+
+			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM events WHERE uniqueID = @p", eventID)));
+			Assert.DoesNotContain(subject, site.Html);
+		}
+
+		[Fact]
 		public void SearchBoxFindsRecordsOfEveryType()
 		{
 			SiteClient site = CRMSite.Administrator();

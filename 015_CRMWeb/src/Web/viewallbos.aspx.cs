@@ -217,7 +217,10 @@ namespace mivilio.CRM.Web
 							case ViewAssignedBOsPage.AssignedBOsType.OpenActivites:
 							case ViewAssignedBOsPage.AssignedBOsType.ClosedActivities:
 								for (int i = 0; i < uniqueIDs.Length; i++)
+								{
 									Task.Remove(User, uniqueIDs[i]);
+									Event.Remove(User, uniqueIDs[i]);
+								}
 								break;
 							case ViewAssignedBOsPage.AssignedBOsType.Cases:
 								for (int i = 0; i < uniqueIDs.Length; i++)
