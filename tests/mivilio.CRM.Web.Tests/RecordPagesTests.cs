@@ -144,6 +144,22 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void RecordIsCloned()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddAccount(site, CRMSite.Unique("Original"));
+			string name = CRMSite.Unique("Copy");
+
+			site.Get("/aebo.aspx?bot=Account&id=" + id + "&clone=1");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_Name", name, "_aeBO$_btnSave", "Save"));
+
+			string copy = (string)CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", name);
+			Assert.NotEqual(id, copy);
+			Assert.Equal("555-0300", CRMSite.Scalar("SELECT telefon FROM accounts WHERE uniqueID = @p", copy));
+			Assert.Equal("/vbo.aspx?bot=Account&id=" + copy, site.Url.PathAndQuery);
+		}
+
+		[Fact]
 		public void MissingMandatoryFieldIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
