@@ -4,10 +4,7 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
-using mivilio.CRM.Data.PropertyValues;
 using mivilio.CRM.Data.MetaData;
-using mivilio.CRM.Data.HistoryObjects;
-using mivilio.CRM.Data.HistoryObjects.InformationStructs;
 using mivilio.CRM.Security;
 using Utils = mivilio.CRM.Web.utils;
 
@@ -63,7 +60,7 @@ namespace mivilio.CRM.Web {
 			Utils.UserActions.CheckCanAccess(User,"Campaign");
 			
 			if(!IsPostBack) {
-				_lblCampaignName.Text = Resources.GetString("AddEditCampaignPage.NewCampaign");
+				_lblCampaignName.Text = Resources.GetString("AddEditCampaignPage.NewCampaign.Text");
 				_lblOwner.Text = Server.HtmlEncode(User.Name);
 				UIHelpers._LoadDDL(_ddlCampaignType,new CampaignTypeValuesManager(User).GetValues());
 				UIHelpers._LoadDDL(_ddlCampaignStatus,new CampaignStatusValuesManager(User).GetValues());
