@@ -363,6 +363,10 @@ CREATE TABLE [MSCRMREPORTS] (
 	[updatedByID] nvarchar(50) NULL
 )
 GO
+-- the views that Surveys.aspx and Responses.aspx need (each refuses to open without one), for all users
+INSERT INTO [MSCRMREPORTS] ([uniqueID], [name], [description], [xml], [boType], [isDataReport]) VALUES (N'5b1f0c7e-2d4a-4c2e-9a51-6f3e1d2c8a01', N'All surveys', N'', N'<mivilio:View xmlns:xsd="http://www.w3.org/2001/XMLSchema" xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance" Version="2.0" xmlns:mivilio="http://www.dataview.example"><mivilio:Grid showHeader="true" showFooter="false" showPager="true" showDeleteMenu="false" showExportMenu="false" showMessageOnEmpty="false"><mivilio:GridColumn bindTo="Survey.Name" displayType="" /></mivilio:Grid><mivilio:Query condition=""><mivilio:Select /><mivilio:Join /><mivilio:Where operator="And" /><mivilio:GroupBy /><mivilio:Having operator="And" /><mivilio:OrderBy /><mivilio:Parameters /></mivilio:Query></mivilio:View>', N'mivilio.CRM.Data.Survey', 0)
+INSERT INTO [MSCRMREPORTS] ([uniqueID], [name], [description], [xml], [boType], [isDataReport]) VALUES (N'5b1f0c7e-2d4a-4c2e-9a51-6f3e1d2c8a02', N'All responses', N'', N'<mivilio:View xmlns:xsd="http://www.w3.org/2001/XMLSchema" xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance" Version="2.0" xmlns:mivilio="http://www.dataview.example"><mivilio:Grid showHeader="true" showFooter="false" showPager="true" showDeleteMenu="false" showExportMenu="false" showMessageOnEmpty="false"><mivilio:GridColumn bindTo="SurveyResponse.Survey" displayType="" /></mivilio:Grid><mivilio:Query condition=""><mivilio:Select /><mivilio:Join /><mivilio:Where operator="And" /><mivilio:GroupBy /><mivilio:Having operator="And" /><mivilio:OrderBy /><mivilio:Parameters /></mivilio:Query></mivilio:View>', N'mivilio.CRM.Data.SurveyResponse', 0)
+GO
 -- 008 PageLayoutDAO, 014 PageLayout
 CREATE TABLE [MSCRMPAGELAYOUTS] (
 	[layoutID] int IDENTITY(1,1) NOT NULL PRIMARY KEY,

@@ -55,6 +55,9 @@ namespace mivilio.CRM.Web
 					
 					//details info
 					_lblOwner.Text = Server.HtmlEncode(User.Name);
+					_lblViewQuestion.Text = Server.HtmlEncode(_question.DisplayName);
+					_lblSurveyName.Text = Server.HtmlEncode(_question.Survey.Name);
+					_lblQuestionType.Text = _question.Type.ToString();
 					_lblSubject.Text = Server.HtmlEncode(_question.Subject);
 
 					_lblDescription.Text = Server.HtmlEncode(_question.Description).Replace("\n","<br>");
@@ -97,8 +100,9 @@ namespace mivilio.CRM.Web
 
 		private void _btnDelete_Click(object sender, System.EventArgs e)
 		{
+			string surveyID = new SurveyQuestion(User, (string)ViewState["ID"]).Survey.UniqueID;
 			SurveyQuestion.Remove(User, (string)ViewState["ID"]);
-			Response.Redirect("leads.aspx");
+			Response.Redirect("viewSurvey.aspx?id=" + surveyID);
 		}
 	}
 }

@@ -55,6 +55,7 @@ namespace mivilio.CRM.Web
 					_hdnboT.Value=boID;
 
 					ViewState["boID"]=boT;
+					_txtSurveyName.Text=new Survey(User,boT).Name;
 				}
 
 				string id=Request["id"];
@@ -102,7 +103,6 @@ namespace mivilio.CRM.Web
 			if(IsValid)
 			{
 				SurveyQuestion c=new SurveyQuestion(User);
-				Survey s=new Survey(User,(string)ViewState["boID"]);
 
 				if(ViewState["ID"]!=null)
 					c.Load((string)ViewState["ID"]);
@@ -110,7 +110,8 @@ namespace mivilio.CRM.Web
 				c.Subject=_txtSubject.Text.Trim();
 				c.Type=(SurveyQuestionType)Convert.ToInt32(_ddlQuestionTypes.SelectedValue);
 				c.Description=_txtDescription.Text;
-				c.Survey=s;
+				if(ViewState["boID"]!=null)
+					c.Survey=new Survey(User,(string)ViewState["boID"]);
 				
 				try
 				{

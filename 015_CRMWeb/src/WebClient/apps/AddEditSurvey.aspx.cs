@@ -50,6 +50,7 @@ namespace mivilio.CRM.Web
 					Survey a=new Survey(User,id);
 
 					_lblSurveyName.Text=Server.HtmlEncode(a.Name);
+					_txtSurveyName.Text=a.Name;
 					_txtDescription.Text=a.Description;
 				}
 			}

@@ -7,7 +7,7 @@ namespace mivilio.CRM.Web.UserControls
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using mivilio.CRM.Web.UI;
-	using mivilio.CRM.Collections;
+	using mivilio.CRM.Data.Collections;
 	using mivilio.CRM.Data;
 
 	public class Questions : System.Web.UI.UserControl
@@ -58,7 +58,7 @@ namespace mivilio.CRM.Web.UserControls
 
 		private void _btnAddQuestion_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("addeditQuestion.aspx?bot="+this.ViewState["AHCTRL_BOT"]+"&boid="+this.ViewState["AHCTRL_BOID"]+"&rp="+((mivilio.CRM.Web.UI.alsaLixPage)Page).UrlEncrypt("viewQuestion.aspx?id="+this.ViewState["AHCTRL_BOID"]));
+			Response.Redirect("addeditquestion.aspx?bot="+this.ViewState["AHCTRL_BOT"]+"&boid="+this.ViewState["AHCTRL_BOID"]+"&rp="+((mivilio.CRM.Web.UI.alsaLixPage)Page).UrlEncrypt("viewQuestion.aspx?id="+this.ViewState["AHCTRL_BOID"]));
 		}
     
 

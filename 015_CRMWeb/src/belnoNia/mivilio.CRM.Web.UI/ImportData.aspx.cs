@@ -8,7 +8,6 @@ using mivilio.CRM.Security;
 using mivilio.CRM.Web.UI.Controls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
-using mivilio.CRM.Data.FilterTypes;
 using mivilio.CRM.Utilities.CSV;
 using mivilio.CRM.Data.MetaData.Collections;
 using mivilio.CRM.Data.MetaData;

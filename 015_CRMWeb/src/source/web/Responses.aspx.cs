@@ -11,7 +11,7 @@ using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 
 namespace mivilio.CRM.Web
 {
@@ -40,17 +40,13 @@ namespace mivilio.CRM.Web
                 Response.Redirect("./user/logon.aspx");
 
 			_lbtDeleteSelected.Attributes.Add("onclick","return window.confirm('Are you sure?')");			
-			//events
-			_dgResponses.PageIndexChanged += new DataGridPageChangedEventHandler(this._dgResponses_PageIndexChanged);
-			_dgResponses.ItemDataBound += new DataGridItemEventHandler(this._dgResponses_ItemDataBound);			
-			_ddlViews.SelectedIndexChanged += new EventHandler(_ddlViews_SelectedIndexChanged);
 
 			if (!IsPostBack)
 			{
 				_hlkMassEmail.NavigateUrl = Page.ResolveUrl("~/admin/email/massemail.aspx") + "?tp=Response";
 
 				//load the saved searches for this BO
-				UIHelpers._LoadDDL(ref _ddlViews, mivilio.CRM.Data.View.Report.Find(this.User, "mivilio.CRM.Data.Response", false));
+				UIHelpers._LoadDDL(ref _ddlViews, mivilio.CRM.Data.View.Report.Find(this.User, "mivilio.CRM.Data.SurveyResponse", false));
 				
 				if (_ddlViews.Items.Count == 0) throw new Exception("The user should have at least one View defined for this BO type!");
 
@@ -75,6 +71,10 @@ namespace mivilio.CRM.Web
 
 		private void LoadResponsesList()
 		{
+			SurveyResponsesCollection responses = mivilio.CRM.Data.SurveyResponse.Find(this.User, this.CurrentView.FindXml(), false);
+			_lblResponsesCount.Text = responses.Count.ToString() + " Responses found.";
+			_dgResponses.DataSource = responses;
+			_dgResponses.DataBind();
 		}
 		#endregion
 
@@ -162,6 +162,7 @@ namespace mivilio.CRM.Web
 		{
 			try
 			{
+				mivilio.CRM.Data.SurveyResponse.Remove(this.User, e.CommandArgument.ToString());
 			}
 			catch (Exception ee)
 			{
@@ -177,7 +178,7 @@ namespace mivilio.CRM.Web
 
 		private void _btnCreateView_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("addeditview.aspx?bopage=Responses.aspx&bot=mivilio.CRM.Data.Response");
+			Response.Redirect("addeditview.aspx?bopage=Responses.aspx&bot=mivilio.CRM.Data.SurveyResponse");
 		}
 		private void _lbtDeleteSelected_Click(object sender, System.EventArgs e)
 		{
@@ -187,6 +188,8 @@ namespace mivilio.CRM.Web
 				foreach (DataGridItem dgi in _dgResponses.Items)
 				{
 					HtmlInputCheckBox cb = (HtmlInputCheckBox)(((TableCell)dgi.Cells[0]).Controls[1]);
+					if (cb.Checked)
+						mivilio.CRM.Data.SurveyResponse.Remove(this.User, this.UrlDecrypt(cb.Value));
 				}
 			}
 			catch (Exception ee)

@@ -11,7 +11,7 @@ using System.Web.UI.HtmlControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Collections;
+using mivilio.CRM.Data.Collections;
 
 namespace mivilio.CRM.Web
 {
@@ -40,15 +40,13 @@ namespace mivilio.CRM.Web
                 Response.Redirect("./user/logon.aspx");
 
 			_lbtDeleteSelected.Attributes.Add("onclick","return window.confirm('Are you sure?')");			
-			//events
-			_dgSurveys.PageIndexChanged += new DataGridPageChangedEventHandler(this._dgSurveys_PageIndexChanged);
-			_dgSurveys.ItemDataBound += new DataGridItemEventHandler(this._dgSurveys_ItemDataBound);			
-			_ddlViews.SelectedIndexChanged += new EventHandler(_ddlViews_SelectedIndexChanged);
 
 			if (!IsPostBack)
 			{
 				_hlkMassEmail.NavigateUrl = Page.ResolveUrl("~/admin/email/massemail.aspx") + "?tp=Survey";
 
+				//load the saved searches for this BO
+				UIHelpers._LoadDDL(ref _ddlViews, mivilio.CRM.Data.View.Report.Find(this.User, "mivilio.CRM.Data.Survey", false));
 				if (_ddlViews.Items.Count == 0) throw new Exception("The user should have at least one View defined for this BO type!");
 
 
@@ -74,6 +72,8 @@ namespace mivilio.CRM.Web
 		{
 			SurveysCollection surveys = mivilio.CRM.Data.Survey.Find(this.User, this.CurrentView.FindXml());			
 			_lblSurveysCount.Text = surveys.Count.ToString() + " Surveys found.";
+			_dgSurveys.DataSource = surveys;
+			_dgSurveys.DataBind();
 		}
 		#endregion
 

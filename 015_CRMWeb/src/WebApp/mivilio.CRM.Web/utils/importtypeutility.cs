@@ -1,12 +1,8 @@
 using System;
 using System.Web.UI.WebControls;
-using mivilio.CRM.Utils;
-using mivilio.CRM.Notification;
 using mivilio.CRM.Data;
-using mivilio.CRM.Collections;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.utils;
-using mivilio.CRM.DataView;
 using mivilio.CRM.Web.UI;
 
 namespace mivilio.CRM.Web.utils

@@ -1,0 +1,48 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.ViewSurvey" %>
+<%@ Register TagPrefix="crm" Namespace="mivilio.CRM.Web.UI.Controls" Assembly="mivilio.CRM.Web" %>
+<%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>
+<%@ Register TagPrefix="uc" TagName="UserInfo" Src="~/controls/UserInfo.ascx" %>
+<%@ Register TagPrefix="uc" TagName="NavigationTabs" Src="~/controls/NavigationTabs.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Footer" Src="~/controls/Footer.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Questions" Src="~/controls/Questions.ascx" %>
+<!DOCTYPE html>
+<html>
+<head>
+	<title>mivilio CRM - Survey</title>
+</head>
+<body>
+	<form id="frmData" runat="server">
+		<uc:Header id="_header" runat="server" />
+		<uc:UserInfo id="_userInfo" runat="server" />
+		<uc:NavigationTabs id="_navTabs" runat="server" />
+		<h2><asp:Label id="lblSurvey" runat="server" Translate="true" Text="Survey" />: <asp:Label id="_lblViewSurvey" runat="server" /></h2>
+		<asp:Button id="_btnEdit" runat="server" Translate="true" Text="Edit" CssClass="button" />
+		<asp:Button id="_btnDelete" runat="server" Translate="true" Text="Delete" CssClass="button" />
+		<asp:Button id="_btnClone" runat="server" Translate="true" Text="Clone" CssClass="button" />
+		<table cellspacing="0" cellpadding="4">
+			<tr>
+				<td><asp:Label id="lblSurveyOwner" runat="server" Translate="true" Text="Survey owner" /></td>
+				<td><asp:Label id="_lblOwner" runat="server" /></td>
+			</tr>
+			<tr>
+				<td><asp:Label id="lblSurveyName" runat="server" Translate="true" Text="Survey name" /></td>
+				<td><asp:Label id="_lblSurveyName" runat="server" /></td>
+			</tr>
+			<tr>
+				<td><asp:Label id="lblDescription" runat="server" Translate="true" Text="Description" /></td>
+				<td><asp:Label id="_lblDescription" runat="server" /></td>
+			</tr>
+			<tr>
+				<td><asp:Label id="lblCreatedBy" runat="server" Translate="true" Text="Created by" /></td>
+				<td><asp:Label id="_lblCreatedBy" runat="server" />, <asp:Label id="_lblCreateDate" runat="server" /></td>
+			</tr>
+			<tr>
+				<td><asp:Label id="lblModifiedBy" runat="server" Translate="true" Text="Modified by" /></td>
+				<td><asp:Label id="_lblLastModifiedBy" runat="server" />, <asp:Label id="_lblLastModifiedDate" runat="server" /></td>
+			</tr>
+		</table>
+		<uc:Questions id="_questions" runat="server" />
+		<uc:Footer id="_footer" runat="server" />
+	</form>
+</body>
+</html>
