@@ -7,7 +7,7 @@
 </table>
 <asp:DataGrid id="_dgQuestions" runat="server" AutoGenerateColumns="false" Width="100%">
 	<Columns>
-		<asp:HyperLinkColumn HeaderText="Question" DataTextField="Subject" DataNavigateUrlField="UniqueID" DataNavigateUrlFormatString="viewQuestion.aspx?id={0}" />
+		<asp:HyperLinkColumn HeaderText="Question" DataTextField="Subject" DataNavigateUrlField="UniqueID" DataNavigateUrlFormatString="~/viewQuestion.aspx?id={0}" />
 		<asp:BoundColumn HeaderText="Type" DataField="Type" />
 		<asp:BoundColumn HeaderText="Answers" DataField="Description" />
 	</Columns>

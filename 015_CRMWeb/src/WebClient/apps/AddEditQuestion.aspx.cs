@@ -39,7 +39,7 @@ namespace mivilio.CRM.Web
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Context.User.Identity.IsAuthenticated) 
+			if (!User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
 
 			if (!IsPostBack)
