@@ -725,7 +725,7 @@ namespace mivilio.CRM.Web.UI
 			get
 			{
 				if (_user == null)
-					_user = (ICRMUser)this.Page.User;
+					_user = (ICRMUser)this.User;
 				return _user;
 			}
 		}
