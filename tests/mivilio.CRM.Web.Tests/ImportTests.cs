@@ -44,6 +44,119 @@ namespace mivilio.CRM.Web.Tests
 			}
 		}
 
+		/// <summary>
+		/// Opens the import of the given type and goes on to the mapping step with the lines of a CSV file in the session,
+		/// as a read upload leaves them (ImportModule stands in for the ODBC text driver).
+		/// </summary>
+		static void UploadedFile(SiteClient site, string boType, string lines)
+		{
+			site.Get("/admin/data/import.aspx?bot=" + boType);
+			File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("CRM_TEST_SITE"), Path.Combine("App_Data", "import.csv")), lines);
+			CRMSite.Submit(site, CRMSite.Form("btnNextSelectProperties", "Next"));
+		}
+
+		/// <summary>Maps the file's columns to the given fields (in column order), checks the given rows (0 = the file's first line) and goes on.</summary>
+		static void MapAndCheck(SiteClient site, string[] fields, params int[] rows)
+		{
+			NameValueCollection form = CRMSite.Form("btnNextSelectOptions", "Next");
+			for (int i = 0; i < fields.Length; i++)
+				form["rgrSelectProperties$Header$ddlProps_" + (i + 1)] = fields[i];
+			foreach (int row in rows)
+				form["rgrSelectProperties$Item" + row + "$chkItem"] = "on";
+			CRMSite.Submit(site, form);
+		}
+
+		[Fact]
+		public void ContactsOfTheCheckedRowsAreImported()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string anna = CRMSite.Unique("Smith"), bob = CRMSite.Unique("Jones");
+			UploadedFile(site, "Contact", "First name,Last name,E-mail\nAnna," + anna + ",anna@example.com\nBob," + bob + ",bob@example.com");
+			Assert.Contains("title=\"" + anna + "\"", site.Html);
+			MapAndCheck(site, new string[] { "FirstName", "LastName", "Email" }, 1, 2);
+
+			Assert.Contains("id=\"pwImport\"", site.Html);
+			Assert.Contains("2 of 3 rows were selected for import.", site.Html);
+			Assert.Contains("Rows with errors: 0", site.Html);
+			Assert.Equal("anna@example.com", CRMSite.Scalar("SELECT email FROM contacts WHERE lastName = @p", anna));
+			Assert.Equal("Bob", CRMSite.Scalar("SELECT firstName FROM contacts WHERE lastName = @p", bob));
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", "Last name"));
+		}
+
+		[Fact]
+		public void ImportWithoutTheMandatoryFieldIsRefused()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string first = CRMSite.Unique("Nameless");
+			UploadedFile(site, "Contact", first + ",nobody@example.com");
+			MapAndCheck(site, new string[] { "FirstName", "Email" }, 0);
+
+			Assert.Contains("id=\"pwSelectProperties\"", site.Html);
+			Assert.Contains("must be selected for import!", site.Html);
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE firstName = @p", first));
+		}
+
+		[Fact]
+		public void ImportWithoutCheckedRowsIsRefused()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string last = CRMSite.Unique("Unchecked");
+			UploadedFile(site, "Contact", "Una," + last);
+			MapAndCheck(site, new string[] { "FirstName", "LastName" });
+
+			Assert.Contains("You must select at least one row for import!", site.Html);
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", last));
+		}
+
+		/// <summary>A row whose date the contact does not take (the text goes to the property as it is) is reported; the other row is imported.</summary>
+		[Fact]
+		public void RowsThatCannotBeStoredAreReportedAndTheOthersImported()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string good = CRMSite.Unique("Born"), bad = CRMSite.Unique("Unborn");
+			UploadedFile(site, "Contact", good + ",\n" + bad + ",yesterday");
+			MapAndCheck(site, new string[] { "LastName", "Birthdate" }, 0, 1);
+
+			Assert.Contains("Rows with errors: 1", site.Html);
+			Assert.Contains("Some rows could not be imported.", site.Html);
+			Assert.Contains(" at row 2", site.Html);
+			Assert.NotNull(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", good));
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", bad));
+		}
+
+		/// <summary>Creating an account reads the licence: without a valid one the row is reported and nothing is stored.</summary>
+		[Fact]
+		public void AccountRowsStopAtTheLicenceCheck()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Unlicensed company");
+			UploadedFile(site, "Account", "Name\n" + name);
+			File.Delete(Path.Combine(Environment.GetEnvironmentVariable("CRM_TEST_SITE"), Path.Combine("App_Data", "licence.passed")));
+			MapAndCheck(site, new string[] { "Name" }, 1);
+
+			Assert.Contains("Rows with errors: 1", site.Html);
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", name));
+		}
+
+		[Fact]
+		public void ContactsAccountIsCreatedOnTheOptionsStep()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string last = CRMSite.Unique("Worker"), company = CRMSite.Unique("Imported company");
+			UploadedFile(site, "Contact", last + "," + company);
+			MapAndCheck(site, new string[] { "LastName", "Account" }, 0);
+
+			Assert.Contains("id=\"pwSelectOptions\"", site.Html);
+			Assert.Contains("Create [" + company + "]", site.Html);
+			Match combo = Regex.Match(site.Html, "<select name=\"([^\"]*rcbContent_1)\"");
+			CRMSite.Submit(site, CRMSite.Form(combo.Groups[1].Value, "CREATE_" + company, "btnNextImportResults", "Import"));
+
+			Assert.Contains("id=\"pwImport\"", site.Html);
+			string account = (string)CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", company);
+			Assert.NotNull(account);
+			Assert.Equal(account, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", last));
+		}
+
 		[Fact]
 		public void ImportPageOpensOnTheTypeOfTheLink()
 		{

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.UI.ImportDataPage" %>
+<%@ Page Language="C#" AutoEventWireup="false" EnableEventValidation="false" Inherits="mivilio.CRM.Web.UI.ImportDataPage" %>
 <%@ Register TagPrefix="crm" Namespace="mivilio.CRM.Web.UI.Controls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="rad" Namespace="Telerik.WebControls" Assembly="RadControls" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>
@@ -14,6 +14,11 @@
 			var inputs = document.frmData.getElementsByTagName("input");
 			for (var i = 0; i < inputs.length; i++)
 				if (inputs[i].type == "checkbox" && inputs[i].id.indexOf("chkItem") >= 0) inputs[i].checked = header.checked;
+		}
+		function ClickOne(item) {
+			var inputs = document.frmData.getElementsByTagName("input");
+			for (var i = 0; i < inputs.length; i++)
+				if (!item.checked && inputs[i].id.indexOf("chkHeader") >= 0) inputs[i].checked = false;
 		}
 	</script>
 </head>

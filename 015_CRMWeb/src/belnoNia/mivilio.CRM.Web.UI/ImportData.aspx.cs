@@ -64,6 +64,8 @@ namespace mivilio.CRM.Web.UI
 		private ICRMUser _user;
     private Type _boType = null;
     bool _enable = false;
+		private int _cntErrors = 0;
+		private System.Text.StringBuilder _sbErrorText = new System.Text.StringBuilder();
 		#endregion variables
 
 		#region UI methods
@@ -297,6 +299,8 @@ namespace mivilio.CRM.Web.UI
 			{
 				if (isChecked == "True")
 				{
+					try
+					{
 					BusinessObject bo = BusinessObject.CreateBusinessObject(CRMUser, BOType);
 					DataRow dataRow = Selected2Import.Tables[0].Rows[row];
 
@@ -370,8 +374,30 @@ namespace mivilio.CRM.Web.UI
 						col++;
 					}
 					bo.Save();
+					}
+					catch (Exception ex)
+					{
+						_sbErrorText.Append(ex.Message + " at row " + (row + 1) + "<br>");
+						_cntErrors++;
+					}
 				}
 				row++;
+			}
+		}
+
+		/// <summary>
+		/// Shows how many rows were imported and the errors of the rows that were not
+		/// </summary>
+		private void ShowImportResult()
+		{
+			this.lblAllRows.Text = Server.HtmlEncode(String.Format(Resources.GetString("ImportDataStep2.lblAllRows.Text"),
+				Selected2Import.Tables[0].Rows.Count, Data2Import.Tables[0].Rows.Count));
+			this.lblErrorSucces.Text = Server.HtmlEncode(String.Format(Resources.GetString("ImportDataStep2.lblErrorSucces.Text"), _cntErrors));
+			if (_cntErrors != 0)
+			{
+				this.errControl.Visible = true;
+				this.errControl.ErrorMessage = Resources.GetString("ImportDataStep2.ErrorMessage.Text");
+				this.errControl.MoreDetails = _sbErrorText.ToString();
 			}
 		}
 
@@ -592,8 +618,7 @@ namespace mivilio.CRM.Web.UI
 				{
 					SaveImportedData();
 					this.lblDataImportInfo.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblDataImportInfo.Text"));
-					this.lblAllRows.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblAllRows.Text"));
-					this.lblErrorSucces.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblErrorSucces.Text"));
+					ShowImportResult();
 					this.lblImportDataStep4.Text = "Import Data - Step 3";
 					this.rmpImportWizard.SelectedIndex = this.rmpImportWizard.SelectedIndex + 2;
 
@@ -631,8 +656,7 @@ namespace mivilio.CRM.Web.UI
 			SaveImportedData();
 
 			this.lblDataImportInfo.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblDataImportInfo.Text"));
-			this.lblAllRows.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblAllRows.Text"));
-			this.lblErrorSucces.Text = Server.HtmlEncode(Resources.GetString("ImportDataStep2.lblErrorSucces.Text"));
+			ShowImportResult();
 
 			this.rmpImportWizard.SelectedIndex = this.rmpImportWizard.SelectedIndex + 1;
 			ClearDataImportSession();
