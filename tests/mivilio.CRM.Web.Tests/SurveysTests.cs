@@ -60,6 +60,25 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void ClonedSurveyIsANewSurvey()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Original survey");
+			string id = AddSurvey(site, name);
+
+			CRMSite.Submit(site, CRMSite.Form("_btnClone", "Clone"));
+			Assert.Equal("/addeditSurvey.aspx", site.Url.AbsolutePath);
+			CRMSite.Submit(site, CRMSite.Form("_txtSurveyName", name + " copy", "_btnSave", "Save"));
+
+			string copy = (string)CRMSite.Scalar("SELECT uniqueID FROM Surveys WHERE name = @p", name + " copy");
+			Assert.NotNull(copy);
+			Assert.NotEqual(id, copy);
+			Assert.Equal(name, CRMSite.Scalar("SELECT name FROM Surveys WHERE uniqueID = @p", id));
+			// (CRMSite.Submit posts a text area with the line break that opens it, which browsers leave out)
+			Assert.Equal("How do you like us?", ((string)CRMSite.Scalar("SELECT description FROM Surveys WHERE uniqueID = @p", copy)).Trim());
+		}
+
+		[Fact]
 		public void SurveyWithoutNameIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
