@@ -135,6 +135,7 @@ namespace mivilio.CRM.Web.Tests
 			MapAndCheck(site, new string[] { "Name" }, 1);
 
 			Assert.Contains("Rows with errors: 1", site.Html);
+			Assert.Contains("No license available! at row 1", site.Html);
 			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", name));
 		}
 
