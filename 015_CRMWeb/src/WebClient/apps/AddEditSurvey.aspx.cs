@@ -33,7 +33,7 @@ namespace mivilio.CRM.Web
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Context.User.Identity.IsAuthenticated) 
+			if (!User.Identity.IsAuthenticated) 
 				Response.Redirect("./user/logon.aspx");
 
 			if (!IsPostBack)
@@ -50,6 +50,7 @@ namespace mivilio.CRM.Web
 					Survey a=new Survey(User,id);
 
 					_lblSurveyName.Text=Server.HtmlEncode(a.Name);
+					_txtSurveyName.Text=a.Name;
 					_txtDescription.Text=a.Description;
 				}
 			}
