@@ -237,6 +237,10 @@ namespace mivilio.CRM.Web.Tests
 		{
 			SiteClient site = CRMSite.Administrator();
 			string contact = AddContact("Mailed", "mailed@example.org", true);
+			string account = Guid.NewGuid().ToString();
+			string accountName = CRMSite.Unique("Mailed account");
+			MailServer.Execute("INSERT INTO accounts (uniqueID, name, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@id, @name, 0, @owner, @now, @owner, @now, @owner)", "@id", account, "@name", accountName, "@owner", AdminID, "@now", DateTime.Now);
 			string subject = CRMSite.Unique("Offer");
 
 			site.Get("/tools/sendanemail.aspx?bot=Contact&boid=" + contact);
@@ -247,6 +251,11 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Equal("/tools/sendanemail.aspx", site.Url.AbsolutePath);
 			Assert.Contains(">offer.txt</span>", site.Html);
 
+			// related to the account as well
+			message["_ddlBOs2"] = "Account";
+			message["_hdn_BO2"] = "Account";
+			message["_boCtrl__txtBO2$_ID"] = account;
+			message["_boCtrl__txtBO2$_txtName"] = accountName;
 			message["_btnSend"] = "Send";
 			CRMSite.Submit(site, WithHidden(site, message));
 
@@ -258,7 +267,8 @@ namespace mivilio.CRM.Web.Tests
 			string task = (string)CRMSite.Scalar("SELECT uniqueID FROM tasks WHERE subject = @p", subject);
 			Assert.Equal("Email", CRMSite.Scalar("SELECT type FROM tasks WHERE uniqueID = @p", task));
 			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isCompleted FROM tasks WHERE uniqueID = @p", task)));
-			Assert.Equal(contact, CRMSite.Scalar("SELECT masterBOGUID FROM bo2bo WHERE slaveBOGUID = @p", task));
+			Assert.Equal(contact, CRMSite.Scalar("SELECT masterBOGUID FROM bo2bo WHERE masterBOType = 'mivilio.CRM.Data.Contact' AND slaveBOGUID = @p", task));
+			Assert.Equal(account, CRMSite.Scalar("SELECT masterBOGUID FROM bo2bo WHERE masterBOType = 'mivilio.CRM.Data.Account' AND slaveBOGUID = @p", task));
 		}
 
 		[Fact]
