@@ -84,6 +84,25 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void ViewEditorIsOpenedFromTheListAndDeletesTheView()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string view = CRMSite.Unique("Short lived");
+			string id = AddView(site, view, "S");
+			OpenList(site, view);
+
+			site.Click("_reports$_btnCreateView", CRMSite.Form());
+			Assert.Equal("/addeditview.aspx?bot=Account", site.Url.PathAndQuery);
+
+			OpenList(site, view);
+			site.Click("_reports$_btnEditView", CRMSite.Form());
+			Assert.Equal("/addeditview.aspx?id=" + id, site.Url.PathAndQuery);
+			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
+
+			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM MSCRMREPORTS WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
 		public void FilterValueNotFittingItsColumnIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
@@ -149,6 +168,34 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void ReportRunsWithTheParameterTheUserGives()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string wanted = CRMSite.Unique("Wanted");
+			RecordPagesTests.AddAccount(site, wanted);
+			RecordPagesTests.AddAccount(site, CRMSite.Unique("Unwanted"));
+			View view = new View();
+			view.Grid.ShowHeader = true;
+			view.Grid.Add(new GridColumn("name", "Name", GridColumnType.BindTo, "Account|uniqueID"));
+			view.Query.Select.Add(new SelectColumn("accounts", "name"));
+			view.Query.Select.Add(new SelectColumn("accounts", "uniqueID"));
+			view.Query.Where.Add(new Filter("accounts", "name", Operator.Equal, "[AccountName]"));
+			view.Query.Parameters.Add(new Parameter("AccountName", typeof(string)));
+			string id = Guid.NewGuid().ToString();
+			RecordPagesTests.Execute("INSERT INTO MSCRMREPORTS (uniqueID, name, xml, boType, isDataReport, ownerID) VALUES (@p0, @p1, @p2, N'mivilio.CRM.Data.Account', 1, N'')",
+				id, CRMSite.Unique("Account by name"), view.ToString());
+
+			site.Get("/rep/vrep.aspx?id=" + id);
+			Assert.Contains("name=\"AccountName\"", site.Html);
+			CRMSite.Submit(site, CRMSite.Form("AccountName", wanted, "_btnExecuteReport", "Run"));
+
+			Assert.Contains(">" + wanted + "</a>", site.Html);
+			Assert.DoesNotContain("Unwanted", site.Html);
+			site.Get("/tools/PrintPreviewReport.aspx?ID=" + id);
+			Assert.Contains(wanted, site.Html);
+		}
+
+		[Fact]
 		public void RecordIsPrintPreviewed()
 		{
 			SiteClient site = CRMSite.Administrator();
@@ -161,6 +208,29 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("555-0300", site.Html);
 			Assert.DoesNotContain("value=\"Edit\"", site.Html);
 			Assert.DoesNotContain("New Contact", site.Html);
+		}
+
+		[Fact]
+		public void OpenEventIsDeletedFromTheViewAllList()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string contactID = Guid.NewGuid().ToString();
+			string eventID = Guid.NewGuid().ToString();
+			string subject = CRMSite.Unique("Meeting");
+			RecordPagesTests.Execute("INSERT INTO contacts (uniqueID, firstName, lastName, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, N'Eve', N'Planner', 0, @p1, @p2, @p1, @p2, @p1)", contactID, AdminID, DateTime.Now);
+			RecordPagesTests.Execute("INSERT INTO events (uniqueID, subject, isPrivate, is24hEvent, dateDue, duration, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, @p1, 0, 0, @p2, 0, 0, @p3, @p4, @p3, @p4, @p3)", eventID, subject, DateTime.Now.AddDays(2), AdminID, DateTime.Now);
+			RecordPagesTests.Execute("INSERT INTO bo2bo (masterBOGUID, masterBOType, slaveBOGUID, slaveBOType) VALUES (@p0, N'mivilio.CRM.Data.Contact', @p1, N'mivilio.CRM.Data.Event')",
+				contactID, eventID);
+
+			site.Get("/ViewAssignedBOs.aspx?bot=Contact&boid=" + contactID + "&at=openActivities");
+			Assert.Contains(subject, site.Html);
+			Match delete = Regex.Match(site.Html, "AsyncRequest\\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;");
+			site.PostBack(CRMSite.Form("__EVENTTARGET", delete.Groups[1].Value, "__EVENTARGUMENT", delete.Groups[2].Value, "_dgBOs__SelectedIDs", ""));
+
+			Assert.True(Convert.ToBoolean(CRMSite.Scalar("SELECT isDeleted FROM events WHERE uniqueID = @p", eventID)));
+			Assert.DoesNotContain(subject, site.Html);
 		}
 
 		[Fact]
