@@ -70,6 +70,22 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void FirstStartListsAndEditsThroughTheSeededViewAndLayout()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("First start");
+			CRMSite.AddAccount(site, name);
+			OpenList(site, "All accounts");
+			Assert.Contains(">" + name + "</a>", site.Html);
+
+			// the admin's own account layouts of RecordPagesTests win over the default one: the lead's default layout
+			site.Get("/aebo.aspx?bot=Lead");
+			Assert.Contains("Lead Information", site.Html);
+			Assert.Contains("*&nbsp;LastName:&nbsp;", site.Html);
+			Assert.Contains("name=\"_aeBO$_boCtrl_CompanyName\"", site.Html);
+		}
+
+		[Fact]
 		public void ViewIsEdited()
 		{
 			SiteClient site = CRMSite.Administrator();

@@ -252,7 +252,7 @@ namespace mivilio.CRM.Tests
 		[Fact]
 		public void PageLayoutIsSavedAndLoadedForAUser()
 		{
-			PageLayout layout = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Account), "Account edit " + Guid.NewGuid().ToString("N"));
+			PageLayout layout = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Solution), "Solution edit " + Guid.NewGuid().ToString("N"));
 			layout.IsDefault = true;
 			LayoutGroup group = new LayoutGroup();
 			group.Title = "General";
@@ -268,10 +268,10 @@ namespace mivilio.CRM.Tests
 			layout.Save();
 
 			// as the add/edit page reads it
-			PageLayout loaded = PageLayout.GetLayout(_admin, typeof(Account), PageLayoutType.AddEdit);
+			PageLayout loaded = PageLayout.GetLayout(_admin, typeof(Solution), PageLayoutType.AddEdit);
 			Assert.Equal(layout.UniqueID, loaded.UniqueID);
 			Assert.Equal(PageLayoutType.AddEdit, loaded.LayoutType);
-			Assert.Equal(typeof(Account), loaded.BOType);
+			Assert.Equal(typeof(Solution), loaded.BOType);
 			Assert.Equal("General", loaded.Groups[0].Title);
 			LayoutProperty property = (LayoutProperty)loaded.Groups[0].Columns[0].ColumnItems[0];
 			Assert.Equal("Account name", property.Title);
@@ -279,17 +279,17 @@ namespace mivilio.CRM.Tests
 			Assert.True(loaded.Groups[0].Columns[0].ColumnItems[1] is LayoutEmpty);
 			Assert.True(loaded.IsPropertyUsed("Name"));
 			Assert.False(loaded.IsPropertyUsed("Code"));
-			Assert.Null(PageLayout.GetLayout(_admin, typeof(Contact), PageLayoutType.AddEdit));
+			Assert.Null(PageLayout.GetLayout(_admin, typeof(Document), PageLayoutType.AddEdit));
 
 			// a layout given to the user wins over the default one
-			PageLayout mine = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Account), "Mine");
+			PageLayout mine = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Solution), "Mine");
 			mine.Save();
 			NonQuery assign = new NonQuery();
 			assign.Insert = "MSCRMPAGELAYOUTS2USERS";
 			assign.Values.Add("layoutID", mine.UniqueID);
 			assign.Values.Add("userID", _admin.UniqueID);
 			DAOManager.GetInstance().Database.ExecuteNonQuery(assign);
-			Assert.Equal(mine.UniqueID, PageLayout.GetLayout(_admin, typeof(Account), PageLayoutType.AddEdit).UniqueID);
+			Assert.Equal(mine.UniqueID, PageLayout.GetLayout(_admin, typeof(Solution), PageLayoutType.AddEdit).UniqueID);
 		}
 
 		[Fact]
