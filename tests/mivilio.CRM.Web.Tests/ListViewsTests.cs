@@ -86,6 +86,25 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void HomePageListsTheUsersOpenTasksThroughTheSeededView()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string open = CRMSite.Unique("Call back"), done = CRMSite.Unique("Called"), others = CRMSite.Unique("Not mine");
+			string insert = "INSERT INTO tasks (uniqueID, subject, status, isCompleted, priority, dateDue, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, @p1, N'Not Started', @p2, N'Normal', @p3, 0, @p4, @p3, @p4, @p3, @p4)";
+			RecordPagesTests.Execute(insert, Guid.NewGuid().ToString(), open, false, DateTime.Now, AdminID);
+			RecordPagesTests.Execute(insert, Guid.NewGuid().ToString(), done, true, DateTime.Now, AdminID);
+			RecordPagesTests.Execute(insert, Guid.NewGuid().ToString(), others, false, DateTime.Now, Guid.NewGuid().ToString());
+
+			site.Get("/default.aspx");
+
+			Assert.Contains("selected=\"selected\" value=\"4df0456e-8ea7-4013-9a13-a0836abcad6f\">My open tasks", site.Html);
+			Assert.Contains(">" + open + "</a>", site.Html);
+			Assert.DoesNotContain(done, site.Html);
+			Assert.DoesNotContain(others, site.Html);
+		}
+
+		[Fact]
 		public void ViewIsEdited()
 		{
 			SiteClient site = CRMSite.Administrator();
