@@ -205,6 +205,20 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void OrderIsQuickCreatedFromTheOrderList()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string account = Account(site);
+			string name = CRMSite.Unique("Quick order");
+			site.Get("/vbos.aspx?bot=Order");
+			CRMSite.Submit(site, CRMSite.Form("quickOrder$txtName", name, "quickOrder$_boPickerAccount$_ID", account,
+				"quickOrder$_boPickerAccount$_txtName", _accountName, "quickOrder$btnSave", "Save", "_search$_btnSearch", null));
+
+			Assert.Equal(account, CRMSite.Scalar("SELECT accountID FROM MSCRMORDERS WHERE name = @p", name));
+			Assert.Contains(">" + name + "</a>", site.Html);
+		}
+
+		[Fact]
 		public void OrderProductsAreAddedAndEdited()
 		{
 			SiteClient site = CRMSite.Administrator();

@@ -35,6 +35,12 @@ namespace mivilio.CRM.Web {
 
 			this.BOType = mivilio.CRM.Data.BusinessObject.GetBOType(Request["bot"]);
 			mivilio.CRM.Web.utils.UserActions.CheckCanAccess(this.User, this.BOType.Name);
+			if(Enum.IsDefined(typeof(QuickCreateType), this.BOType.Name)) {
+				QuickCreate quick = (QuickCreate)LoadControl("~/controls/" + this.BOType.Name + "QuickCreate.ascx");
+				quick.ID = "quick" + this.BOType.Name;
+				quick.ReloadList = new QuickCreate.ReloadListHandler(this._dgBOs.Rebind);
+				this._quickCreate.Controls.Add(quick);
+			}
 			this._reports.Show(this.BOType);
 			this._boTools.BOType = this.BOType;
 

@@ -7,6 +7,7 @@ namespace mivilio.CRM.Web.utils
 		Contact = 3,
 		Opportunity = 4,
 		Case = 5,
-		Product = 6
+		Product = 6,
+		Order = 7
 	}
 }
