@@ -95,7 +95,7 @@ namespace mivilio.CRM.Web
 
 		private void _btnEdit_Click(object sender, System.EventArgs e)
 		{
-			Response.Redirect("addeditQuestion.aspx?id=" + (string)ViewState["ID"]);
+			Response.Redirect("addeditquestion.aspx?id=" + (string)ViewState["ID"]);
 		}
 
 		private void _btnDelete_Click(object sender, System.EventArgs e)
