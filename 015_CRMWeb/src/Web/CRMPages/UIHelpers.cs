@@ -12,7 +12,7 @@ namespace mivilio.CRM.Web
 	/// <summary>
 	/// Filling of lists and the encoding of return pages in URLs, shared by the pages and controls.
 	/// </summary>
-	public class UIHelpers
+	public partial class UIHelpers
 	{
 		private UIHelpers()
 		{
@@ -27,6 +27,22 @@ namespace mivilio.CRM.Web
 			ddl.Items.Clear();
 			for (int i = 0; i < reports.Count; i++)
 				ddl.Items.Add(new ListItem(reports.GetName(i), reports[i].UniqueID));
+		}
+
+		/// <summary>
+		/// Fills a drop-down list with the values of an enumeration (an empty first item); the default value is selected.
+		/// </summary>
+		public static void _LoadDDL(DropDownList ddl, System.Collections.ICollection values)
+		{
+			ddl.Items.Clear();
+			ddl.Items.Add(new ListItem(string.Empty, string.Empty));
+			foreach (object value in values)
+			{
+				ListItem item = new ListItem(value.ToString(), value.ToString());
+				ddl.Items.Add(item);
+				EnumValue enumValue = value as EnumValue;
+				if (enumValue != null && enumValue.IsDefault) ddl.SelectedIndex = ddl.Items.Count - 1;
+			}
 		}
 
 		/// <summary>
