@@ -5,8 +5,6 @@ using Telerik.WebControls;
 using mivilio.CRM.UO;
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.MetaData;
-using mivilio.CRM.DataView;
 
 namespace mivilio.CRM.Web {
 	public class LayoutsPage : mivilio.CRM.Web.UI.alsaLixPage {

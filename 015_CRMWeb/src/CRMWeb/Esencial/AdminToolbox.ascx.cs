@@ -7,10 +7,8 @@ namespace mivilio.CRM.Web.Controls
 	using System.Web.UI.HtmlControls;
 
 	using mivilio.CRM.Data;
-	using mivilio.CRM.Data.Messages;
 	using mivilio.CRM.Data.MetaData;
 	using mivilio.CRM.Data.MetaData.Collections;
-	using mivilio.CRM.Data.SpecialDataTypes;
 	using mivilio.CRM.Web.utils;
 	using mivilio.CRM.Web.UI;
 	using Telerik.WebControls;

@@ -10,15 +10,9 @@ using Telerik.WebControls;
 using mivilio.CRM.Data;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.MetaData.Collections;
-using mivilio.CRM.BO;
-using mivilio.CRM.BO.Collections;
 using mivilio.CRM.UO;
-using mivilio.CRM.Data.DataSources;
 using mivilio.CRM.Security;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Web.UI.UserControls.WebControls;
-using mivilio.CRM.Web.UI.UserControls.WebControls.DataGridComponents;
-using mivilio.CRM.Web.UI.UserControls.WebControls.Events;
 
 namespace mivilio.CRM.Web.UserControls
 {

@@ -11,7 +11,6 @@ using mivilio.CRM.UO;
 using mivilio.CRM.Web.UserControls;
 using mivilio.CRM.Web.utils;
 using mivilio.CRM.Security;
-using mivilio.CRM.Collections;
 using mivilio.CRM.Web.UI;
 
 namespace mivilio.CRM.Web
