@@ -236,7 +236,7 @@ namespace mivilio.CRM.Web
 			try
 			{
 				CRMRole.Remove((ICRMUser)User, Request["ID"]);
-				goToLastPage("~/roles.aspx");
+				goToLastPage("~/user/roles.aspx");
 			}
 			catch(Exception E)
 			{

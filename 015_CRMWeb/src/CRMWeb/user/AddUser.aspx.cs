@@ -112,7 +112,7 @@ namespace mivilio.CRM.Web.UI
 		private void Page_Load(object sender, EventArgs e)
 		{
 			// if the user isn't authenticated, bring him to the login page
-			if( !Page.User.Identity.IsAuthenticated ) Response.Redirect("../user/logon.aspx");
+			if( !User.Identity.IsAuthenticated ) Response.Redirect("../user/logon.aspx");
 			((ICRMUser)User).CheckIsAdministrator();
 			this._btnCancel.Attributes.Add("onclick", "cancelForm();");
 			if(!IsPostBack)

@@ -65,7 +65,7 @@ namespace mivilio.CRM.Web
 		private void Page_Load(object sender, EventArgs e)
 		{	
 			// if the user isn't authenticated, bring him to the login page
-			if( !Page.User.Identity.IsAuthenticated ) Response.Redirect("~/user/logon.aspx");
+			if( !User.Identity.IsAuthenticated ) Response.Redirect("~/user/logon.aspx");
 			((ICRMUser)User).CheckIsAdministrator();
 			if (!this.Page.IsPostBack)
 			{
