@@ -71,6 +71,34 @@ namespace mivilio.CRM.Web.Tests
 			return form;
 		}
 
+		/// <summary>The drop-downs of the last page with their selected values (a post sends them all, as a browser does).</summary>
+		public static NameValueCollection Selects(string html)
+		{
+			NameValueCollection form = new NameValueCollection();
+			foreach (Match select in Regex.Matches(html, "<select name=\"([^\"]+)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+			{
+				Match selected = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+				if (!selected.Success) selected = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
+				form[select.Groups[1].Value] = selected.Groups[1].Value;
+			}
+			return form;
+		}
+
+		/// <summary>The role of the given name and its permissions as stored.</summary>
+		static string StoredPermissions(string name)
+		{
+			return (string)Scalar("SELECT permissions FROM securityRoles WHERE name = @p0", name);
+		}
+
+		/// <summary>Opens a node of the admin toolbox's tree (its path of indexes, "3_0").</summary>
+		static void ExpandNode(SiteClient site, string path)
+		{
+			NameValueCollection form = new NameValueCollection();
+			form["__EVENTTARGET"] = "_adminToolbox$_radTree";
+			form["__EVENTARGUMENT"] = path;
+			site.PostBack(form);
+		}
+
 		/// <summary>The name of a permission drop-down of the role page's row for the object ("Contact", "_ddlView").</summary>
 		static string Permission(string html, string objectName, string dropDown)
 		{
@@ -183,6 +211,129 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<span id=\"_lblDepartment\">Sales</span>", site.Html);
 			Assert.Equal(false, Scalar("SELECT isActive FROM securityUsers WHERE uniqueID = @p0", id));
 			Assert.Equal("Door", Scalar("SELECT lastName FROM securityUsers WHERE uniqueID = @p0", id));
+		}
+	
+		[Fact]
+		public void AdministratorAddsARoleWithItsPermissionMatrix()
+		{
+			Licence("-1");
+			SiteClient site = LogOn("admin", "admin");
+			site.Get("/user/roles.aspx");
+			Assert.Contains("href='vrole.aspx?id=" + AdminRoleID + "'>Administrator</a>", site.Html);
+			site.Click("_btnNew", new NameValueCollection());
+			Assert.Equal("/user/aerole.aspx", site.Url.AbsolutePath);
+
+			NameValueCollection form = Selects(site.Html);
+			form["_txtName"] = "Sales";
+			form["_txtDescription"] = "Sales team";
+			form[Permission(site.Html, "Contact", "_ddlAccess")] = "all";
+			form[Permission(site.Html, "Contact", "_ddlView")] = "own";
+			form[Permission(site.Html, "Contact", "_ddlEdit")] = "all";
+			form["_btnSubmit"] = "Save";
+			site.PostBack(form);
+
+			Assert.Equal("/user/vrole.aspx", site.Url.AbsolutePath);
+			Assert.Contains("<span id=\"_lblName\">Sales</span>", site.Html);
+			Assert.Matches(">Contacts</span>(?:(?!</tr>).)*_lblAccess_\\d+\">Enabled</span>(?:(?!</tr>).)*_lblView_\\d+\">Own</span>" +
+				"(?:(?!</tr>).)*_lblAdd_\\d+\">None</span>(?:(?!</tr>).)*_lblEdit_\\d+\">All</span>", site.Html);
+			string permissions = StoredPermissions("Sales");
+			Assert.Contains("NAME=\"Contact\" VALUE=\"ViewOwn\"", permissions);
+			Assert.Contains("NAME=\"Contact\" VALUE=\"EditAll\"", permissions);
+			Assert.DoesNotContain("NAME=\"Lead\"", permissions);
+		}
+
+		[Fact]
+		public void ARoleWithoutNameIsRefused()
+		{
+			Licence("-1");
+			SiteClient site = LogOn("admin", "admin");
+			site.Get("/user/aerole.aspx");
+			NameValueCollection form = Selects(site.Html);
+			form["_txtDescription"] = "Nameless";
+			form["_btnSubmit"] = "Save";
+			site.PostBack(form);
+			Assert.Equal("/user/aerole.aspx", site.Url.AbsolutePath);
+			Assert.Contains("Please enter the role name.", site.Html);
+			Assert.Null(Scalar("SELECT name FROM securityRoles WHERE description = N'Nameless'"));
+		}
+
+		[Fact]
+		public void AdministratorEditsClonesAndDeletesARole()
+		{
+			Licence("-1");
+			SiteClient site = LogOn("admin", "admin");
+			site.Get("/user/aerole.aspx");
+			NameValueCollection form = Selects(site.Html);
+			form["_txtName"] = "Support";
+			form[Permission(site.Html, "Case", "_ddlAccess")] = "all";
+			form["_btnSubmit"] = "Save";
+			site.PostBack(form);
+			string id = (string)Scalar("SELECT uniqueID FROM securityRoles WHERE name = N'Support'");
+
+			site.Click("_btnEdit", new NameValueCollection());
+			Assert.Equal("/user/aerole.aspx", site.Url.AbsolutePath);
+			Assert.Contains("value=\"Support\"", site.Html);
+			form = Selects(site.Html);
+			form["_txtName"] = "Support";
+			form["_txtDescription"] = "Help desk";
+			form["_chkIsTeamLeader"] = "on";
+			form[Permission(site.Html, "Case", "_ddlDelete")] = "own";
+			form["_btnSubmit"] = "Save";
+			site.PostBack(form);
+			Assert.Equal("Help desk", Scalar("SELECT description FROM securityRoles WHERE uniqueID = @p0", id));
+			Assert.Contains("NAME=\"Case\" VALUE=\"Access\"", StoredPermissions("Support"));
+			Assert.Contains("NAME=\"Case\" VALUE=\"DeleteOwn\"", StoredPermissions("Support"));
+			Assert.Contains("NAME=\"isTeamLeader\" VALUE=\"true\"", StoredPermissions("Support"));
+
+			site.Click("_btnClone", new NameValueCollection());
+			Assert.Equal("/user/aerole.aspx", site.Url.AbsolutePath);
+			Assert.Contains("value=\"Support\"", site.Html);
+			form = Selects(site.Html);
+			form["_txtName"] = "Support copy";
+			form["_txtDescription"] = "Help desk";
+			form["_chkIsTeamLeader"] = "on";
+			form["_btnSubmit"] = "Save";
+			site.PostBack(form);
+			string copy = (string)Scalar("SELECT uniqueID FROM securityRoles WHERE name = N'Support copy'");
+			Assert.NotEqual(id, copy);
+			Assert.Contains("NAME=\"Case\" VALUE=\"DeleteOwn\"", StoredPermissions("Support copy"));
+
+			site.Get("/user/vrole.aspx?id=" + copy);
+			site.Click("_btnDelete", new NameValueCollection());
+			Assert.Null(Scalar("SELECT name FROM securityRoles WHERE uniqueID = @p0", copy));
+			Assert.Equal("Support", Scalar("SELECT name FROM securityRoles WHERE uniqueID = @p0", id));
+		}
+
+		[Fact]
+		public void TheAdministrationPageOffersUsersAndRolesToAdministratorsOnly()
+		{
+			Licence("-1");
+			SiteClient site = LogOn("admin", "admin");
+			site.Get("/admin/admin.aspx");
+			Assert.Contains("href=\"/user/users.aspx\"", site.Html);
+			Assert.Contains("user/roles.aspx\">Roles</a>", site.Html);
+			ExpandNode(site, "1");
+			Assert.Contains("href=\"/user/users.aspx\">Users</a></li>", site.Html);
+			ExpandNode(site, "3");
+			ExpandNode(site, Regex.Match(site.Html, "&#39;(3_\\d+)&#39;\\)\">\\+</a> Account</li>").Groups[1].Value);
+			Assert.Contains("href=\"/admin/metadata.aspx?bot=Account\"", site.Html);
+			Assert.Contains("href=\"/admin/layout/layouts.aspx?bot=Account\"", site.Html);
+
+			string role = Guid.NewGuid().ToString(), user = Guid.NewGuid().ToString();
+			RecordPagesTests.Execute("INSERT INTO securityRoles (uniqueID, name, description, builtin, permissions) VALUES (@p0, N'Clerks', N'', 0, " +
+				"N'<MSCRMROLE STRUCTURE_VERSION=\"1.0\" NAME=\"Clerks\"><DESCRIPTION VALUE=\"\" /></MSCRMROLE>'); " +
+				"INSERT INTO securityUsers (firstName, lastName, logonID, email, uniqueID, isActive, password) VALUES (N'Cleo', N'Clerk', N'cleo', N'cleo@localhost', @p1, 1, @p2); " +
+				"INSERT INTO securityUserRoles (userGUID, roleGUID) VALUES (@p1, @p0)", role, user,
+				Convert.ToBase64String(new System.Security.Cryptography.SHA1CryptoServiceProvider().ComputeHash(System.Text.Encoding.Unicode.GetBytes("cleo"))));
+			site = LogOn("cleo", "cleo");
+			site.Get("/admin/admin.aspx");
+			Assert.Contains("href=\"/user/viewuser.aspx\"", site.Html);
+			ExpandNode(site, "1");
+			Assert.Contains("href=\"/user/changepassword.aspx\">", site.Html);
+			Assert.DoesNotContain("/user/users.aspx", site.Html);
+			Assert.DoesNotContain("/user/roles.aspx", site.Html);
+			site.Get("/user/users.aspx");
+			Assert.Equal("/ErrorPage.aspx", site.Url.AbsolutePath);
 		}
 	}
 }

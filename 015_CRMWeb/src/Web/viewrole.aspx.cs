@@ -236,12 +236,13 @@ namespace mivilio.CRM.Web
 			try
 			{
 				CRMRole.Remove((ICRMUser)User, Request["ID"]);
-				goToLastPage("~/user/roles.aspx");
 			}
 			catch(Exception E)
 			{
 				errError.Errors.Add(new mivilio.CRM.Web.UI.Controls.ErrorMessage(E.Message));
+				return;
 			}	
+			goToLastPage("~/user/roles.aspx");
 		}
 
 

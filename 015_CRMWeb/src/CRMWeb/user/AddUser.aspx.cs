@@ -257,7 +257,7 @@ namespace mivilio.CRM.Web.UI
 					if (_chkGeneratePassword.Checked)
 						SendGeneratedLogonInfo(user, generatedPwd);
 
-					Response.Redirect("viewuser.aspx?id=" + (string)ViewState["ID"]);
+					Response.Redirect("viewuser.aspx?id=" + (string)ViewState["ID"], false);
 				}
 				catch(mivilio.CRM.Security.Exceptions.UsersLimitReachedException)
 				{
