@@ -33,7 +33,7 @@
 			<asp:RadioButton id="_chkPhone" runat="server" GroupName="UDFType" Translate="true" Text="Phone" /><br />
 			<asp:RadioButton id="_chkURL" runat="server" GroupName="UDFType" Translate="true" Text="URL" /><br />
 			<asp:RadioButton id="_chkRelationship" runat="server" GroupName="UDFType" Translate="true" Text="Relationship" /><br />
-			<asp:Button id="_btnStartNext" runat="server" Translate="true" Text="Next" CssClass="button" CausesValidation="false" />
+			<asp:Button id="_btnStartNext" runat="server" Translate="true" Text="Next" CssClass="button" ValidationGroup="Start" />
 			<asp:Button id="_btnStartCancel" runat="server" Translate="true" Text="Cancel" CssClass="button" CausesValidation="false" />
 		</rad:PageView>
 		<rad:PageView id="Finish" runat="server">
@@ -53,7 +53,7 @@
 				</tr>
 			</table>
 			<asp:Button id="_btnFinishPrev" runat="server" Translate="true" Text="Previous" CssClass="button" CausesValidation="false" />
-			<asp:Button id="_btnFinishSave" runat="server" Translate="true" Text="Save" CssClass="button" CausesValidation="false" />
+			<asp:Button id="_btnFinishSave" runat="server" Translate="true" Text="Save" CssClass="button" ValidationGroup="Finish" />
 			<asp:Button id="_btnFinishCancel" runat="server" Translate="true" Text="Cancel" CssClass="button" CausesValidation="false" />
 		</rad:PageView>
 		<rad:PageView id="Generic" runat="server">

@@ -1,6 +1,6 @@
 // Stand-in for Telerik's RadMultiPage and PageView (Telerik.WebControls), written from their callers in 015
-// (ImportData and AddEditUDFPage step through wizard pages by SelectedIndex). Renders only the selected
-// PageView; the others stay in the page (view state, events) but are not shown.
+// (ImportData and AddEditUDFPage step through wizard pages by SelectedIndex). Shows only the selected
+// PageView; the others are rendered hidden, so that their fields post back with the form.
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -49,6 +49,12 @@ namespace Telerik.WebControls
 				{
 					if (index == SelectedIndex)
 						child.RenderControl(writer);
+					else
+					{
+						writer.Write("<div style=\"display:none\">");
+						child.RenderControl(writer);
+						writer.Write("</div>");
+					}
 					index++;
 				}
 				else

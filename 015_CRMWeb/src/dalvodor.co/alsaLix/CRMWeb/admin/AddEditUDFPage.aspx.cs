@@ -39,7 +39,6 @@ namespace mivilio.CRM.Web
 		protected System.Web.UI.WebControls.RadioButton _chkTextArea;
 		protected System.Web.UI.WebControls.RadioButton _chkURL;
 		protected System.Web.UI.WebControls.Label _lblURL;
-		protected System.Web.UI.WebControls.Label _lblBoType;
 		// START PAGE CONTROLS
 		protected System.Web.UI.WebControls.Button _btnStartNext;
 		protected System.Web.UI.WebControls.Button _btnStartCancel;
@@ -514,11 +513,14 @@ namespace mivilio.CRM.Web
 			else if (prop.IsString)
 			{
 				_chkText.Checked = true;
-				_txtGenericFieldLabel.Text = prop.DisplayName;
-				_txtGenericFieldName.Text = prop.Key;
-				_txtGenericFieldName.Enabled = false;
-                _btnGenericPrev.Visible = false;
-				UDFWizard.SelectedIndex = 2;
+				_txtTextFieldLabel.Text = prop.DisplayName;
+				_txtTextFieldName.Text = prop.Key;
+				_txtTextFieldName.Enabled = false;
+                _btnTextPrev.Visible = false;
+				_txtTextDescription.Text = prop.Description;
+				if (prop.AppliedFacets["maxLength"] != null)
+					_txtTextMaxLength.Text = prop.AppliedFacets["maxLength"].AppliedValue.GetValue().ToString();
+				UDFWizard.SelectedIndex = 6;
 			}
 		}
 
@@ -625,7 +627,7 @@ namespace mivilio.CRM.Web
 				property.Datatype = metaDataManager.FindDatatype("string");
 				property.DisplayName = _txtPicklistFieldLabel.Text;
 				property.Key = _txtPicklistFieldName.Text;
-				string[] values = _txtPicklistValues.Text.Split('\n');
+				string[] values = _txtPicklistValues.Text.Replace("\r", "").Split('\n');
 
 				//Sort the values if requested
 				if (_chkPicklistSort.Checked)
