@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Specialized;
 using System.Text.RegularExpressions;
+using mivilio.CRM.Data;
+using mivilio.CRM.UO;
 using Xunit;
 
 namespace mivilio.CRM.Web.Tests
@@ -41,6 +43,45 @@ namespace mivilio.CRM.Web.Tests
 			site.PostBack(form);
 			form.Remove("_btn" + step + "Next");
 			form["_btnFinishSave"] = "Save";
+			site.PostBack(form);
+		}
+		/// <summary>
+		/// A new administrator (the password is the logon) with a contact add/edit layout of one group: last name
+		/// (mandatory) and first name. Returns the layout's id.
+		/// </summary>
+		static string LayoutDesigner(out string logon)
+		{
+			string user = Guid.NewGuid().ToString(), id = Guid.NewGuid().ToString();
+			logon = "lay" + id.Substring(0, 8);
+			RecordPagesTests.Execute("INSERT INTO securityUsers (firstName, lastName, logonID, email, uniqueID, isActive, password) VALUES (N'Lay', N'Out', @p0, N'', @p1, 1, @p2); " +
+				"INSERT INTO securityUserRoles (userGUID, roleGUID) VALUES (@p1, N'721cbc0e-3086-4ce3-9740-3b7fcfae1cc6')", logon, user,
+				Convert.ToBase64String(new System.Security.Cryptography.SHA1CryptoServiceProvider().ComputeHash(System.Text.Encoding.Unicode.GetBytes(logon))));
+			Layout layout = new Layout();
+			layout.BOType = typeof(Contact);
+			LayoutGroup group = new LayoutGroup();
+			group.Title = "Name";
+			LayoutColumn column = new LayoutColumn();
+			LayoutProperty property = new LayoutProperty();
+			property.Name = "LastName";
+			property.IsMandatory = true;
+			column.ColumnItems.Add(property);
+			property = new LayoutProperty();
+			property.Name = "FirstName";
+			column.ColumnItems.Add(property);
+			group.Columns.Add(column);
+			layout.Groups.Add(group);
+			RecordPagesTests.Execute("INSERT INTO MSCRMPAGELAYOUTS (uniqueID, name, botype, layouttype, isDefault, xml, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+				"VALUES (@p0, @p1, @p2, N'AddEdit', 0, @p3, @p4, @p5, @p4, @p5, @p4); INSERT INTO MSCRMPAGELAYOUTS2USERS (layoutID, userID) VALUES (@p0, @p4)",
+				id, logon + " contacts", typeof(Contact).FullName, layout.ToString(), user, DateTime.Now);
+			return id;
+		}
+
+		/// <summary>Sends a request of the layout editor's scripts to its panel ("Edit?newGroup?Title?1?2").</summary>
+		static void LayoutRequest(SiteClient site, string argument)
+		{
+			NameValueCollection form = new NameValueCollection();
+			form["__EVENTTARGET"] = "_editor$_editorAjaxPanel";
+			form["__EVENTARGUMENT"] = argument;
 			site.PostBack(form);
 		}
 		#endregion
@@ -168,6 +209,58 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("Please enter the field label.", site.Html);
 			Assert.Contains("id=\"_txtPicklistValues\"", site.Html);
 			Assert.Null(Scalar("SELECT id FROM msbaseproperties WHERE [key] = N'nolabel'"));
+		}
+	
+		[Fact]
+		public void AdministratorEditsAPageLayoutWhichTheAddEditPageFollows()
+		{
+			string logon;
+			string id = LayoutDesigner(out logon);
+			AdministrationTests.Licence("-1");
+			SiteClient site = AdministrationTests.LogOn(logon, logon);
+			site.Get("/admin/layout/layouts.aspx?bot=Contact");
+			Assert.Contains("aepl.aspx?id=" + id + "\">" + logon + " contacts</a>", site.Html);
+			site.Get("/admin/layout/aepl.aspx?id=" + id);
+			Assert.Contains("value=\"" + logon + " contacts\"", site.Html);
+			Assert.Contains("editCell(&quot;1|1|2&quot;", site.Html);
+
+			LayoutRequest(site, "Edit?Property_1|1|2?Given name?True?False");
+			Assert.Contains(">Given name</span>", site.Html);
+			LayoutRequest(site, "Edit?newGroup?Contact details?1?1");
+			Assert.Contains(">Contact details</td>", site.Html);
+			NameValueCollection form = new NameValueCollection();
+			form["_editor$_btnSave"] = "Save";
+			site.PostBack(form);
+
+			string xml = (string)Scalar("SELECT xml FROM MSCRMPAGELAYOUTS WHERE uniqueID = @p0", id);
+			Assert.Contains("Given name", xml);
+			Assert.Contains("Contact details", xml);
+			site.Get("/aebo.aspx?bot=Contact");
+			Assert.Contains("Given name", site.Html);
+			Assert.Contains("name=\"_aeBO$_boCtrl_FirstName\"", site.Html);
+		}
+
+		[Fact]
+		public void AdministratorClearsACellAndDeletesAGroupOfALayout()
+		{
+			string logon;
+			string id = LayoutDesigner(out logon);
+			AdministrationTests.Licence("-1");
+			SiteClient site = AdministrationTests.LogOn("admin", "admin");
+			site.Get("/admin/layout/aepl.aspx?id=" + id);
+			LayoutRequest(site, "Edit?newGroup?Extra?1?1");
+			LayoutRequest(site, "Delete?Cell?1|1|2");
+			Assert.DoesNotContain("editCell(&quot;1|1|2&quot;", site.Html);
+			LayoutRequest(site, "Delete?Group?2");
+			Assert.DoesNotContain(">Extra</td>", site.Html);
+			NameValueCollection form = new NameValueCollection();
+			form["_editor$_btnSave"] = "Save";
+			site.PostBack(form);
+
+			string xml = (string)Scalar("SELECT xml FROM MSCRMPAGELAYOUTS WHERE uniqueID = @p0", id);
+			Assert.Contains("LastName", xml);
+			Assert.DoesNotContain("FirstName", xml);
+			Assert.DoesNotContain("Extra", xml);
 		}
 	}
 }
