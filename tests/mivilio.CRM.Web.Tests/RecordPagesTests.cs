@@ -17,6 +17,7 @@ namespace mivilio.CRM.Web.Tests
 	{
 		const string AdminID = "13672fee-155a-4c2e-91e5-d61f6e9de8f4";
 		static bool _layouts;
+		static bool _contactLayout;
 
 		#region Helpers
 		/// <summary>Runs a statement on the site's database with the parameters @p0, @p1 ...</summary>
@@ -82,6 +83,27 @@ namespace mivilio.CRM.Web.Tests
 			_layouts = true;
 		}
 
+		/// <summary>The administrator's contact edit layout: first name, last name (mandatory) and account.</summary>
+		static void ContactLayout()
+		{
+			if (_contactLayout) return;
+			Layout layout = new Layout();
+			layout.BOType = typeof(Contact);
+			LayoutGroup group = new LayoutGroup();
+			group.Title = "Contact Information";
+			LayoutColumn column = new LayoutColumn();
+			column.ColumnItems.Add(Property("FirstName", false));
+			column.ColumnItems.Add(Property("LastName", true));
+			column.ColumnItems.Add(Property("Account", false));
+			group.Columns.Add(column);
+			layout.Groups.Add(group);
+			string id = Guid.NewGuid().ToString();
+			Execute("INSERT INTO MSCRMPAGELAYOUTS (uniqueID, name, botype, layouttype, isDefault, xml, ownerID) VALUES (@p0, N'Contact edit', @p1, N'AddEdit', 0, @p2, @p3)",
+				id, typeof(Contact).FullName, layout.ToString(), AdminID);
+			Execute("INSERT INTO MSCRMPAGELAYOUTS2USERS (layoutID, userID) VALUES (@p0, @p1)", id, AdminID);
+			_contactLayout = true;
+		}
+
 		/// <summary>Adds an account through the generic page and returns its id (read from the view page it opens).</summary>
 		public static string AddAccount(SiteClient site, string name)
 		{
@@ -119,6 +141,22 @@ namespace mivilio.CRM.Web.Tests
 
 			Assert.Equal("/vbo.aspx", site.Url.AbsolutePath);
 			Assert.Equal(name, CRMSite.Scalar("SELECT name FROM accounts WHERE uniqueID = @p", id));
+		}
+
+		[Fact]
+		public void RecordIsCloned()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddAccount(site, CRMSite.Unique("Original"));
+			string name = CRMSite.Unique("Copy");
+
+			site.Get("/aebo.aspx?bot=Account&id=" + id + "&clone=1");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_Name", name, "_aeBO$_btnSave", "Save"));
+
+			string copy = (string)CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", name);
+			Assert.NotEqual(id, copy);
+			Assert.Equal("555-0300", CRMSite.Scalar("SELECT telefon FROM accounts WHERE uniqueID = @p", copy));
+			Assert.Equal("/vbo.aspx?bot=Account&id=" + copy, site.Url.PathAndQuery);
 		}
 
 		[Fact]
@@ -180,6 +218,40 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void RelatedRecordIsAddedFromTheViewPage()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string name = CRMSite.Unique("Employer");
+			string id = AddAccount(site, name);
+			ContactLayout();
+			site.Get("/vbo.aspx?bot=Account&id=" + id);
+			string button = Regex.Match(site.Html, "name=\"([^\"]+)\" value=\"New Contact\"").Groups[1].Value;
+
+			CRMSite.Submit(site, CRMSite.Form(button, "New Contact"));
+			Assert.Equal("/aebo.aspx", site.Url.AbsolutePath);
+			Assert.Contains("value=\"" + name + "\"", site.Html);
+			string lastName = CRMSite.Unique("Worker");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_LastName", lastName, "_aeBO$_btnSave", "Save"));
+
+			Assert.Equal("/vbo.aspx", site.Url.AbsolutePath);
+			Assert.Equal(id, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
+		}
+
+		[Fact]
+		public void PickedRecordIsSaved()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddAccount(site, CRMSite.Unique("Picked"));
+			ContactLayout();
+			string lastName = CRMSite.Unique("Picker");
+
+			site.Get("/aebo.aspx?bot=Contact");
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_LastName", lastName, "_aeBO$_boCtrl_Account$_ID", id, "_aeBO$_btnSave", "Save"));
+
+			Assert.Equal(id, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
+		}
+
+		[Fact]
 		public void RecordPickerFindsRecordsAndReturnsTheChosenOne()
 		{
 			SiteClient site = CRMSite.Administrator();
@@ -205,6 +277,19 @@ namespace mivilio.CRM.Web.Tests
 
 			Assert.Contains("window.opener.document.forms[0].owner_ID.value='" + AdminID + "'", site.Html);
 			Assert.Contains("window.opener.document.forms[0].owner_txtName.value= 'System Administrator'", site.Html);
+		}
+
+		[Fact]
+		public void UsersAreChosenForAnEmail()
+		{
+			SiteClient site = CRMSite.Administrator();
+			site.Get("/tools/SelectUsers.aspx?IDCtrl=_txtCC&IDUsers=_hdnCCUsers&Users=");
+			string box = Regex.Match(site.Html, "name=\"([^\"]*chkUser)\"").Groups[1].Value;
+
+			CRMSite.Submit(site, CRMSite.Form(box, "on", "btnReturn", "OK"));
+
+			Assert.Contains("updateEmailsList( window.opener.document.forms[0]['_txtCC'].value,'admin@localhost',''", site.Html);
+			Assert.Contains("window.opener.document.forms[0]['_hdnCCUsers'].value='" + AdminID + ",admin@localhost'", site.Html);
 		}
 
 		[Fact]

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 
 using mivilio.CRM.Data;
 using mivilio.CRM.Security;
-using mivilio.CRM.Common;
 
 using mivilio.CRM.Data.View;
 using mivilio.CRM.Web.utils;
@@ -89,6 +88,8 @@ namespace mivilio.CRM.Web
 				
 				foreach(DataGridItem item in _dgPriceLists.Items)
 				{
+					if (!item.Visible)
+						continue;
 					TextBox txtPrice = (TextBox) item.FindControl("_txtPrice");
 					HtmlInputHidden hdnID = (HtmlInputHidden) item.FindControl("_hdnPriceListID");
 

@@ -8,8 +8,7 @@ using System.Web.UI.WebControls;
 using mivilio.CRM.Security;
 using mivilio.CRM.Data;
 using mivilio.CRM.Web.UI;
-using mivilio.CRM.Collections;
-using mivilio.CRM.Common;
+using mivilio.CRM.Data.Collections;
 
 namespace mivilio.CRM.Web.UserControls {
   public class PriceListsControl : System.Web.UI.UserControl {
@@ -38,7 +37,7 @@ namespace mivilio.CRM.Web.UserControls {
     public void LoadData(Product product) {
       this.ViewState["ID"] = product.UniqueID;
       _product = product;
-      PriceListCollection collection = product.GetPriceLists();
+      PriceListCollection collection = product.PriceLists;
       if (collection != null && collection.Count > 0)
       {
         this._dgPriceLists.DataSource = collection;
@@ -65,7 +64,7 @@ namespace mivilio.CRM.Web.UserControls {
         _item.Visible = false;
       if (!mivilio.CRM.Web.utils.UserActions.CanEdit(_user, "Product", false))
       {
-        c = _item.FindControl("_hlkEdit");
+        c = _item.FindControl("_hlkEditPriceList");
         if (c != null)
           c.Visible = false;
         c = _item.FindControl("_ibtDel");
