@@ -192,6 +192,42 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void APicklistFieldKeepsItsValuesSorted()
+		{
+			SiteClient site = Administrator();
+			site.Get("/admin/addeditudf.aspx?bot=Lead");
+			NameValueCollection fields = new NameValueCollection();
+			fields["_txtPicklistFieldLabel"] = "Region";
+			fields["_txtPicklistFieldName"] = "region";
+			fields["_txtPicklistValues"] = "West\r\nEast\r\nNorth";
+			fields["_chkPicklistSort"] = "on";
+			fields["_chkPicklistDefaultValue"] = "on";
+			AddField(site, "_chkPicklist", "Picklist", fields);
+
+			Assert.Equal(true, Scalar("SELECT isEnumeration FROM msbaseproperties WHERE [key] = N'region'"));
+			Assert.Equal("East", Scalar("SELECT defaultValue FROM msbaseproperties WHERE [key] = N'region'"));
+			Assert.Equal("North", Scalar("SELECT v.value FROM msbasewellknownvalues v INNER JOIN msbaseproperties p ON p.id = v.pid WHERE p.[key] = N'region' AND v.position = 1"));
+			site.Get("/admin/metadata.aspx?bot=Lead");
+			Assert.Contains(">Region</span>", site.Html);
+		}
+
+		[Fact]
+		public void AnEmailFieldIsAStringWithTheEmailFacet()
+		{
+			SiteClient site = Administrator();
+			site.Get("/admin/addeditudf.aspx?bot=Contact");
+			NameValueCollection fields = new NameValueCollection();
+			fields["_txtGenericFieldLabel"] = "Private e-mail";
+			fields["_txtGenericFieldName"] = "privateEmail";
+			AddField(site, "_chkEmail", "Generic", fields);
+
+			Assert.Equal("string", Scalar("SELECT datatype FROM msbaseproperties WHERE [key] = N'privateEmail'"));
+			Assert.NotNull(Scalar("SELECT f.value FROM msbasepropertyfacets f INNER JOIN msbaseproperties p ON p.id = f.pid WHERE p.[key] = N'privateEmail' AND f.facet = N'isEmail'"));
+			site.Get("/admin/metadata.aspx?bot=Contact");
+			Assert.Contains(">E-mail(", site.Html);
+		}
+
+		[Fact]
 		public void AFieldWithoutLabelStaysOnItsStep()
 		{
 			SiteClient site = Administrator();
