@@ -264,16 +264,26 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains(">Given name</span>", site.Html);
 			LayoutRequest(site, "Edit?newGroup?Contact details?1?1");
 			Assert.Contains(">Contact details</td>", site.Html);
+
+			// the e-mail field of the field list dropped on the new group's cell: its zone names the field, the field asks to dock
 			NameValueCollection form = new NameValueCollection();
+			form[Regex.Match(site.Html, "name=\"([^\"]*DockingCell_2\\|1\\|1[^\"]*:Hidden)\"").Groups[1].Value] = "PropertiesGridDock_Email";
+			form["__EVENTTARGET"] = "_editor$_editorAjaxPanel";
+			form["__EVENTARGUMENT"] = "Dock?" + Regex.Match(site.Html, "<div id=\"([^\"]*PropertiesGridDock_Email[^\"]*)\"").Groups[1].Value;
+			site.PostBack(form);
+			Assert.Contains("editCell(&quot;2|1|1&quot;", site.Html);
+			form = new NameValueCollection();
 			form["_editor$_btnSave"] = "Save";
 			site.PostBack(form);
 
 			string xml = (string)Scalar("SELECT xml FROM MSCRMPAGELAYOUTS WHERE uniqueID = @p0", id);
 			Assert.Contains("Given name", xml);
 			Assert.Contains("Contact details", xml);
+			Assert.Contains("Name=\"Email\"", xml);
 			site.Get("/aebo.aspx?bot=Contact");
 			Assert.Contains("Given name", site.Html);
 			Assert.Contains("name=\"_aeBO$_boCtrl_FirstName\"", site.Html);
+			Assert.Contains("name=\"_aeBO$_boCtrl_Email\"", site.Html);
 		}
 
 		[Fact]

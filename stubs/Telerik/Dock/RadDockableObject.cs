@@ -118,6 +118,23 @@ namespace Telerik.WebControls
 		#region Rendering
 
 		/// <summary>
+		/// A box made after the zones read their posted state (one a grid binds in Load) joins the zone whose state
+		/// names it, as it does when it is there before.
+		/// </summary>
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (Page == null || !Page.IsPostBack || Manager == null || _parentDockingZone != null)
+				return;
+			foreach (RadDockingZone zone in Manager.DockingZones)
+			{
+				string state = Page.Request.Form[zone.HiddenInputName];
+				if (state != null && Array.IndexOf(state.Split(','), ID) >= 0)
+					zone.AddDockableObject(this);
+			}
+		}
+
+		/// <summary>
 		/// The box is rendered by its zone or manager from now on.
 		/// </summary>
 		internal void PreventDefaultRender()
