@@ -228,6 +228,33 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void AnEditedPercentFieldStaysAPercent()
+		{
+			SiteClient site = Administrator();
+			site.Get("/admin/addeditudf.aspx?bot=Opportunity");
+			NameValueCollection fields = new NameValueCollection();
+			fields["_txtNumberFieldLabel"] = "Discount";
+			fields["_txtNumberFieldName"] = "discount";
+			fields["_txtNumberDecimals"] = "2";
+			AddField(site, "_chkPercent", "Number", fields);
+			string facet = "SELECT COUNT(*) FROM msbasepropertyfacets f INNER JOIN msbaseproperties p ON p.id = f.pid WHERE p.[key] = N'discount' AND f.facet = N'isPercent'";
+			Assert.Equal(1, Scalar(facet));
+
+			site.Get("/admin/addeditudf.aspx?bot=Opportunity&key=discount");
+			Assert.Matches("id=\"_chkPercent\"[^>]*checked=\"checked\"|checked=\"checked\"[^>]*id=\"_chkPercent\"", site.Html);
+			fields["UDFType"] = "_chkPercent";
+			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
+			fields["_txtNumberFieldLabel"] = "Discount rate";
+			fields["_btnNumberNext"] = "Next";
+			site.PostBack(fields);
+			fields.Remove("_btnNumberNext");
+			fields["_btnFinishSave"] = "Save";
+			site.PostBack(fields);
+			Assert.Equal("Discount rate", Scalar("SELECT displayName FROM msbaseproperties WHERE [key] = N'discount'"));
+			Assert.Equal(1, Scalar(facet));
+		}
+
+		[Fact]
 		public void AFieldWithoutLabelStaysOnItsStep()
 		{
 			SiteClient site = Administrator();

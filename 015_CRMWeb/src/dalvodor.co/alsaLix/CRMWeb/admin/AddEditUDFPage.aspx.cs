@@ -355,6 +355,9 @@ namespace mivilio.CRM.Web
 			}
 			else if (_chkCurrency.Checked)
 			{
+				_lblFinishLabelValue.Text = _txtNumberFieldLabel.Text;
+				_lblFinishDataTypeValue.Text = _chkCurrency.Text;
+				_lblFinishDescriptionValue.Text = _txtNumberDescription.Text;
 			}
 			else if (_chkDate.Checked)
 			{
@@ -478,7 +481,8 @@ namespace mivilio.CRM.Web
 			}
 			else if (prop.IsNumber || prop.IsPercent)
 			{
-				_chkNumber.Checked = true;
+				_chkNumber.Checked = !prop.IsPercent;
+				_chkPercent.Checked = prop.IsPercent;
 				_txtNumberFieldLabel.Text = prop.DisplayName;
 				_txtNumberFieldName.Text = prop.Key;
 				_txtNumberFieldName.Enabled = false;
