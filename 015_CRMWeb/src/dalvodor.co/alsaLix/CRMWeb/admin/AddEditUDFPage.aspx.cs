@@ -39,7 +39,6 @@ namespace mivilio.CRM.Web
 		protected System.Web.UI.WebControls.RadioButton _chkTextArea;
 		protected System.Web.UI.WebControls.RadioButton _chkURL;
 		protected System.Web.UI.WebControls.Label _lblURL;
-		protected System.Web.UI.WebControls.Label _lblBoType;
 		// START PAGE CONTROLS
 		protected System.Web.UI.WebControls.Button _btnStartNext;
 		protected System.Web.UI.WebControls.Button _btnStartCancel;
@@ -356,6 +355,9 @@ namespace mivilio.CRM.Web
 			}
 			else if (_chkCurrency.Checked)
 			{
+				_lblFinishLabelValue.Text = _txtNumberFieldLabel.Text;
+				_lblFinishDataTypeValue.Text = _chkCurrency.Text;
+				_lblFinishDescriptionValue.Text = _txtNumberDescription.Text;
 			}
 			else if (_chkDate.Checked)
 			{
@@ -479,7 +481,8 @@ namespace mivilio.CRM.Web
 			}
 			else if (prop.IsNumber || prop.IsPercent)
 			{
-				_chkNumber.Checked = true;
+				_chkNumber.Checked = !prop.IsPercent;
+				_chkPercent.Checked = prop.IsPercent;
 				_txtNumberFieldLabel.Text = prop.DisplayName;
 				_txtNumberFieldName.Text = prop.Key;
 				_txtNumberFieldName.Enabled = false;
@@ -514,11 +517,14 @@ namespace mivilio.CRM.Web
 			else if (prop.IsString)
 			{
 				_chkText.Checked = true;
-				_txtGenericFieldLabel.Text = prop.DisplayName;
-				_txtGenericFieldName.Text = prop.Key;
-				_txtGenericFieldName.Enabled = false;
-                _btnGenericPrev.Visible = false;
-				UDFWizard.SelectedIndex = 2;
+				_txtTextFieldLabel.Text = prop.DisplayName;
+				_txtTextFieldName.Text = prop.Key;
+				_txtTextFieldName.Enabled = false;
+                _btnTextPrev.Visible = false;
+				_txtTextDescription.Text = prop.Description;
+				if (prop.AppliedFacets["maxLength"] != null)
+					_txtTextMaxLength.Text = prop.AppliedFacets["maxLength"].AppliedValue.GetValue().ToString();
+				UDFWizard.SelectedIndex = 6;
 			}
 		}
 
@@ -625,7 +631,7 @@ namespace mivilio.CRM.Web
 				property.Datatype = metaDataManager.FindDatatype("string");
 				property.DisplayName = _txtPicklistFieldLabel.Text;
 				property.Key = _txtPicklistFieldName.Text;
-				string[] values = _txtPicklistValues.Text.Split('\n');
+				string[] values = _txtPicklistValues.Text.Replace("\r", "").Split('\n');
 
 				//Sort the values if requested
 				if (_chkPicklistSort.Checked)
