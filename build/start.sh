@@ -1,6 +1,8 @@
 #!/usr/bin/env bash
 # Starts mivilio CRM on this machine and prints its URL:
-#   - builds the web project (and with it msCRMBO) when site/bin is missing or older than the sources,
+#   - builds the web project (and with it msCRMBO) when site/bin is missing or older than the sources, and with gcc the
+#     native stand-ins of stubs/Kernel32 and stubs/TextDriver into site/bin (the text driver registered for unixODBC in
+#     the run folder's odbcinst.ini, which ODBCSYSINI points the host at),
 #   - the SQL Server stand-in (build/sqlserver.sh) on build/out/crm.db, at the port of the ConnectionString in site/web.config,
 #   - fastcgi-mono-server4 serving site/ on 127.0.0.1:$CRM_FCGI_PORT (default 9000),
 #   - nginx on 127.0.0.1:$CRM_PORT (default 8080), with its own config, pid and logs in build/out/run.
@@ -53,6 +55,15 @@ if [ ! -f "$dll" ] || [ -n "$(find [0-9][0-9][0-9]_*/src build stubs \( -name bi
 	dotnet build build/Web/mivilio.CRM.Web.csproj -c Release -nologo -v q || { echo "build failed"; exit 1; }
 fi
 
+# Native stand-ins into the site's bin: kernel32's profile functions (stubs/Kernel32, mapped by mivilio.CRM.Web.dll.config;
+# the host finds it through LD_LIBRARY_PATH, as ASP.NET runs shadow copies of the assemblies) and the ODBC text driver the
+# CSV import reads through (stubs/TextDriver), registered for unixODBC in $run/odbcinst.ini (ODBCSYSINI)
+if [ ! -f "$site/bin/libtextdriver.so" ] || [ -n "$(find stubs/Kernel32 stubs/TextDriver -newer "$site/bin/libtextdriver.so" -name '*.c')" ]; then
+	gcc -shared -fPIC -O2 -o "$site/bin/libkernel32.so" stubs/Kernel32/kernel32.c &&
+		gcc -shared -fPIC -O2 -o "$site/bin/libtextdriver.so" stubs/TextDriver/textdriver.c stubs/Kernel32/kernel32.c || { echo "gcc failed"; exit 1; }
+fi
+printf '[Microsoft Text Driver (*.txt; *.csv)]\nDescription=stubs/TextDriver\nDriver=%s\n' "$site/bin/libtextdriver.so" > "$run/odbcinst.ini"
+
 trap 'stop; exit 0' INT TERM
 
 for port in $db_port $fcgi_port $http_port; do
@@ -74,7 +85,7 @@ else
 fi
 
 # ASP.NET host
-setsid fastcgi-mono-server4 /applications=/:"$site"/ /root="$site" /socket=tcp:127.0.0.1:$fcgi_port \
+ODBCSYSINI=$run LD_LIBRARY_PATH="$site/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" setsid fastcgi-mono-server4 /applications=/:"$site"/ /root="$site" /socket=tcp:127.0.0.1:$fcgi_port \
 	/logfile="$run/fastcgi.log" /loglevels=Standard > "$run/fastcgi.out" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 wait_port $fcgi_port 60 || { echo "fastcgi-mono-server4 did not start (see $run/fastcgi.out)"; stop; exit 1; }

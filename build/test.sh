@@ -8,6 +8,11 @@ root=$(pwd)
 dotnet build mivilio.CRM.slnx -c Release -nologo -v q 2>&1 | grep -E "error|Build succeeded|FAILED" | sort -u
 [ ${PIPESTATUS[0]} -eq 0 ] || { echo "0 passed, 0 failed (build failed)"; exit 1; }
 
+# The native stand-ins (see build/start.sh) into site/bin, so that the test copy of the site carries them
+gcc -shared -fPIC -O2 -o site/bin/libkernel32.so stubs/Kernel32/kernel32.c &&
+	gcc -shared -fPIC -O2 -o site/bin/libtextdriver.so stubs/TextDriver/textdriver.c stubs/Kernel32/kernel32.c ||
+	{ echo "0 passed, 0 failed (gcc failed)"; exit 1; }
+
 pids=""
 webtest=$root/build/out/site-test
 cleanup() {
@@ -28,7 +33,7 @@ if [ -f tests/mivilio.CRM.Web.Tests/bin/Release/net48/mivilio.CRM.Web.Tests.dll 
 	rm -rf "$webtest" "$root"/build/out/webtest.db*
 	mkdir -p build/out && cp -r site "$webtest"
 	cp tests/mivilio.CRM.Web.Tests/bin/Release/net48/mivilio.CRM.Web.Tests.dll "$webtest/bin/"
-	sed -i -e "s/127.0.0.1,[0-9]*;/127.0.0.1,${WEB_SQLPORT:-14331};/" -e 's|<system.web>|<system.web><httpModules><add name="TestLicence" type="mivilio.CRM.Web.Tests.LicenceModule, mivilio.CRM.Web.Tests" /><add name="TestImport" type="mivilio.CRM.Web.Tests.ImportModule, mivilio.CRM.Web.Tests" /></httpModules>|' "$webtest/web.config"
+	sed -i -e "s/127.0.0.1,[0-9]*;/127.0.0.1,${WEB_SQLPORT:-14331};/" -e 's|<system.web>|<system.web><httpModules><add name="TestLicence" type="mivilio.CRM.Web.Tests.LicenceModule, mivilio.CRM.Web.Tests" /></httpModules>|' "$webtest/web.config"
 	export CRM_TEST_URL=http://127.0.0.1:${WEB_PORT:-8089} CRM_TEST_SITE=$webtest
 	CRM_SITE=$webtest CRM_RUN=$root/build/out/run-test CRM_DB_FILE=$root/build/out/webtest.db CRM_PORT=${WEB_PORT:-8089} \
 		CRM_FCGI_PORT=${WEB_FCGI_PORT:-9089} setsid build/start.sh > build/out/site-test.log 2>&1 &

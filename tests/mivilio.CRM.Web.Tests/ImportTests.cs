@@ -44,14 +44,11 @@ namespace mivilio.CRM.Web.Tests
 			}
 		}
 
-		/// <summary>
-		/// Opens the import of the given type and goes on to the mapping step with the lines of a CSV file in the session,
-		/// as a read upload leaves them (ImportModule stands in for the ODBC text driver).
-		/// </summary>
+		/// <summary>Opens the import of the given type, uploads the lines as a CSV file and goes on to the mapping step.</summary>
 		static void UploadedFile(SiteClient site, string boType, string lines)
 		{
 			site.Get("/admin/data/import.aspx?bot=" + boType);
-			File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("CRM_TEST_SITE"), Path.Combine("App_Data", "import.csv")), lines);
+			Upload(site, boType, "import.csv", lines);
 			CRMSite.Submit(site, CRMSite.Form("btnNextSelectProperties", "Next"));
 		}
 
@@ -71,14 +68,14 @@ namespace mivilio.CRM.Web.Tests
 		{
 			SiteClient site = CRMSite.Administrator();
 			string anna = CRMSite.Unique("Smith"), bob = CRMSite.Unique("Jones");
-			UploadedFile(site, "Contact", "First name,Last name,E-mail\nAnna," + anna + ",anna@example.com\nBob," + bob + ",bob@example.com");
-			Assert.Contains("title=\"" + anna + "\"", site.Html);
+			UploadedFile(site, "Contact", "First name,Last name,E-mail\r\nAnna,\"" + anna + ", Jr.\",anna@example.com\r\nBob," + bob + ",bob@example.com\r\n");
+			Assert.Contains("title=\"" + anna + ", Jr.\"", site.Html);
 			MapAndCheck(site, new string[] { "FirstName", "LastName", "Email" }, 1, 2);
 
 			Assert.Contains("id=\"pwImport\"", site.Html);
 			Assert.Contains("2 of 3 rows were selected for import.", site.Html);
 			Assert.Contains("Rows with errors: 0", site.Html);
-			Assert.Equal("anna@example.com", CRMSite.Scalar("SELECT email FROM contacts WHERE lastName = @p", anna));
+			Assert.Equal("anna@example.com", CRMSite.Scalar("SELECT email FROM contacts WHERE lastName = @p", anna + ", Jr."));
 			Assert.Equal("Bob", CRMSite.Scalar("SELECT firstName FROM contacts WHERE lastName = @p", bob));
 			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", "Last name"));
 		}
@@ -188,21 +185,6 @@ namespace mivilio.CRM.Web.Tests
 			CRMSite.Submit(site, CRMSite.Form("btnNextSelectProperties", "Next"));
 
 			Assert.Contains("You must first upload a file!", site.Html);
-			Assert.Contains("id=\"pwUpload\"", site.Html);
-		}
-
-		/// <summary>
-		/// The page reads the file through the ODBC text driver (OdbcCSVReader and a Schema.ini written through kernel32),
-		/// which Mono does not have: the upload ends with the page's own error and the wizard stays on its first step.
-		/// </summary>
-		[Fact]
-		public void CsvFileStopsAtTheOdbcTextDriver()
-		{
-			SiteClient site = CRMSite.Administrator();
-			site.Get("/admin/data/import.aspx?bot=Contact");
-			Upload(site, "Contact", "contacts.csv", "First name,Last name\r\nAnna,Smith\r\n");
-
-			Assert.Contains("An error occured importing data. Please verify that .csv file is valid.", site.Html);
 			Assert.Contains("id=\"pwUpload\"", site.Html);
 		}
 	}
