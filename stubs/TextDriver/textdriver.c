@@ -5,9 +5,9 @@
  * odbcinst.ini that build/start.sh writes (ODBCSYSINI). It does what System.Data.Odbc (Mono) calls for OdbcDataAdapter.Fill:
  * connect to the DBQ folder, run "select [top n] * from [file]" over the file as the Schema.ini in that folder says
  * (ColNameHeader, Format CSVDelimited / TabDelimited / Delimited(x); quoted values with "" for a quote), describe the columns
- * (named F1, F2, ... without a header line, all text: SQL_VARCHAR(255), an empty value is NULL), fetch, get data as text
- * (SQL_C_CHAR as the file's bytes, SQL_C_WCHAR from UTF-8 or else Latin-1), diagnostics, close and free.
- * The unixODBC driver manager maps the application's wide calls onto these ANSI ones.
+ * (named F1, F2, ... without a header line, all of them text: SQL_VARCHAR; an empty value is NULL), fetch, get data as
+ * SQL_C_WCHAR (the file read as UTF-8, a byte that is not UTF-8 as Latin-1), diagnostics, close and free. Found by tracing
+ * Fill: nothing more is here. The unixODBC driver manager maps the application's wide calls onto these ANSI ones.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -262,21 +262,8 @@ SQLRETURN SQL_API SQLFreeHandle(SQLSMALLINT type, SQLHANDLE h)
 
 SQLRETURN SQL_API SQLFreeStmt(SQLHSTMT h, SQLUSMALLINT option)
 {
-	if (option == SQL_CLOSE || option == SQL_DROP)
+	if (option == SQL_CLOSE)
 		clear_result(h);
-	if (option == SQL_DROP)
-		free(h);
-	return SQL_SUCCESS;
-}
-
-SQLRETURN SQL_API SQLCloseCursor(SQLHSTMT h)
-{
-	clear_result(h);
-	return SQL_SUCCESS;
-}
-
-SQLRETURN SQL_API SQLCancel(SQLHSTMT h)
-{
 	return SQL_SUCCESS;
 }
 
@@ -336,32 +323,10 @@ SQLRETURN SQL_API SQLDisconnect(SQLHDBC h)
 SQLRETURN SQL_API SQLGetInfo(SQLHDBC h, SQLUSMALLINT type, SQLPOINTER value, SQLSMALLINT len, SQLSMALLINT *outlen)
 {
 	BEGIN(h);
-	switch (type)
-	{
-	case SQL_DRIVER_ODBC_VER:
+	if (type == SQL_DRIVER_ODBC_VER)
 		return put_str(h, "03.00", value, len, outlen);
-	case SQL_DBMS_NAME:
-		return put_str(h, "TEXT", value, len, outlen);
-	case SQL_DBMS_VER:
-	case SQL_DRIVER_VER:
-		return put_str(h, "01.00.0000", value, len, outlen);
-	case SQL_DRIVER_NAME:
+	if (type == SQL_DRIVER_NAME)
 		return put_str(h, "libtextdriver.so", value, len, outlen);
-	case SQL_IDENTIFIER_QUOTE_CHAR:
-		return put_str(h, "`", value, len, outlen);
-	case SQL_DATA_SOURCE_READ_ONLY:
-		return put_str(h, "Y", value, len, outlen);
-	case SQL_CURSOR_COMMIT_BEHAVIOR:
-	case SQL_CURSOR_ROLLBACK_BEHAVIOR:
-		*(SQLUSMALLINT *)value = SQL_CB_CLOSE;
-		return SQL_SUCCESS;
-	case SQL_TXN_CAPABLE:
-		*(SQLUSMALLINT *)value = SQL_TC_NONE;
-		return SQL_SUCCESS;
-	case SQL_GETDATA_EXTENSIONS:
-		*(SQLUINTEGER *)value = SQL_GD_ANY_COLUMN | SQL_GD_ANY_ORDER;
-		return SQL_SUCCESS;
-	}
 	return error(h, "HY096", "Information type not supported", NULL);
 }
 
@@ -394,79 +359,18 @@ SQLRETURN SQL_API SQLMoreResults(SQLHSTMT h)
 	return SQL_NO_DATA;
 }
 
-SQLRETURN SQL_API SQLDescribeCol(SQLHSTMT h, SQLUSMALLINT col, SQLCHAR *name, SQLSMALLINT len, SQLSMALLINT *namelen,
-	SQLSMALLINT *type, SQLULEN *size, SQLSMALLINT *digits, SQLSMALLINT *nullable)
+SQLRETURN SQL_API SQLColAttribute(SQLHSTMT h, SQLUSMALLINT col, SQLUSMALLINT field, SQLPOINTER text, SQLSMALLINT len,
+	SQLSMALLINT *outlen, SQLLEN *number)
 {
 	Stmt *s = h;
 	BEGIN(h);
 	if (col < 1 || col > s->ncols)
 		return error(h, "07009", "Invalid descriptor index", NULL);
-	if (type)
-		*type = SQL_VARCHAR;
-	if (size)
-		*size = 255;
-	if (digits)
-		*digits = 0;
-	if (nullable)
-		*nullable = SQL_NULLABLE;
-	return put_str(h, s->names[col - 1], name, len, namelen);
-}
-
-SQLRETURN SQL_API SQLColAttribute(SQLHSTMT h, SQLUSMALLINT col, SQLUSMALLINT field, SQLPOINTER text, SQLSMALLINT len,
-	SQLSMALLINT *outlen, SQLLEN *number)
-{
-	Stmt *s = h;
-	SQLLEN n = 0;
-	BEGIN(h);
-	if (field == SQL_DESC_COUNT || field == SQL_COLUMN_COUNT)
-		n = s->ncols;
-	else if (col < 1 || col > s->ncols)
-		return error(h, "07009", "Invalid descriptor index", NULL);
-	switch (field)
-	{
-	case SQL_DESC_NAME:
-	case SQL_COLUMN_NAME:
-	case SQL_DESC_LABEL:
-	case SQL_DESC_BASE_COLUMN_NAME:
+	if (field == SQL_DESC_NAME)
 		return put_str(h, s->names[col - 1], text, len, outlen);
-	case SQL_DESC_TYPE_NAME:
-		return put_str(h, "VARCHAR", text, len, outlen);
-	case SQL_DESC_TABLE_NAME:
-	case SQL_DESC_BASE_TABLE_NAME:
-	case SQL_DESC_CATALOG_NAME:
-	case SQL_DESC_SCHEMA_NAME:
-	case SQL_DESC_LITERAL_PREFIX:
-	case SQL_DESC_LITERAL_SUFFIX:
-	case SQL_DESC_LOCAL_TYPE_NAME:
-		return put_str(h, "", text, len, outlen);
-	case SQL_DESC_TYPE:
-	case SQL_DESC_CONCISE_TYPE:
-		n = SQL_VARCHAR;
-		break;
-	case SQL_DESC_LENGTH:
-	case SQL_DESC_OCTET_LENGTH:
-	case SQL_DESC_DISPLAY_SIZE:
-	case SQL_DESC_PRECISION:
-	case SQL_COLUMN_LENGTH:
-	case SQL_COLUMN_PRECISION:
-		n = 255;
-		break;
-	case SQL_DESC_NULLABLE:
-	case SQL_COLUMN_NULLABLE:
-		n = SQL_NULLABLE;
-		break;
-	case SQL_DESC_UNSIGNED:
-		n = SQL_TRUE;
-		break;
-	case SQL_DESC_SEARCHABLE:
-		n = SQL_PRED_SEARCHABLE;
-		break;
-	case SQL_DESC_UPDATABLE:
-		n = SQL_ATTR_READONLY;
-		break;
-	}
-	if (number)
-		*number = n;
+	if (field != SQL_DESC_CONCISE_TYPE && field != SQL_DESC_TYPE)
+		return error(h, "HY091", "Invalid descriptor field identifier", NULL);
+	*number = SQL_VARCHAR;
 	return SQL_SUCCESS;
 }
 
@@ -522,19 +426,20 @@ static size_t to_utf16(const unsigned char *p, SQLWCHAR *out)
 	return n;
 }
 
-/* A value in parts: each call returns what is left from where the last one stopped (01004 while there is more). */
+/* A value as UTF-16 text (SQL_C_WCHAR), in parts: each call returns what is left from where the last one stopped (01004
+   while there is more). */
 SQLRETURN SQL_API SQLGetData(SQLHSTMT h, SQLUSMALLINT col, SQLSMALLINT ctype, SQLPOINTER buf, SQLLEN len, SQLLEN *ind)
 {
 	Stmt *s = h;
 	const char *value;
-	char *bytes;
-	size_t total, unit = ctype == SQL_C_WCHAR ? sizeof(SQLWCHAR) : 1, term = ctype == SQL_C_BINARY ? 0 : unit, left, n;
+	SQLWCHAR *text;
+	size_t total, left, n;
 	BEGIN(h);
 	if (!s->cells || s->row < 0 || s->row >= s->nrows)
 		return error(h, "24000", "Invalid cursor state", NULL);
 	if (col < 1 || col > s->ncols)
 		return error(h, "07009", "Invalid descriptor index", NULL);
-	if (ctype != SQL_C_CHAR && ctype != SQL_C_WCHAR && ctype != SQL_C_BINARY && ctype != SQL_C_DEFAULT)
+	if (ctype != SQL_C_WCHAR)
 		return error(h, "07006", "Restricted data type attribute violation", NULL);
 	if (col != s->getcol)
 	{
@@ -547,36 +452,24 @@ SQLRETURN SQL_API SQLGetData(SQLHSTMT h, SQLUSMALLINT col, SQLSMALLINT ctype, SQ
 	if (!value)
 	{
 		s->getoff = (size_t)-1;
-		if (!ind)
-			return error(h, "22002", "Indicator variable required but not supplied", NULL);
 		*ind = SQL_NULL_DATA;
 		return SQL_SUCCESS;
 	}
-	if (ctype == SQL_C_WCHAR)
-	{
-		total = to_utf16((const unsigned char *)value, NULL) * unit;
-		bytes = malloc(total + unit);
-		to_utf16((const unsigned char *)value, (SQLWCHAR *)bytes);
-	}
-	else
-	{
-		total = strlen(value);
-		bytes = strdup(value);
-	}
+	total = to_utf16((const unsigned char *)value, NULL) * sizeof(SQLWCHAR);
+	text = malloc(total + sizeof(SQLWCHAR));
+	to_utf16((const unsigned char *)value, text);
 	left = total - s->getoff;
-	if (ind)
-		*ind = (SQLLEN)left;
-	n = len > (SQLLEN)term ? (size_t)len - term : 0;
-	n -= n % unit;
+	*ind = (SQLLEN)left;
+	n = len > (SQLLEN)sizeof(SQLWCHAR) ? (size_t)len - sizeof(SQLWCHAR) : 0;
+	n -= n % sizeof(SQLWCHAR);
 	if (n > left)
 		n = left;
-	if (buf && len > 0)
+	if (len > 0)
 	{
-		memcpy(buf, bytes + s->getoff, n);
-		if (term && (size_t)len >= n + term)
-			memset((char *)buf + n, 0, term);
+		memcpy(buf, (char *)text + s->getoff, n);
+		memset((char *)buf + n, 0, sizeof(SQLWCHAR));
 	}
-	free(bytes);
+	free(text);
 	if (n < left)
 	{
 		s->getoff += n;
@@ -608,6 +501,7 @@ SQLRETURN SQL_API SQLGetDiagRec(SQLSMALLINT type, SQLHANDLE h, SQLSMALLINT rec, 
 	return put_str(NULL, d->msg, msg, len, outlen);
 }
 
+/* the driver manager takes diagnostics through SQLGetDiagRec only when this is there too */
 SQLRETURN SQL_API SQLGetDiagField(SQLSMALLINT type, SQLHANDLE h, SQLSMALLINT rec, SQLSMALLINT field, SQLPOINTER value,
 	SQLSMALLINT len, SQLSMALLINT *outlen)
 {
