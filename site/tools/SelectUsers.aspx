@@ -3,6 +3,22 @@
 <html>
 <head>
 	<title>mivilio CRM - Select users</title>
+	<script type="text/javascript">
+	// called by OK: the opener's addresses list (separated by ;) without the deleted ones, with the added ones
+	function updateEmailsList(list, added, deleted)
+	{
+		var result = [];
+		var i, parts = list.split(/[;,]/), gone = deleted.split(';'), add = added.split(';');
+		for (i = 0; i < parts.length; i++)
+		{
+			var e = parts[i].replace(/^\s+|\s+$/g, '');
+			if (e.length > 0 && gone.indexOf(e) < 0 && result.indexOf(e) < 0) result.push(e);
+		}
+		for (i = 0; i < add.length; i++)
+			if (add[i].length > 0 && result.indexOf(add[i]) < 0) result.push(add[i]);
+		return result.join(';');
+	}
+	</script>
 </head>
 <body>
 	<form id="frmData" runat="server">

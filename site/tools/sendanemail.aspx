@@ -17,20 +17,6 @@
 		if (id) id.value = '';
 		if (type) type.value = list.options[list.selectedIndex].value;
 	}
-	// called by the users popup: the addresses list (separated by ;) without the deleted ones, with the added ones
-	function updateEmailsList(list, added, deleted)
-	{
-		var result = [];
-		var i, parts = list.split(/[;,]/), gone = deleted.split(';'), add = added.split(';');
-		for (i = 0; i < parts.length; i++)
-		{
-			var e = parts[i].replace(/^\s+|\s+$/g, '');
-			if (e.length > 0 && gone.indexOf(e) < 0 && result.indexOf(e) < 0) result.push(e);
-		}
-		for (i = 0; i < add.length; i++)
-			if (add[i].length > 0 && result.indexOf(add[i]) < 0) result.push(add[i]);
-		return result.join(';');
-	}
 	function OpenSelectUsers(textBox, hidden)
 	{
 		var f = document.frmData;
