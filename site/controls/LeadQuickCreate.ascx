@@ -6,11 +6,11 @@
 <rad:RadTextBox id="txtFirstName" runat="server" MaxLength="100" /><br />
 <asp:Label id="lblLastName" runat="server" Translate="true" Text="Last name" /><br />
 <rad:RadTextBox id="txtLastName" runat="server" MaxLength="100" />
-<asp:RequiredFieldValidator id="vldLastName" runat="server" ControlToValidate="txtLastName" Display="Dynamic" Translate="true" ErrorMessage="The last name is required." Text="*" /><br />
+<asp:RequiredFieldValidator id="vldLastName" runat="server" ValidationGroup="QuickCreate" ControlToValidate="txtLastName" Display="Dynamic" Translate="true" ErrorMessage="The last name is required." Text="*" /><br />
 <asp:Label id="lblCompany" runat="server" Translate="true" Text="Company" /><br />
 <rad:RadTextBox id="txtCompanyName" runat="server" MaxLength="150" /><br />
 <asp:Label id="lblPhone" runat="server" Translate="true" Text="Phone" /><br />
 <rad:RadTextBox id="txtPhone" runat="server" /><br />
 <asp:Label id="lblLeadStatus" runat="server" Translate="true" Text="Lead status" /><br />
 <rad:RadComboBox id="ddlLeadStatuses" runat="server" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />
