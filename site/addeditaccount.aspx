@@ -32,7 +32,8 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblInfoParentAccount" runat="server" Translate="true" Text="Parent account" /></td>
-				<td><asp:TextBox id="_txtParentAccount" runat="server" Columns="30" /><input type="hidden" id="_hdnprnaccID" runat="server" /></td>
+				<td><asp:TextBox id="_txtParentAccount" runat="server" Columns="30" /><input type="hidden" id="_hdnprnaccID" runat="server" />
+					<a href="tools/bopicker.aspx?bot=Account&amp;idCtrl=_hdnprnaccID&amp;nameCtrl=_txtParentAccount" target="boPickerWindow" onclick="window.open(this.href,'boPickerWindow','width=640,height=480,scrollbars=yes');return false;">...</a></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblInfoAccountCode" runat="server" Translate="true" Text="Account code" /></td>

@@ -37,7 +37,8 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblAccount" runat="server" Translate="true" Text="Account" /></td>
-				<td><asp:TextBox id="_txtAccount" runat="server" Columns="30" /><input type="hidden" id="_hdnaccID" runat="server" /></td>
+				<td><asp:TextBox id="_txtAccount" runat="server" Columns="30" /><input type="hidden" id="_hdnaccID" runat="server" />
+					<a href="tools/bopicker.aspx?bot=Account&amp;idCtrl=_hdnaccID&amp;nameCtrl=_txtAccount" target="boPickerWindow" onclick="window.open(this.href,'boPickerWindow','width=640,height=480,scrollbars=yes');return false;">...</a></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblTitle" runat="server" Translate="true" Text="Title" /></td>
@@ -53,7 +54,8 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblReportsTo" runat="server" Translate="true" Text="Reports to" /></td>
-				<td><asp:TextBox id="_txtReportsTo" runat="server" Columns="30" /><input type="hidden" id="_hdnreptoID" runat="server" /></td>
+				<td><asp:TextBox id="_txtReportsTo" runat="server" Columns="30" /><input type="hidden" id="_hdnreptoID" runat="server" />
+					<a href="tools/bopicker.aspx?bot=Contact&amp;idCtrl=_hdnreptoID&amp;nameCtrl=_txtReportsTo" target="boPickerWindow" onclick="window.open(this.href,'boPickerWindow','width=640,height=480,scrollbars=yes');return false;">...</a></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblLeadSource" runat="server" Translate="true" Text="Lead source" /></td>
