@@ -155,6 +155,16 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void OpportunityAmountIsShown()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddOpportunity(site, CRMSite.Unique("Amount"));
+
+			site.Get("/vbo.aspx?bot=Opportunity&id=" + id);
+			Assert.Contains("1500.5", site.Html);
+		}
+
+		[Fact]
 		public void OpportunityProductsAreAddedEditedAndRemoved()
 		{
 			SiteClient site = CRMSite.Administrator();

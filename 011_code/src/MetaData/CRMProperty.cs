@@ -185,7 +185,7 @@ namespace mivilio.CRM.Data.MetaData
 
 		public bool IsNumber
 		{
-			get { return IsCode(DatatypeCodes.Integer) || IsCode(DatatypeCodes.Decimal); }
+			get { return IsCode(DatatypeCodes.Integer); }
 		}
 
 		public bool IsDecimal
