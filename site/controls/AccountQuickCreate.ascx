@@ -3,7 +3,7 @@
 <b><asp:Label id="_lblQuickCreateInfo" runat="server" Translate="true" Text="Quick create" /></b><br />
 <asp:Label id="lblAccountName" runat="server" Translate="true" Text="Account name" /><br />
 <rad:RadTextBox id="txtName" runat="server" MaxLength="150" />
-<asp:RequiredFieldValidator id="vldAccountName" runat="server" ValidationGroup="QuickCreate" ControlToValidate="txtName" Display="Dynamic" Translate="true" ErrorMessage="The account name is required." Text="*" /><br />
+<asp:RequiredFieldValidator id="vldAccountName" runat="server" ControlToValidate="txtName" Display="Dynamic" Translate="true" ErrorMessage="The account name is required." Text="*" /><br />
 <asp:Label id="lblPhone" runat="server" Translate="true" Text="Phone" /><br />
 <rad:RadTextBox id="txtPhone" runat="server" /><br />
 <asp:Label id="lblWebsite" runat="server" Translate="true" Text="Website" /><br />

@@ -5,7 +5,7 @@
 <rad:RadTextBox id="txtFirstName" runat="server" MaxLength="100" /><br />
 <asp:Label id="lblLastName" runat="server" Translate="true" Text="Last name" /><br />
 <rad:RadTextBox id="txtLastName" runat="server" MaxLength="100" />
-<asp:RequiredFieldValidator id="vldLastName" runat="server" ValidationGroup="QuickCreate" ControlToValidate="txtLastName" Display="Dynamic" Translate="true" ErrorMessage="The last name is required." Text="*" /><br />
+<asp:RequiredFieldValidator id="vldLastName" runat="server" ControlToValidate="txtLastName" Display="Dynamic" Translate="true" ErrorMessage="The last name is required." Text="*" /><br />
 <asp:Label id="lblEmail" runat="server" Translate="true" Text="E-mail" /><br />
 <rad:RadTextBox id="txtEmail" runat="server" /><br />
 <asp:Label id="lblPhone" runat="server" Translate="true" Text="Phone" /><br />

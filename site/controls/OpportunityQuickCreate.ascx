@@ -6,7 +6,7 @@
 <table cellspacing="0" cellpadding="2">
 	<tr><td><asp:Label id="lblName" runat="server" Translate="true" Text="Name" /></td></tr>
 	<tr><td><rad:RadTextBox id="txtName" runat="server" Columns="20" />
-<asp:RequiredFieldValidator id="vldName" runat="server" ValidationGroup="QuickCreate" ControlToValidate="txtName" Display="Dynamic" Translate="true" ErrorMessage="The opportunity name is required." Text="*" /></td></tr>
+<asp:RequiredFieldValidator id="vldName" runat="server" ControlToValidate="txtName" Display="Dynamic" Translate="true" ErrorMessage="The opportunity name is required." Text="*" /></td></tr>
 	<tr><td><asp:Label id="lblAccount" runat="server" Translate="true" Text="Account" /></td></tr>
 	<tr><td><uc:BOPicker id="_boPicker" runat="server" /></td></tr>
 	<tr><td><asp:Label id="lblCloseDate" runat="server" Translate="true" Text="Close Date" /></td></tr>

@@ -23,6 +23,12 @@ namespace mivilio.CRM.Web.UserControls {
          }
          Page.Validate();
       }
+      protected override void OnPreRender(EventArgs e) {
+         // the box's validators (its pickers' too) go with its Save button (ValidationGroup="QuickCreate"), not with the page's other postbacks
+         foreach (BaseValidator _v in Page.Validators)
+            if (this.IsValidatorInside(this, _v)) _v.ValidationGroup = "QuickCreate";
+         base.OnPreRender(e);
+      }
       protected bool IsValidatorInside(UserControl control, BaseValidator validator) {
          bool _isInside = false;
 
