@@ -8,4 +8,4 @@
 <rad:RadTextBox id="txtPhone" runat="server" /><br />
 <asp:Label id="lblWebsite" runat="server" Translate="true" Text="Website" /><br />
 <rad:RadTextBox id="txtWebSite" runat="server" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />

@@ -9,4 +9,4 @@
 <asp:Label id="lblStatus" runat="server" Translate="true" Text="Status" /><br />
 <rad:RadComboBox id="ddlCampaignStatuses" runat="server" /><br />
 <asp:CheckBox id="chkIsActive" runat="server" Checked="true" /> <asp:Label id="lblIsActive" runat="server" Translate="true" Text="Active" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />

@@ -8,4 +8,4 @@
 <rad:RadComboBox id="ddlCaseStatuses" runat="server" /><br />
 <asp:Label id="lblPriority" runat="server" Translate="true" Text="Priority" /><br />
 <rad:RadComboBox id="ddlPriority" runat="server" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />

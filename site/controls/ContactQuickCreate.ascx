@@ -10,4 +10,4 @@
 <rad:RadTextBox id="txtEmail" runat="server" /><br />
 <asp:Label id="lblPhone" runat="server" Translate="true" Text="Phone" /><br />
 <rad:RadTextBox id="txtPhone" runat="server" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />

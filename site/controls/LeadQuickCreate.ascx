@@ -13,4 +13,4 @@
 <rad:RadTextBox id="txtPhone" runat="server" /><br />
 <asp:Label id="lblLeadStatus" runat="server" Translate="true" Text="Lead status" /><br />
 <rad:RadComboBox id="ddlLeadStatuses" runat="server" /><br />
-<asp:Button id="btnSave" runat="server" Translate="true" Text="Save" CssClass="button" />
+<asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" CssClass="button" />

@@ -15,5 +15,5 @@
 	<tr><td><rad:RadComboBox id="ddlOpportunityStages" runat="server" /></td></tr>
 	<tr><td><asp:Label id="lblAmmount" runat="server" Translate="true" Text="Amount" /></td></tr>
 	<tr><td><rad:RadNumericTextBox id="txtAmmount" runat="server" Columns="10" /></td></tr>
-	<tr><td><asp:Button id="btnSave" runat="server" Translate="true" Text="Save" /></td></tr>
+	<tr><td><asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" /></td></tr>
 </table>

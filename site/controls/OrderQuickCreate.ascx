@@ -17,5 +17,5 @@
 	<tr><td><uc:DatePicker id="_datePickerDeliveryDate" runat="server" /></td></tr>
 	<tr><td><asp:Label id="lblFulfilledDate" runat="server" Translate="true" Text="Fulfilled Date" /></td></tr>
 	<tr><td><uc:DatePicker id="_datePickerFulfilledDate" runat="server" /></td></tr>
-	<tr><td><asp:Button id="btnSave" runat="server" Translate="true" Text="Save" /></td></tr>
+	<tr><td><asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" /></td></tr>
 </table>

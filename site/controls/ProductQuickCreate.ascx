@@ -8,5 +8,5 @@
 	<tr><td><asp:Label id="lblCode" runat="server" Translate="true" Text="Code" /></td></tr>
 	<tr><td><rad:RadTextBox id="txtCode" runat="server" Columns="20" /></td></tr>
 	<tr><td><asp:CheckBox id="chkIsActive" runat="server" Checked="true" /><asp:Label id="lblIsActive" runat="server" Translate="true" Text="Active" /></td></tr>
-	<tr><td><asp:Button id="btnSave" runat="server" Translate="true" Text="Save" /></td></tr>
+	<tr><td><asp:Button id="btnSave" runat="server" ValidationGroup="QuickCreate" Translate="true" Text="Save" /></td></tr>
 </table>
