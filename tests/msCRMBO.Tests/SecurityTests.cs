@@ -116,6 +116,12 @@ namespace mivilio.CRM.Tests
 			Assert.Equal("changed", new CRMRole(admin, role.UniqueID).Description);
 			Assert.True(new CRMRole(admin, role.UniqueID).HasPermission(new CRMPermission("Account", "ViewOwn")));
 
+			// deactivated: no logon
+			user = new CRMUser(admin, user.UniqueID);
+			user.IsActive = false;
+			user.Save();
+			Assert.Null(CRMUser.GetCRMUser(logon, "changed"));
+
 			// removed
 			CRMUser.Remove(admin, user.UniqueID);
 			CRMRole.Remove(admin, role.UniqueID);
