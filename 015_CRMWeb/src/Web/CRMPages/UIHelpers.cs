@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Text;
 using System.Web;
 using System.Web.UI.WebControls;
@@ -12,7 +13,7 @@ namespace mivilio.CRM.Web
 	/// <summary>
 	/// Filling of lists and the encoding of return pages in URLs, shared by the pages and controls.
 	/// </summary>
-	public partial class UIHelpers
+	public class UIHelpers
 	{
 		private UIHelpers()
 		{
@@ -82,5 +83,86 @@ namespace mivilio.CRM.Web
 			return Encoding.UTF8.GetString(Convert.FromBase64String(input));
 		}
 		#endregion
-	}
+	
+
+		#region Lists
+		/// <summary>
+		/// Fills a combo box from a sorted list: the key is the value of an item, the value its text.
+		/// </summary>
+		public static void LoadValuesInComboBox(Telerik.WebControls.RadComboBox combo, SortedList values, string selectedValue)
+		{
+			combo.Items.Clear();
+			foreach (DictionaryEntry entry in values)
+				combo.Items.Add(new Telerik.WebControls.RadComboBoxItem(Convert.ToString(entry.Value), Convert.ToString(entry.Key)));
+			SelectValue(combo, selectedValue);
+		}
+
+		/// <summary>
+		/// Fills a combo box from a list whose items are both the text and the value.
+		/// </summary>
+		public static void LoadValuesInComboBox(Telerik.WebControls.RadComboBox combo, ArrayList values, string selectedValue)
+		{
+			combo.Items.Clear();
+			foreach (object value in values)
+				combo.Items.Add(new Telerik.WebControls.RadComboBoxItem(Convert.ToString(value), Convert.ToString(value)));
+			SelectValue(combo, selectedValue);
+		}
+
+		private static void SelectValue(Telerik.WebControls.RadComboBox combo, string selectedValue)
+		{
+			if (selectedValue == null)
+				return;
+			int index = combo.FindItemIndexByValue(selectedValue);
+			if (index >= 0)
+				combo.SelectedIndex = index;
+		}
+		#endregion
+	
+
+		#region Lists
+		/// <summary>
+		/// Fills a drop-down list from a sorted list: the key is the value of an item, the value its text.
+		/// </summary>
+		public static void _LoadDDL(ref DropDownList ddl, SortedList values)
+		{
+			ddl.Items.Clear();
+			foreach (DictionaryEntry entry in values)
+				ddl.Items.Add(new ListItem(Convert.ToString(entry.Value), Convert.ToString(entry.Key)));
+		}
+
+		/// <summary>
+		/// Fills a drop-down list from a sorted list and selects the item of the default value.
+		/// </summary>
+		public static void _LoadDDL(ref DropDownList ddl, SortedList values, string defaultValue)
+		{
+			_LoadDDL(ref ddl, values);
+			ListItem item = ddl.Items.FindByValue(defaultValue);
+			if (item != null)
+				ddl.SelectedIndex = ddl.Items.IndexOf(item);
+		}
+		#endregion
+	
+
+		#region Related types
+		/// <summary>
+		/// Fills a combo box from a sorted list (key = value, value = text); the first item stays selected.
+		/// </summary>
+		public static void LoadValuesInComboBox(Telerik.WebControls.RadComboBox combo, SortedList values)
+		{
+			LoadValuesInComboBox(combo, values, null);
+		}
+		#endregion
+	
+
+		#region Cases
+		/// <summary>
+		/// The name shown for a case priority: priorities are stored by their name (metaCasePriorities).
+		/// </summary>
+		public static string GetCasePriorityName(string priority)
+		{
+			return priority;
+		}
+		#endregion
+	
+}
 }
