@@ -107,16 +107,29 @@ http {
 	proxy_temp_path $run/nginx-proxy;
 	uwsgi_temp_path $run/nginx-uwsgi;
 	scgi_temp_path $run/nginx-scgi;
+	include /etc/nginx/mime.types;
 	client_max_body_size 50m;
 	server {
 		listen 127.0.0.1:$http_port;
 		root $site;
-		location / {
+		# the pages are UTF-8 (web.config's responseEncoding); Mono's host does not say so in the header
+		charset utf-8;
+		# the folders IIS keeps hidden (Mono's host would serve their files)
+		location ~* ^/(bin|App_Data|App_Code)/ {
+			return 404;
+		}
+		# what ASP.NET serves (pages, services, handlers, resources; / as default.aspx) and the files it refuses to serve go
+		# to the ASP.NET host, as IIS hands it the extensions mapped to ASP.NET
+		location ~* (/|\.(aspx|asmx|ashx|axd|asax|ascx|master|config|cs|resx|resources|sitemap|skin|browser))\$ {
 			include /etc/nginx/fastcgi_params;
 			fastcgi_index default.aspx;
 			fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
 			fastcgi_param PATH_INFO "";
 			fastcgi_pass 127.0.0.1:$fcgi_port;
+		}
+		# the site's own static files (images, scripts, styles, documents) are served here, a missing one answered 404 here
+		location / {
+			try_files \$uri =404;
 		}
 	}
 }

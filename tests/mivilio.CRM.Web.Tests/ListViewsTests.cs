@@ -230,6 +230,36 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains(wanted, site.Html);
 		}
 
+		/// <summary>The data reports shipped in db/mivilio.sql: each under its heading; the accounts' one asks for the name.</summary>
+		[Fact]
+		public void SeededDataReportsAreListedAndRun()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string wanted = CRMSite.Unique("Seeded");
+			string unwanted = CRMSite.Unique("Unseeded");
+			RecordPagesTests.AddAccount(site, wanted);
+			RecordPagesTests.AddAccount(site, unwanted);
+			string task = CRMSite.Unique("Reported task");
+			string deleted = CRMSite.Unique("Deleted task");
+			foreach (string subject in new string[] { task, deleted })
+				RecordPagesTests.Execute("INSERT INTO tasks (uniqueID, subject, status, isCompleted, priority, dateDue, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
+					"VALUES (@p0, @p1, N'Completed', 1, N'Normal', @p2, @p3, @p4, @p2, @p4, @p2, @p4)", Guid.NewGuid().ToString(), subject, DateTime.Today, subject == deleted, AdminID);
+
+			site.Get("/rep/reports.aspx");
+			string[] headings = { "Account", "Account by name", "Contact", "Contacts", "Lead", "Leads", "Opportunity", "Opportunities",
+				"Order", "Orders", "Case", "Cases", "Activity", "Tasks" };
+			for (int i = 0; i < headings.Length; i += 2)
+				Assert.Matches("id=\"_tbl" + headings[i] + "Reports\"(?:(?!</table>)[\\s\\S])*>" + headings[i + 1] + "</a>", site.Html);
+
+			site.Get("/rep/vrep.aspx?id=8d1e5a40-7c1b-4f0e-9a6e-3b2d1c0a0101");
+			CRMSite.Submit(site, CRMSite.Form("Name", wanted, "_btnExecuteReport", "Run"));
+			Assert.Contains(">" + wanted + "</a>", site.Html);
+			Assert.DoesNotContain(unwanted, site.Html);
+			site.Get("/rep/vrep.aspx?id=8d1e5a40-7c1b-4f0e-9a6e-3b2d1c0a0107");
+			Assert.Contains(">" + task + "</a>", site.Html);
+			Assert.DoesNotContain(deleted, site.Html);
+		}
+
 		[Fact]
 		public void RecordIsPrintPreviewed()
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Data.SqlClient;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -131,6 +132,24 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("name=\"_txtPassword\"", site.Html);
 		}
 
+		/// <summary>
+		/// The web server answers a missing static file (the browser's favicon.ico) and the hidden folders itself, so
+		/// ASP.NET's error page never enters the session's page history; pages say they are UTF-8.
+		/// </summary>
+		[Fact]
+		public void MissingFilesAreNotFoundAndPagesSayUtf8()
+		{
+			foreach (string path in new string[] { "/favicon.ico", "/bin/msCRMBO.dll" })
+			{
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(SiteUrl + path);
+				request.AllowAutoRedirect = false;
+				WebException missing = Assert.Throws<WebException>(delegate { request.GetResponse(); });
+				Assert.Equal(HttpStatusCode.NotFound, ((HttpWebResponse)missing.Response).StatusCode);
+			}
+			using (WebResponse page = WebRequest.Create(SiteUrl + "/user/logon.aspx").GetResponse())
+				Assert.Equal("text/html; charset=utf-8", page.ContentType);
+		}
+
 		[Fact]
 		public void LogonIsRefusedWithoutLicence()
 		{
@@ -154,6 +173,9 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains(">Call the customer back</a>", site.Html);
 			Assert.Contains(DateTime.Today.ToShortDateString(), site.Html);
 			Assert.Contains(">Team meeting</a>", site.Html);
+			Match help = Regex.Match(site.Html, "href=\"([^\"]*/help/[^\"]*)\" target=\"_blank\"");
+			using (WebResponse guide = WebRequest.Create(new Uri(site.Url, help.Groups[1].Value)).GetResponse())
+				Assert.Equal("application/pdf", guide.ContentType);
 
 			site.Click("_userInfo$_lnkSignOut", new NameValueCollection());
 			Assert.Equal("/user/logon.aspx", site.Url.AbsolutePath);
