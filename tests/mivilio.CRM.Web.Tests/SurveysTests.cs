@@ -178,5 +178,17 @@ namespace mivilio.CRM.Web.Tests
 			site.Get("/Responses.aspx");
 			Assert.Matches("viewSurvey\\.aspx\\?id=" + surveyID + "\">Survey</a>(?:(?!</tr>).)*" + name, site.Html.Replace("\n", " "));
 		}
+
+		[Fact]
+		public void MassEmailOfSurveysAndResponsesOpensItsFirstStep()
+		{
+			SiteClient site = CRMSite.Administrator();
+			site.Get("/Surveys.aspx");
+			site.Get(Regex.Match(site.Html, "id=\"_hlkMassEmail\"[^>]*href=\"([^\"]*)\"").Groups[1].Value);
+			Assert.Contains(">All surveys</label>", site.Html);
+			site.Get("/Responses.aspx");
+			site.Get(Regex.Match(site.Html, "id=\"_hlkMassEmail\"[^>]*href=\"([^\"]*)\"").Groups[1].Value);
+			Assert.Contains(">All responses</label>", site.Html);
+		}
 	}
 }

@@ -43,7 +43,7 @@ namespace mivilio.CRM.Web
 
 			if (!IsPostBack)
 			{
-				_hlkMassEmail.NavigateUrl = Page.ResolveUrl("~/admin/email/massemail.aspx") + "?tp=Response";
+				_hlkMassEmail.NavigateUrl = Page.ResolveUrl("~/admin/email/massemail.aspx") + "?bot=SurveyResponse";
 
 				//load the saved searches for this BO
 				UIHelpers._LoadDDL(ref _ddlViews, mivilio.CRM.Data.View.Report.Find(this.User, "mivilio.CRM.Data.SurveyResponse", false));
