@@ -148,7 +148,7 @@ namespace mivilio.CRM.Web {
             Label _lblType = (Label)e.Item.FindControl("_lblType");
             if (_lblType != null) {
                if (_prop.IsEnumeration) _lblType.Text = Resources.GetString("UDF.Type.Picklist.Text");
-               if (_prop.IsString) {
+               else if (_prop.IsString) {
                   string _tmp = string.Empty;
                   CRMAppliedFacet _facet = _prop.AppliedFacets["maxLength"];
                   if (_facet != null) _tmp = _facet.AppliedValue.GetValue().ToString();
@@ -206,7 +206,7 @@ namespace mivilio.CRM.Web {
             Label _lblType = (Label)e.Item.FindControl("_lblDynamicType");
             if (_lblType != null) {
                if (_prop.IsEnumeration) _lblType.Text = Resources.GetString("UDF.Type.Picklist.Text");
-               if (_prop.IsString) {
+               else if (_prop.IsString) {
                   string _tmp = string.Empty;
                   CRMAppliedFacet _facet = _prop.AppliedFacets["maxLength"];
                   if (_facet != null) _tmp = _facet.AppliedValue.GetValue().ToString();

@@ -208,7 +208,7 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Equal("East", Scalar("SELECT defaultValue FROM msbaseproperties WHERE [key] = N'region'"));
 			Assert.Equal("North", Scalar("SELECT v.value FROM msbasewellknownvalues v INNER JOIN msbaseproperties p ON p.id = v.pid WHERE p.[key] = N'region' AND v.position = 1"));
 			site.Get("/admin/metadata.aspx?bot=Lead");
-			Assert.Contains(">Region</span>", site.Html);
+			Assert.Matches(">Region</span></td><td><span id=\"[^\"]*\">Picklist</span>", site.Html);
 		}
 
 		[Fact]
