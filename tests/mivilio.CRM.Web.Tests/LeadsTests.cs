@@ -137,5 +137,17 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Equal(DBNull.Value, CRMSite.Scalar("SELECT accountID FROM contacts WHERE lastName = @p", lastName));
 			Assert.Null(CRMSite.Scalar("SELECT uniqueID FROM accounts WHERE name = @p", company));
 		}
+
+		[Fact]
+		public void ConvertingWithAnUnnamedOpportunityShowsItsFields()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string id = AddLead(site, CRMSite.Unique("Unnamed deal"), "Deal company");
+
+			site.Get("/convertlead.aspx?id=" + id);
+			CRMSite.Submit(site, CRMSite.Form("chkNewOpportunity", "on", "btnConvert", "Convert"));
+			Assert.Equal("/convertlead.aspx", site.Url.AbsolutePath);
+			Assert.Contains("<div id=\"pnlOpportunityData\">", site.Html);
+		}
 	}
 }

@@ -97,6 +97,8 @@ namespace mivilio.CRM.Web
 
 				PopulateForm();
 			}
+			if (chkNewAccount.Checked && chkNewOpportunity.Checked)
+				pnlOpportunityData.Style.Remove("display");
 		}
 
 		private void PopulateForm()
