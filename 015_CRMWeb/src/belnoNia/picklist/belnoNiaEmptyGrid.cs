@@ -5,7 +5,6 @@ namespace mivilio.CRM.Web.ServerControls
   using System.Web.UI;
   using System.Web.UI.WebControls;
   using mivilio.CRM.Web.UI;
-  using mivilio.CRM.Common;
 
   public class belnoNiaEmptyGrid : ITemplate 
   {
