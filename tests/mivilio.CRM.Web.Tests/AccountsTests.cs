@@ -64,8 +64,8 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		/// <summary>
-		/// Posts the page's form back as a browser does: the values of its text boxes, checked boxes and selected
-		/// options, changed by the given ones (a null value unchecks a box).
+		/// Posts the page's form back as a browser does: the values of its text boxes (a text area's without the line
+		/// break that begins it), checked boxes and selected options, changed by the given ones (a null value unchecks a box).
 		/// </summary>
 		public static string Submit(SiteClient site, NameValueCollection changes)
 		{
@@ -85,7 +85,7 @@ namespace mivilio.CRM.Web.Tests
 				if (!option.Success) option = Regex.Match(m.Groups[2].Value, "<option [^>]*>");
 				form[m.Groups[1].Value] = Attribute(option.Value, "value");
 			}
-			foreach (Match m in Regex.Matches(site.Html, "<textarea [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
+			foreach (Match m in Regex.Matches(site.Html, "<textarea [^>]*name=\"([^\"]*)\"[^>]*>(?:\r?\n)?(.*?)</textarea>", RegexOptions.Singleline))
 				form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
 			foreach (string key in changes.Keys)
 			{

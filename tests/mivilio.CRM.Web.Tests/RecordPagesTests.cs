@@ -144,6 +144,21 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void MultiLineTextIsStoredAsTyped()
+		{
+			SiteClient site = CRMSite.Administrator();
+			foreach (string description in new string[] { "Line one\r\nLine two", "" })
+			{
+				string name = CRMSite.Unique("Described");
+				site.Get("/aebo.aspx?bot=Campaign");
+				CRMSite.Submit(site, CRMSite.Form("_aeBO$_boCtrl_Name", name, "_aeBO$_boCtrl_Description", description, "_aeBO$_btnSave", "Save"));
+				site.Get("/aebo.aspx?bot=Campaign&" + Regex.Match(site.Url.Query, "id=[0-9a-f-]+").Value);
+				CRMSite.Submit(site, CRMSite.Form("_aeBO$_btnSave", "Save"));
+				Assert.Equal(description, CRMSite.Scalar("SELECT description FROM alsaLixCampaigns WHERE name = @p", name));
+			}
+		}
+
+		[Fact]
 		public void RecordIsCloned()
 		{
 			SiteClient site = CRMSite.Administrator();

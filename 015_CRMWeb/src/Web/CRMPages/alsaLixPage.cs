@@ -98,6 +98,15 @@ namespace mivilio.CRM.Web.UI
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
+
+		/// <summary>
+		/// Writes the page without indentation: Mono's TextBox writes the pending indentation into the text of a
+		/// multi-line box, which the browser would post back as part of the text.
+		/// </summary>
+		protected override HtmlTextWriter CreateHtmlTextWriter(System.IO.TextWriter tw)
+		{
+			return new HtmlTextWriter(tw, string.Empty);
+		}
 		#endregion
 
 		#region Security
