@@ -208,6 +208,13 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void TaskDescriptionIsATextArea()
+		{
+			SiteClient site = CRMSite.Administrator();
+			Assert.Matches("<textarea [^>]*name=\"_txtDescription\"", site.Get("/addedittask.aspx"));
+		}
+
+		[Fact]
 		public void AssignedUserIsNotifiedOfANewTask()
 		{
 			SiteClient site = CRMSite.Administrator();

@@ -1,19 +1,20 @@
 // Stand-in for Telerik's RadTextBox and InputMode (Telerik.WebControls), written from their callers in
 // 015 (alsaLixPage.RenderTextBoxControl, Search, the QuickCreates, AddEditViewPage ...): a TextBox whose
-// TextMode is an InputMode.
+// TextMode takes the InputMode values.
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
 namespace Telerik.WebControls
 {
 	/// <summary>
-	/// Kind of a text input (same values as TextBoxMode).
+	/// Kinds of a text input: the TextBoxMode values, so that RadTextBox keeps TextBox's TextMode (a TextMode of its own
+	/// would hide it from the page parser, which then writes TextMode="MultiLine" out as an attribute).
 	/// </summary>
-	public enum InputMode
+	public static class InputMode
 	{
-		SingleLine = 0,
-		MultiLine = 1,
-		Password = 2
+		public const TextBoxMode SingleLine = TextBoxMode.SingleLine;
+		public const TextBoxMode MultiLine = TextBoxMode.MultiLine;
+		public const TextBoxMode Password = TextBoxMode.Password;
 	}
 
 	/// <summary>
@@ -22,10 +23,5 @@ namespace Telerik.WebControls
 	[ValidationProperty("Text")]
 	public class RadTextBox : TextBox
 	{
-		public new InputMode TextMode
-		{
-			get { return (InputMode)base.TextMode; }
-			set { base.TextMode = (TextBoxMode)value; }
-		}
 	}
 }
