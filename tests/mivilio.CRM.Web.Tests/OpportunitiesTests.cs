@@ -155,6 +155,19 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void QuickCreatedAmountThatIsNotANumberIsNotTaken()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string account = Account(site);
+			site.Get("/opportunities.aspx");
+			string quick = CRMSite.Unique("Letters");
+			CRMSite.Submit(site, CRMSite.Form("quickOpportunity$txtName", quick, "quickOpportunity$_boPicker$_ID", account,
+				"quickOpportunity$_boPicker$_txtName", _accountName, "quickOpportunity$txtAmmount", "five thousand", "quickOpportunity$btnSave", "Save"));
+
+			Assert.Equal(DBNull.Value, CRMSite.Scalar("SELECT amount FROM opportunities WHERE name = @p", quick));
+		}
+
+		[Fact]
 		public void OpportunityAmountIsShown()
 		{
 			SiteClient site = CRMSite.Administrator();

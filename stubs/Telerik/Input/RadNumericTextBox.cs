@@ -1,6 +1,7 @@
 // Stand-in for Telerik's RadNumericTextBox (Telerik.WebControls), written from its callers in 015
 // (alsaLixPage.RenderNumericControl, AddEditBOControl, AddEditTask, AddEditEvent, OpportunityQuickCreate):
-// a text input whose Value is the number in Text, written and read with Culture.
+// a text input whose Value is the number in Text, written and read with Culture; posted text that is not a number is not taken.
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -35,6 +36,18 @@ namespace Telerik.WebControls
 				return text.Length == 0 ? 0 : double.Parse(text, NumberStyles.Number, Culture);
 			}
 			set { Text = value.ToString("F" + Culture.NumberFormat.NumberDecimalDigits, Culture); }
+		}
+
+		/// <summary>
+		/// Takes the posted text only when it is a number: other text leaves the field empty.
+		/// </summary>
+		protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+		{
+			double number;
+			bool changed = base.LoadPostData(postDataKey, postCollection);
+			if (Text.Trim().Length > 0 && !double.TryParse(Text.Trim(), NumberStyles.Number, Culture, out number))
+				Text = string.Empty;
+			return changed;
 		}
 	}
 }
