@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="false" Inherits="mivilio.CRM.Web.AddEditUDFPage" %>
+<%@ Page Language="C#" AutoEventWireup="false" EnableEventValidation="false" Inherits="mivilio.CRM.Web.AddEditUDFPage" %>
 <%@ Register TagPrefix="rad" Namespace="Telerik.WebControls" Assembly="RadControls" %>
 <%@ Register TagPrefix="crm" Namespace="mivilio.CRM.Web.UI.Controls" Assembly="mivilio.CRM.Web" %>
 <%@ Register TagPrefix="uc" TagName="Header" Src="~/controls/Header.ascx" %>

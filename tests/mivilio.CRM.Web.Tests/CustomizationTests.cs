@@ -273,6 +273,15 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("id=\"_txtPicklistValues\"", site.Html);
 			Assert.Null(Scalar("SELECT id FROM msbaseproperties WHERE [key] = N'nolabel'"));
 		}
+
+		[Fact]
+		public void NextWithoutATypeAsksForOne()
+		{
+			SiteClient site = Administrator();
+			site.Get("/admin/addeditudf.aspx?bot=Contact");
+			site.PostBack(CRMSite.Form("_btnStartNext", "Next"));
+			Assert.Contains("Please select the type of the field.", site.Html);
+		}
 	
 		[Fact]
 		public void AdministratorEditsAPageLayoutWhichTheAddEditPageFollows()
