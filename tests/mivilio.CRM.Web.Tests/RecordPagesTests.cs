@@ -207,14 +207,15 @@ namespace mivilio.CRM.Web.Tests
 		{
 			SiteClient site = CRMSite.Administrator();
 			string id = AddAccount(site, CRMSite.Unique("Parent"));
-			string lastName = CRMSite.Unique("Related");
+			string lastName = CRMSite.Unique("Related"), contact = Guid.NewGuid().ToString();
 			Execute("INSERT INTO contacts (uniqueID, accountID, firstName, lastName, isDeleted, ownerID, createDate, createdByID, updateDate, updatedByID) " +
-				"VALUES (@p0, @p1, N'Ann', @p2, 0, @p3, @p4, @p3, @p4, @p3)", Guid.NewGuid().ToString(), id, lastName, AdminID, DateTime.Now);
+				"VALUES (@p0, @p1, N'Ann', @p2, 0, @p3, @p4, @p3, @p4, @p3)", contact, id, lastName, AdminID, DateTime.Now);
 
 			site.Get("/vbo.aspx?bot=Account&id=" + id);
 
 			Assert.Contains(lastName, site.Html);
 			Assert.Contains("value=\"New Contact\"", site.Html);
+			Assert.Contains("href=\"/aebo.aspx?bot=Contact&amp;id=" + contact + "\"", site.Html);
 		}
 
 		[Fact]

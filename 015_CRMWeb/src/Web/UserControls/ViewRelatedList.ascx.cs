@@ -397,7 +397,7 @@ namespace mivilio.CRM.Web.UserControls
 
             if (typeof(Account) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -408,7 +408,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Order) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -421,7 +421,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Contact) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -434,7 +434,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Lead) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -446,7 +446,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Campaign) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -456,7 +456,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Opportunity) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -469,7 +469,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Case) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -480,7 +480,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Product) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -492,7 +492,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Document) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Download"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Download"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -503,7 +503,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(Note) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -512,7 +512,7 @@ namespace mivilio.CRM.Web.UserControls
             }
             else if (typeof(PriceList) == boType)
             {
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", "Header.Action", mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete"));
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
@@ -524,7 +524,7 @@ namespace mivilio.CRM.Web.UserControls
                 report.View.Grid.ShowDeleteMenu = false;
                 report.View.Grid.ShowHeader = true;
                 report.View.Grid.ShowPager = true;
-                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", Resources.GetString("Header.Action"), mivilio.CRM.Data.View.GridColumnType.Image, "Edit|Delete|Icon"));
+                report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Action", Resources.GetString("Header.Action"), mivilio.CRM.Data.View.GridColumnType.Action, "Edit|Delete|Icon"));
                 report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Subject", Resources.GetString("Header.Activity.Subject"), mivilio.CRM.Data.View.GridColumnType.Text, null));
                 report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Status", Resources.GetString("Header.Activity.Status"), mivilio.CRM.Data.View.GridColumnType.Text, null));
                 report.View.Grid.Add(new mivilio.CRM.Data.View.GridColumn("Type", Resources.GetString("Header.Activity.Type"), mivilio.CRM.Data.View.GridColumnType.Text, null));
