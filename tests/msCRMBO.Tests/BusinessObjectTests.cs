@@ -191,6 +191,10 @@ namespace mivilio.CRM.Tests
 			Assert.Equal(product.UniqueID, order.Products[0].UniqueID);
 			Assert.Equal(2, order.GetProductSalesQuantity(product.UniqueID));
 			Assert.Equal(11, order.GetProductSalesPrice(product.UniqueID));
+			priceList = new PriceList(_admin, priceList.UniqueID);
+			priceList.Description = "Changed";
+			priceList.Save();
+			Assert.Equal(12.5, new PriceList(_admin, priceList.UniqueID).GetProductPrice(product.UniqueID));
 		}
 
 		[Fact]

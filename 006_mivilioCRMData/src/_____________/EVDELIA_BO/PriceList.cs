@@ -45,7 +45,7 @@ namespace mivilio.CRM.Data
 			DataTable dtRel = DS.Tables["MSCRMPRICE2PRODUCT"];
 			dtRel.Rows.Clear();
 
-			if(_products!=null)
+			if(Products!=null)
 			{
 				foreach(Product p in _products)
 					p.Save();
