@@ -94,6 +94,16 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void RefusalsShowOnSeparateLines()
+		{
+			SiteClient site = CRMSite.Administrator();
+			UploadedFile(site, "Contact", "Una,Nobody");
+			MapAndCheck(site, new string[] { "FirstName" });
+
+			Assert.Contains("LastName must be selected for import!<br>You must select at least one row for import!", site.Html);
+		}
+
+		[Fact]
 		public void ImportWithoutCheckedRowsIsRefused()
 		{
 			SiteClient site = CRMSite.Administrator();
@@ -164,6 +174,18 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<option value=\"Contact\" selected=\"selected\">", site.Html);
 			Assert.Contains("<option value=\"Lead\">", site.Html);
 			Assert.Contains("name=\"impFile\"", site.Html);
+		}
+
+		/// <summary>The type chosen on the first step gives the fields of the second, though the page opened on Account.</summary>
+		[Fact]
+		public void FieldsOfTheChosenTypeAreOffered()
+		{
+			SiteClient site = CRMSite.Administrator();
+			site.Get("/admin/data/import.aspx");
+			Upload(site, "Contact", "import.csv", "Anna,Smith");
+			CRMSite.Submit(site, CRMSite.Form("btnNextSelectProperties", "Next"));
+
+			Assert.Contains("<option value=\"LastName\">", site.Html);
 		}
 
 		[Fact]

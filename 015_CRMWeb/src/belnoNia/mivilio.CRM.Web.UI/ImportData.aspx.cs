@@ -559,8 +559,8 @@ namespace mivilio.CRM.Web.UI
 				if (type == null)
 					throw new Exception("Please specify a valid business object type!");
 				BOType = type;
-
-
+				this.pnlSelectProperties.Controls.Clear();
+				CreateSelectPropertiesGrid();
 				rgrSelectProperties.Rebind();
 				this.rmpImportWizard.SelectedIndex = this.rmpImportWizard.SelectedIndex + 1;
 			}

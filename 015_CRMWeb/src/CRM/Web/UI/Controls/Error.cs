@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -66,12 +65,12 @@ namespace mivilio.CRM.Web.UI.Controls
 		private void RenderMessage(HtmlTextWriter writer, string message, string details)
 		{
 			writer.RenderBeginTag(HtmlTextWriterTag.Div);
-			writer.Write(HttpUtility.HtmlEncode(message));
+			writer.Write(message);
 			if (details != null && details.Length > 0)
 			{
 				writer.AddAttribute(HtmlTextWriterAttribute.Class, "errorDetails");
 				writer.RenderBeginTag(HtmlTextWriterTag.Div);
-				writer.Write(HttpUtility.HtmlEncode(details));
+				writer.Write(details);
 				writer.RenderEndTag();
 			}
 			writer.RenderEndTag();
