@@ -77,7 +77,7 @@
 			<tr>
 				<td><asp:Label id="lblOpportunityNameInfo" runat="server" Translate="true" Text="Opportunity name" /></td>
 				<td><asp:TextBox id="txtOpportunityName" runat="server" Columns="30" />
-					<asp:RequiredFieldValidator id="vldOpportunityName" EnableClientScript="false" runat="server" ControlToValidate="txtOpportunityName" Display="Dynamic" Translate="true" ErrorMessage="The opportunity name is required." Text="*" /></td>
+					<asp:RequiredFieldValidator id="vldOpportunityName" EnableClientScript="false" runat="server" ControlToValidate="txtOpportunityName" Display="Dynamic" Translate="true" ErrorMessage="The opportunity name is required." /></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblCloseDateInfo" runat="server" Translate="true" Text="Close date" /></td>

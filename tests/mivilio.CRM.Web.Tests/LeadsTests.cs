@@ -148,6 +148,7 @@ namespace mivilio.CRM.Web.Tests
 			CRMSite.Submit(site, CRMSite.Form("chkNewOpportunity", "on", "btnConvert", "Convert"));
 			Assert.Equal("/convertlead.aspx", site.Url.AbsolutePath);
 			Assert.Contains("<div id=\"pnlOpportunityData\">", site.Html);
+			Assert.Contains(">The opportunity name is required.</span>", site.Html);
 		}
 	}
 }
