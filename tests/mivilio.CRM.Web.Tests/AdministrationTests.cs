@@ -285,6 +285,9 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("NAME=\"Case\" VALUE=\"DeleteOwn\"", StoredPermissions("Support"));
 			Assert.Contains("NAME=\"isTeamLeader\" VALUE=\"true\"", StoredPermissions("Support"));
 
+			site = LogOn("admin", "admin");
+			site.Get("/user/roles.aspx");
+			site.Get("/user/vrole.aspx?id=" + id);
 			site.Click("_btnClone", new NameValueCollection());
 			Assert.Equal("/user/aerole.aspx", site.Url.AbsolutePath);
 			Assert.Contains("value=\"Support\"", site.Html);
@@ -298,8 +301,9 @@ namespace mivilio.CRM.Web.Tests
 			Assert.NotEqual(id, copy);
 			Assert.Contains("NAME=\"Case\" VALUE=\"DeleteOwn\"", StoredPermissions("Support copy"));
 
-			site.Get("/user/vrole.aspx?id=" + copy);
+			Assert.Equal("?id=" + copy, site.Url.Query);
 			site.Click("_btnDelete", new NameValueCollection());
+			Assert.Equal("/user/roles.aspx", site.Url.AbsolutePath);
 			Assert.Null(Scalar("SELECT name FROM securityRoles WHERE uniqueID = @p0", copy));
 			Assert.Equal("Support", Scalar("SELECT name FROM securityRoles WHERE uniqueID = @p0", id));
 		}

@@ -99,7 +99,7 @@ namespace mivilio.CRM.Web.Tests
 
 		#region Helpers
 		/// <summary>Adds a text template through aeemailt.aspx and returns its id.</summary>
-		static string AddTemplate(SiteClient site, string name, string subject, string body)
+		internal static string AddTemplate(SiteClient site, string name, string subject, string body)
 		{
 			site.Get("/admin/email/aeemailt.aspx");
 			CRMSite.Submit(site, CRMSite.Form("_txtTemplateName", name, "_txtDescription", "For tests", "_txtSubject", subject,
@@ -223,13 +223,21 @@ namespace mivilio.CRM.Web.Tests
 			string id = AddTemplate(site, name, "Offer", "Dear $Contact_FirstName $Contact_LastName,\nhere it is.");
 			string contact = AddContact("Picky", "picky@example.org", true);
 
+			site.Get("/viewcontact.aspx?id=" + contact);
+			site.Get("/tools/sendanemail.aspx?bot=Contact&boid=" + contact);
+			Uri sendPage = site.Url;
+			string sendHtml = site.Html;
 			site.Get("/tools/templatepicker.aspx?keepAttach=1");
 			Assert.Contains("SelectTemplate(&quot;" + id + "&quot;)'>" + name + "</a>", site.Html);
 
-			site.Get("/tools/sendanemail.aspx?bot=Contact&boid=" + contact);
+			// the picker is a popup: the message window posts its own form back
+			site.Url = sendPage;
+			site.Html = sendHtml;
 			CRMSite.Submit(site, WithHidden(site, CRMSite.Form("_hdnTemplateID", id)));
 			Assert.Contains("value=\"Offer\"", site.Html);
 			Assert.Contains("Dear Picky Tester,", site.Html);
+			CRMSite.Submit(site, WithHidden(site, CRMSite.Form("_ddlMailFormat", "text", "_txtBcc", "", "_btnSend", "Send")));
+			Assert.Equal("/viewcontact.aspx", site.Url.AbsolutePath);
 		}
 
 		[Fact]
@@ -243,6 +251,7 @@ namespace mivilio.CRM.Web.Tests
 				"VALUES (@id, @name, 0, @owner, @now, @owner, @now, @owner)", "@id", account, "@name", accountName, "@owner", AdminID, "@now", DateTime.Now);
 			string subject = CRMSite.Unique("Offer");
 
+			site.Get("/viewcontact.aspx?id=" + contact);
 			site.Get("/tools/sendanemail.aspx?bot=Contact&boid=" + contact);
 			NameValueCollection message = CRMSite.Form("_txtSubject", subject, "_ddlMailFormat", "text", "_txtBody", "See the file.", "_txtBcc", "");
 			CRMSite.Submit(site, WithHidden(site, CRMSite.Form("_txtSubject", subject, "btnAttachFiles", "Attach Files")));
@@ -258,6 +267,7 @@ namespace mivilio.CRM.Web.Tests
 			message["_boCtrl__txtBO2$_txtName"] = accountName;
 			message["_btnSend"] = "Send";
 			CRMSite.Submit(site, WithHidden(site, message));
+			Assert.Equal("/viewcontact.aspx", site.Url.AbsolutePath);
 
 			string[] sent = _mail.MessagesTo("mailed@example.org");
 			Assert.Equal(1, sent.Length);

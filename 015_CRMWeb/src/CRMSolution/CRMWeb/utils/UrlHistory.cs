@@ -12,14 +12,19 @@ namespace mivilio.CRM.Web.utils
 		private ArrayList _pages = new ArrayList();
 
 		/// <summary>
-		/// Adds a requested page; a page requested again in a row (a postback) replaces its last entry.
+		/// Adds a requested page; a page still in the history (a postback, or a page gone back to) takes its
+		/// earlier place, and the pages after it (popups, forms left behind) are dropped; unless it comes with
+		/// another query and a page after it has that query: a record's form opened again from the record's view.
 		/// </summary>
 		public void add(string rawUrl, string relativeUrl)
 		{
-			int last = _pages.Count - 1;
-			if (last >= 0 && string.Compare((string)_pages[last], relativeUrl, true) == 0)
+			int i = _pages.Count - 1;
+			while (i >= 0 && string.Compare((string)_pages[i], relativeUrl, true) != 0) i--;
+			if (i >= 0 && (string.Compare((string)_urls[i], rawUrl, true) == 0 || !HasQueryAfter(i, rawUrl)))
 			{
-				_urls[last] = rawUrl;
+				_urls.RemoveRange(i + 1, _urls.Count - i - 1);
+				_pages.RemoveRange(i + 1, _pages.Count - i - 1);
+				_urls[i] = rawUrl;
 				return;
 			}
 			_urls.Add(rawUrl);
@@ -29,6 +34,18 @@ namespace mivilio.CRM.Web.utils
 				_urls.RemoveAt(0);
 				_pages.RemoveAt(0);
 			}
+		}
+
+		private bool HasQueryAfter(int index, string rawUrl)
+		{
+			int q = rawUrl.IndexOf('?');
+			for (int i = index + 1; q >= 0 && i < _urls.Count; i++)
+			{
+				string url = (string)_urls[i];
+				int uq = url.IndexOf('?');
+				if (uq >= 0 && string.Compare(url.Substring(uq), rawUrl.Substring(q), true) == 0) return true;
+			}
+			return false;
 		}
 
 		/// <summary>
