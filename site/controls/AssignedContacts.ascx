@@ -6,13 +6,13 @@
 	<Columns>
 		<asp:TemplateColumn>
 			<ItemTemplate>
-				<asp:HyperLink id="_hlkEdit" runat="server" Text="Edit" NavigateUrl='<%# "addeditcontact.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
+				<asp:HyperLink id="_hlkEdit" runat="server" Text="Edit" NavigateUrl='<%# "~/addeditcontact.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
 				<asp:ImageButton id="_ibtDel" runat="server" AlternateText="Delete" CausesValidation="false" CommandArgument='<%# DataBinder.Eval(Container.DataItem, "UniqueID") %>' OnCommand="DeleteContact_Command" />
 			</ItemTemplate>
 		</asp:TemplateColumn>
 		<asp:TemplateColumn>
 			<ItemTemplate>
-				<asp:HyperLink id="_hlkViewContact" runat="server" Text='<%# HttpUtility.HtmlEncode((string)DataBinder.Eval(Container.DataItem, "DisplayName")) %>' NavigateUrl='<%# "viewcontact.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
+				<asp:HyperLink id="_hlkViewContact" runat="server" Text='<%# HttpUtility.HtmlEncode((string)DataBinder.Eval(Container.DataItem, "DisplayName")) %>' NavigateUrl='<%# "~/viewcontact.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
 			</ItemTemplate>
 		</asp:TemplateColumn>
 		<asp:BoundColumn DataField="Position" />

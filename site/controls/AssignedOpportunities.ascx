@@ -6,13 +6,13 @@
 	<Columns>
 		<asp:TemplateColumn>
 			<ItemTemplate>
-				<asp:HyperLink id="_hlkEdit" runat="server" Text="Edit" NavigateUrl='<%# "addeditopportunity.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
+				<asp:HyperLink id="_hlkEdit" runat="server" Text="Edit" NavigateUrl='<%# "~/addeditopportunity.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
 				<asp:ImageButton id="_ibtDel" runat="server" AlternateText="Delete" CausesValidation="false" CommandArgument='<%# DataBinder.Eval(Container.DataItem, "UniqueID") %>' OnCommand="DeleteOpportunity_Command" />
 			</ItemTemplate>
 		</asp:TemplateColumn>
 		<asp:TemplateColumn>
 			<ItemTemplate>
-				<asp:HyperLink id="_hlkViewOpportunity" runat="server" Text='<%# HttpUtility.HtmlEncode((string)DataBinder.Eval(Container.DataItem, "DisplayName")) %>' NavigateUrl='<%# "viewopportunity.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
+				<asp:HyperLink id="_hlkViewOpportunity" runat="server" Text='<%# HttpUtility.HtmlEncode((string)DataBinder.Eval(Container.DataItem, "DisplayName")) %>' NavigateUrl='<%# "~/viewopportunity.aspx?id=" + DataBinder.Eval(Container.DataItem, "UniqueID") %>' />
 			</ItemTemplate>
 		</asp:TemplateColumn>
 		<asp:BoundColumn DataField="Stage" />

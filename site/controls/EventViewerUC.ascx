@@ -10,9 +10,9 @@
 	<tr>
 		<td><b><asp:Label id="lblCalendarTitle" runat="server" Translate="true" Text="Calendar" /></b></td>
 		<td align="center">
-			<asp:ImageButton id="lbtnPrevious" runat="server" AlternateText="&lt;" CausesValidation="false" />
+			<asp:ImageButton id="lbtnPrevious" runat="server" ImageUrl="~/styles/default/media/but_previous.gif" AlternateText="&lt;" CausesValidation="false" />
 			<asp:Label id="lblTimePeriod" runat="server" />
-			<asp:ImageButton id="lbtnNext" runat="server" AlternateText="&gt;" CausesValidation="false" />
+			<asp:ImageButton id="lbtnNext" runat="server" ImageUrl="~/styles/default/media/but_next.gif" AlternateText="&gt;" CausesValidation="false" />
 			<asp:LinkButton id="lbtnThis" runat="server" CausesValidation="false" Text="This month" />
 		</td>
 		<td align="right">

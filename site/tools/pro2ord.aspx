@@ -12,6 +12,7 @@
 		<asp:Label id="_lblChoosePriceList" runat="server" Translate="true" Text="Choose a price list, then tick the products to add." /><br />
 		<asp:Label id="_lblPriceList" runat="server" Translate="true" Text="Price List" />
 		<asp:DropDownList id="_ddlPriceLists" runat="server" AutoPostBack="true" />
+		<asp:RequiredFieldValidator id="_vldPriceList" EnableClientScript="false" runat="server" ControlToValidate="_ddlPriceLists" Display="Dynamic" Translate="true" ErrorMessage="Please choose a price list." Text="*" />
 		<asp:DataGrid id="_dgProducts" runat="server" AutoGenerateColumns="false" Width="100%">
 			<Columns>
 				<asp:TemplateColumn>

@@ -173,9 +173,11 @@ namespace mivilio.CRM.Web.Tests
 			string lastName = CRMSite.Unique("Employee");
 			CRMSite.Submit(site, CRMSite.Form("_txtLastName", lastName, "_btnSave", "Save"));
 
+			string contact = (string)CRMSite.Scalar("SELECT uniqueID FROM contacts WHERE lastName = @p", lastName);
 			site.Get("/viewaccount.aspx?id=" + id);
 			Assert.Contains("<span id=\"_lblViewAccount\">" + name + "</span>", site.Html);
-			Assert.Contains(">" + lastName + " </a>", site.Html);
+			Assert.Contains("href=\"viewcontact.aspx?id=" + contact + "\">" + lastName + " </a>", site.Html);
+			Assert.Contains("href=\"addeditcontact.aspx?id=" + contact + "\">Edit</a>", site.Html);
 			Assert.Contains("<span id=\"_lblPhone\">555-0100</span>", site.Html);
 		}
 

@@ -122,6 +122,8 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("MMMM, yyyy") + "</span>", site.Html);
 			Assert.Contains("viewevent.aspx?id=", site.Html);
 			Assert.Contains("Calendar_ViewDay(&quot;" + DateTime.Today.Year + "&quot;,&quot;" + DateTime.Today.Month + "&quot;,&quot;" + DateTime.Today.Day + "&quot;)", site.Html);
+			Assert.DoesNotContain("d:" + DateTime.Today.ToString("yyyyMMdd"), site.Html);
+			Assert.Contains("src=\"styles/default/media/but_previous.gif\"", site.Html);
 
 			// a day of the month opens that day (Calendar_ViewDay posts back to the calendar panel)
 			site.PostBack(CRMSite.Form("__EVENTTARGET", "ucEventViewer$pnlCalendar", "__EVENTARGUMENT",

@@ -175,6 +175,12 @@ namespace mivilio.CRM.Web.Tests
 
 			site.Get("/vbo.aspx?bot=Opportunity&id=" + id);
 			Assert.Contains("1500.5", site.Html);
+
+			// the edit form keeps the cents
+			site.Get("/aebo.aspx?bot=Opportunity&id=" + id);
+			Assert.Contains("value=\"1500.50\"", site.Html);
+			CRMSite.Submit(site, CRMSite.Form("_aeBO$_btnSave", "Save"));
+			Assert.Equal(1500.5, Convert.ToDouble(CRMSite.Scalar("SELECT amount FROM opportunities WHERE uniqueID = @p", id)));
 		}
 
 		[Fact]
@@ -210,6 +216,21 @@ namespace mivilio.CRM.Web.Tests
 			CRMSite.Submit(site, CRMSite.Form(delete + ".x", "1", delete + ".y", "1"));
 			Assert.Equal("", Line("MSCRMPRODUCT2OPPORTUNITY", "quantity", "opportunityID", id, nut));
 			Assert.Equal(12, Convert.ToDouble(CRMSite.Scalar("SELECT amount FROM opportunities WHERE uniqueID = @p", id)));
+		}
+
+		[Fact]
+		public void AddingProductsWithoutAPriceListIsRefused()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string[][] pages = { new string[] { "pro2opp.aspx", AddOpportunity(site, CRMSite.Unique("Unpriced")) },
+				new string[] { "pro2ord.aspx", InsertOrder(CRMSite.Unique("Unpriced")) } };
+			foreach (string[] page in pages)
+			{
+				site.Get("/tools/" + page[0] + "?id=" + page[1]);
+				CRMSite.Submit(site, CRMSite.Form("_btnSubmit", "Add Products"));
+				Assert.Equal("/tools/" + page[0], site.Url.AbsolutePath);
+				Assert.Contains("Please choose a price list.", site.Html);
+			}
 		}
 
 		[Fact]

@@ -180,15 +180,27 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
-		public void MassEmailOfSurveysAndResponsesOpensItsFirstStep()
+		public void MassEmailOfSurveysAndResponsesGoesThroughItsSteps()
 		{
 			SiteClient site = CRMSite.Administrator();
-			site.Get("/Surveys.aspx");
-			site.Get(Regex.Match(site.Html, "id=\"_hlkMassEmail\"[^>]*href=\"([^\"]*)\"").Groups[1].Value);
-			Assert.Contains(">All surveys</label>", site.Html);
-			site.Get("/Responses.aspx");
-			site.Get(Regex.Match(site.Html, "id=\"_hlkMassEmail\"[^>]*href=\"([^\"]*)\"").Groups[1].Value);
-			Assert.Contains(">All responses</label>", site.Html);
+			string template = EmailTests.AddTemplate(site, CRMSite.Unique("Survey news"), "Our survey", "Thank you");
+			string name = CRMSite.Unique("Mailed survey");
+			string surveyID = AddSurvey(site, name);
+			CRMSite.Scalar("INSERT INTO SurveyResponses (uniqueID, surveyID, createDate, updateDate) VALUES (N'" + Guid.NewGuid() + "', @p, GETDATE(), GETDATE())", surveyID);
+			foreach (string[] list in new string[][] { new string[] { "/Surveys.aspx", "All surveys", "5b1f0c7e-2d4a-4c2e-9a51-6f3e1d2c8a01" },
+				new string[] { "/Responses.aspx", "All responses", "5b1f0c7e-2d4a-4c2e-9a51-6f3e1d2c8a02" } })
+			{
+				site.Get(list[0]);
+				site.Get(Regex.Match(site.Html, "id=\"_hlkMassEmail\"[^>]*href=\"([^\"]*)\"").Groups[1].Value);
+				Assert.Contains(">" + list[1] + "</label>", site.Html);
+				CRMSite.Submit(site, CRMSite.Form("_rdlStep1Views", list[2], "_btnNext", "Next >"));
+				Assert.Contains("_chkSelTarget", site.Html);
+				CRMSite.Submit(site, CRMSite.Form("_btnNext", "Next >"));
+				CRMSite.Submit(site, CRMSite.Form("_rdlStep3Templates", template, "_chkStep3BCC", null, "_btnNext", "Next >"));
+				CRMSite.Submit(site, CRMSite.Form("_btnNext", "Next >"));
+				CRMSite.Submit(site, CRMSite.Form("_btnSend", "Send"));
+				Assert.Contains("The e-mails have been sent.", site.Html);
+			}
 		}
 	}
 }

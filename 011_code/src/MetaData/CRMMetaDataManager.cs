@@ -85,6 +85,8 @@ namespace mivilio.CRM.Data.MetaData
 			}
 			if (p.IsReference)
 				ApplyFacet(p, "typeOf", info.PropertyType.AssemblyQualifiedName);
+			else if (p.IsDecimal)
+				ApplyFacet(p, "scale", 2);
 			return p;
 		}
 

@@ -42,7 +42,7 @@
 					</rad:GridTemplateColumn>
 					<rad:GridTemplateColumn UniqueName="Name">
 						<HeaderTemplate>Name</HeaderTemplate>
-						<ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "DisplayName"))) %> &lt;<%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "Email"))) %>&gt;</ItemTemplate>
+						<ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "DisplayName"))) %><%# Container.DataItem is mivilio.CRM.Data.IContactInformation ? " &lt;" + Server.HtmlEncode(((mivilio.CRM.Data.IContactInformation)Container.DataItem).Email) + "&gt;" : "" %></ItemTemplate>
 					</rad:GridTemplateColumn>
 					<rad:GridBoundColumn UniqueName="UniqueID" DataField="UniqueID" Display="false" />
 				</Columns>

@@ -292,13 +292,16 @@ namespace Telerik.WebControls
 						cell.CssClass = "otherMonth";
 					if (day == SelectedDate)
 						cell.CssClass = "selectedDay";
-					HyperLink link = new HyperLink();
-					link.Text = day.Day.ToString();
-					link.NavigateUrl = "javascript:" + Page.ClientScript.GetPostBackEventReference(this, "d:" + day.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
-					cell.Controls.Add(link);
 					Base.Calendar.Events.DayRenderEventHandler handler = (Base.Calendar.Events.DayRenderEventHandler)Events[EventDayRender];
 					if (handler != null)
 						handler(this, new Base.Calendar.Events.DayRenderEventArgs(cell, new RadCalendarDay(day)));
+					if (cell.Controls.Count == 0 && cell.Text.Length == 0)
+					{
+						HyperLink link = new HyperLink();
+						link.Text = day.Day.ToString();
+						link.NavigateUrl = "javascript:" + Page.ClientScript.GetPostBackEventReference(this, "d:" + day.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+						cell.Controls.Add(link);
+					}
 					day = day.AddDays(1);
 				}
 			}

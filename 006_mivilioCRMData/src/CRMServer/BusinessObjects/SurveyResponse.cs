@@ -156,6 +156,11 @@ namespace mivilio.CRM.Data
 
 		#region Collection methods
 
+		public static cola.SurveyResponsesCollection Find(ICRMUser user, String findXml)
+		{
+			return Find(user, findXml, false);
+		}
+
 		public static cola.SurveyResponsesCollection Find(ICRMUser user, String findXml, Boolean includeDeleted)
 		{
 			if (user == null)
