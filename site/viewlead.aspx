@@ -84,11 +84,11 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblEmailOptOut" runat="server" Translate="true" Text="E-mail opt out" /></td>
-				<td><asp:Image id="_imgEmailOptOut" runat="server" AlternateText="yes" /></td>
+				<td><asp:Image id="_imgEmailOptOut" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="yes" /></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblDoNotCall" runat="server" Translate="true" Text="Do not call" /></td>
-				<td><asp:Image id="_imgPhoneCallOptOut" runat="server" AlternateText="yes" /></td>
+				<td><asp:Image id="_imgPhoneCallOptOut" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="yes" /></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblAddress" runat="server" Translate="true" Text="Address" /></td>

@@ -24,7 +24,7 @@
 				<td><asp:Label id="lblName" runat="server" Translate="true" Text="Product Name" /></td>
 				<td><asp:Label id="_lblName" runat="server" /></td>
 				<td><asp:Label id="lblIsActive" runat="server" Translate="true" Text="Active" /></td>
-				<td><asp:Image id="_imgIsActive" runat="server" AlternateText="Active" /></td>
+				<td><asp:Image id="_imgIsActive" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="Active" /></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblCode" runat="server" Translate="true" Text="Product Code" /></td>

@@ -32,7 +32,7 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblIsActive" runat="server" Translate="true" Text="Active" /></td>
-				<td><asp:Image id="_imgIsActive" runat="server" AlternateText="Active" /></td>
+				<td><asp:Image id="_imgIsActive" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="Active" /></td>
 				<td><asp:Label id="lblTitle" runat="server" Translate="true" Text="Title" /></td>
 				<td><asp:Label id="_lblTitle" runat="server" /></td>
 			</tr>
@@ -74,7 +74,7 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblUseSMTPAuthentication" runat="server" Translate="true" Text="SMTP authentication" /></td>
-				<td><asp:Image id="_imgSMTPAuthentication" runat="server" AlternateText="Yes" /></td>
+				<td><asp:Image id="_imgSMTPAuthentication" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="Yes" /></td>
 				<td></td>
 				<td><asp:Label id="_lblDescription" runat="server" /></td>
 			</tr>

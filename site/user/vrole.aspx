@@ -31,11 +31,11 @@
 			</tr>
 			<tr>
 				<td><asp:Label id="lblIsAdministrative" runat="server" Translate="true" Text="Administrative" /></td>
-				<td><asp:Image id="_imgIsAdministrative" runat="server" AlternateText="Administrative" /></td>
+				<td><asp:Image id="_imgIsAdministrative" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="Administrative" /></td>
 			</tr>
 			<tr>
 				<td><asp:Label id="lblIsTeamLeader" runat="server" Translate="true" Text="Team leader" /></td>
-				<td><asp:Image id="_imgIsTeamLeader" runat="server" AlternateText="Team leader" /></td>
+				<td><asp:Image id="_imgIsTeamLeader" runat="server" ImageUrl="~/styles/default/media/checked.gif" AlternateText="Team leader" /></td>
 			</tr>
 		</table>
 		<h3><asp:Label id="lblPermissions" runat="server" Translate="true" Text="Permissions" /></h3>

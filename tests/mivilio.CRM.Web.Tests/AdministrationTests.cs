@@ -118,6 +118,10 @@ namespace mivilio.CRM.Web.Tests
 			site.Get("/user/viewuser.aspx?id=" + AdminID);
 			Assert.Contains("<span id=\"_lblUsername\">admin</span>", site.Html);
 			Assert.Contains("<span id=\"_lblRole\">Administrator</span>", site.Html);
+			Assert.Matches("<img id=\"_imgIsActive\" src=\"[./]*styles/default/media/checked.gif\"", site.Html);
+			Assert.DoesNotContain("_imgSMTPAuthentication", site.Html);
+			site.Get("/user/vrole.aspx?id=" + AdminRoleID);
+			Assert.Matches("<img id=\"_imgIsAdministrative\" src=\"[./]*styles/default/media/checked.gif\"", site.Html);
 		}
 
 		[Fact]
