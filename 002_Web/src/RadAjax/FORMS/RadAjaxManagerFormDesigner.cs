@@ -79,7 +79,7 @@ namespace Telerik.WebControls.Design.Ajax
 		
 		private void GetUpdatedControlsRecursive(TreeNode node, AjaxUpdatedControlsCollection updatedControls)
 		{
-			if (node.Checked)
+			if (node.Checked && node.Tag is AjaxUpdatedControl)
 			{
 				updatedControls.Add((node.Tag as AjaxUpdatedControl));
 				return;
@@ -505,6 +505,8 @@ namespace Telerik.WebControls.Design.Ajax
 		private void UpdateTagTreeview()
 		{
 			TreeView tag = tvInitiators.SelectedNode.Tag as TreeView;
+			if (tag == null)
+				return;
 			tag.Nodes.Clear();
 			
 			foreach(TreeNode node in tvUpdated.Nodes)
