@@ -41,6 +41,11 @@ namespace Telerik.WebControls
 
         public void Insert(int index, WebServiceReference methodData)
         {
+			if (((IStateManager)this).IsTrackingViewState)
+			{
+				((IStateManager)methodData).TrackViewState();
+				methodData.SetDirty();
+			}
             List.Insert(index, methodData);
         }
 
