@@ -22,7 +22,7 @@ namespace mivilio.CRM.Security.DB
             CRMUserDBDAO dbData = new CRMUserDBDAO();
 
             string hashedPassword = dbData.GetPassword(userName);
-            if (!hashedPassword.Equals(password))
+            if (hashedPassword == null || !hashedPassword.Equals(password))
                 return false;
             else
                 return true;
