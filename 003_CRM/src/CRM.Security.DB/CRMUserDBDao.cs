@@ -100,7 +100,7 @@ namespace mivilio.CRM.Security.DB
             Database db = SecurityDB;
             DBCommandWrapper cmd = CommandBuilder.GetUpdateCommand(dtUser,
                                                                    new string[] { "userID", "password", "uniqueID" },
-                                                                   "userID");
+                                                                   "uniqueID");
             db.UpdateDataSet(dsUser, TableName, null, cmd, null, UpdateBehavior.Standard);
 
             if (!IsAdministrator(m_principal)) return;
