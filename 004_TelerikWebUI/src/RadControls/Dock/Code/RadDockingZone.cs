@@ -610,7 +610,7 @@ namespace Telerik.WebControls
 			if (Page != null)
 				Page.VerifyRenderingInServerForm(this);
 			RadDockingManager radDockingManage = this.Manager;
-			if (radDockingManage._errorOccured)
+			if ((radDockingManage != null) && (radDockingManage._errorOccured))
 			{
 				if (radDockingManage._errorMessage != string.Empty)
 				{
