@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 
 namespace Telerik.WebControls
@@ -49,10 +50,10 @@ namespace Telerik.WebControls
 
                 if (destinationType == typeof(InstanceDescriptor))
                 {
-                    ConstructorInfo cI = typeof(string).GetConstructor(new Type[] { typeof(string) } );
+                    MethodInfo cI = typeof(Regex).GetMethod("Split", new Type[] { typeof(string), typeof(string) });
                     if (cI != null)
                     {
-                        return new InstanceDescriptor(cI, new object[] { joinedString });
+                        return new InstanceDescriptor(cI, new object[] { joinedString, "," });
                     }
 
                 }
