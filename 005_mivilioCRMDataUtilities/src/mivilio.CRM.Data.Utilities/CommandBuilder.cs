@@ -335,7 +335,7 @@ namespace mivilio.CRM.Data.Utilities
 					cmd.AddInParameter(col.ColumnName,CLRType2DBType(col.DataType),col.ColumnName,DataRowVersion.Current);
 							
 			foreach(DataColumn col in table.Columns)
-				if(Array.BinarySearch(KeyColumns,col.ColumnName,System.Collections.CaseInsensitiveComparer.Default)>=0)
+				if(Array.BinarySearch(KeyColumns,col.ColumnName,System.Collections.CaseInsensitiveComparer.Default)>=0 && Array.BinarySearch(NotUpdatableColumns,col.ColumnName,System.Collections.CaseInsensitiveComparer.Default)>=0)
 					cmd.AddInParameter(col.ColumnName,CLRType2DBType(col.DataType),col.ColumnName,DataRowVersion.Current);
 
 			return cmd;	
