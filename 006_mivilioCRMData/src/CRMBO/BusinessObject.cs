@@ -609,8 +609,8 @@ namespace mivilio.CRM.Data
 					switch (name = o.GetType().FullName)
 					{
 						case "System.String":
-							if (((string)o).IndexOf(",") > -1)
-								sb.Append('"').Append(o).Append('"').Append(",");
+							if (((string)o).IndexOfAny(new char[] {',', '"', '\r', '\n'}) > -1)
+								sb.Append('"').Append(((string)o).Replace("\"", "\"\"")).Append('"').Append(",");
 							else
 								sb.Append(o).Append(",");
 							break;
