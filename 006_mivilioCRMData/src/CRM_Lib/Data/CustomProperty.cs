@@ -25,7 +25,7 @@ namespace mivilio.CRM.Data
 
 		public object Value
 		{
-			get{ return propValue == CRMValue.Empty ? CRMValue.Empty : propValue.GetValue(); }
+			get{ return propValue == null ? null : (propValue == CRMValue.Empty ? CRMValue.Empty : propValue.GetValue()); }
 			set
 			{
 				if(value == null)
