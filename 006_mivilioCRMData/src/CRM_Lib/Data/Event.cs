@@ -428,7 +428,7 @@ namespace mivilio.CRM.Data
 			try
 			{
 				//trim start date
-				DateTime sDate = date;
+				DateTime sDate = date.Date;
 				sDate = sDate.AddHours(-sDate.Hour);
 				sDate = sDate.AddMinutes(-sDate.Minute);
 				sDate = sDate.AddSeconds(-sDate.Second);
