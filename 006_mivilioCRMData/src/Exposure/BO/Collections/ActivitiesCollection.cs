@@ -60,8 +60,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            ActivitiesCollection e = (ActivitiesCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public IActivity this[int index]
