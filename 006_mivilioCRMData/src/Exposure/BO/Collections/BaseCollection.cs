@@ -47,8 +47,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            BaseCollection e = (BaseCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         // IEnumerator
