@@ -41,8 +41,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            CasesCollection e = (CasesCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Case this[int index]
