@@ -76,8 +76,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            DocumentsCollection e = (DocumentsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Document this[int index]
