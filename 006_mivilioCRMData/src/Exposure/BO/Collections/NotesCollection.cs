@@ -71,8 +71,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            NotesCollection e = (NotesCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Note this[int index]
