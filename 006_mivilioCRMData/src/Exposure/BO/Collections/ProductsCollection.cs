@@ -141,7 +141,7 @@ namespace mivilio.CRM.Data.Collections
         {
             for (int i = 0; i < this._UIDs.Count; i++)
             {
-                if (productID.CompareTo(this._UIDs[i])==0) return i;
+                if (!IsDeleted(i) && productID.CompareTo(this._UIDs[i])==0) return i;
             }
             return -1;
         }
