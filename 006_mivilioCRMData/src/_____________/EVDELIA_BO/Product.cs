@@ -370,6 +370,8 @@ namespace mivilio.CRM.Data
 			}
 			set
 			{
+				if(_defaultPriceList==null)
+					this._defaultPriceList=PriceList.GetDefaultPriceList(User);
 				this._price=value;
 			}
 		}
