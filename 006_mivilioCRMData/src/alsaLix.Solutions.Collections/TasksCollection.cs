@@ -49,8 +49,9 @@ namespace mivilio.CRM.Data.Collections
 		}
 		public IEnumerator GetEnumerator()
 		{
-			this.Reset();
-			return this;
+			TasksCollection enumerator = (TasksCollection)this.MemberwiseClone();
+			enumerator.Reset();
+			return enumerator;
 		}
 		public mivilio.CRM.Data.Task this[int index]
 		{
