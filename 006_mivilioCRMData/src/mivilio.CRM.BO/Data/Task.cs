@@ -225,7 +225,7 @@ namespace mivilio.CRM.Data
                         }
                         catch(Exception)
                         {
-                            bo = null;
+                            throw;
                         }
                         if (bo!=null)
                             _relatedTo.Add(bo);
@@ -458,7 +458,7 @@ namespace mivilio.CRM.Data
 		{
 			try
 			{
-				return Find(user, date, date);
+				return Find(user, date.Date, date.Date.AddDays(1).AddTicks(-1));
 			}
 			catch (Exception e)
 			{
