@@ -41,7 +41,7 @@ namespace mivilio.CRM.Collections
 			while (e.MoveNext()) activities.Add(e.Current as IActivity);
 		}
 
-		public System.Collections.IEnumerator GetEnumerator() {return this;}
+		public System.Collections.IEnumerator GetEnumerator() {Reset(); return this;}
 
 		public IActivity this[int index]
 		{
