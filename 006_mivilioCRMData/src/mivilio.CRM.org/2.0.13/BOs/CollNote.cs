@@ -76,7 +76,7 @@ namespace mivilio.CRM.Collections
 			return result;
 		}
 
-		public IEnumerator GetEnumerator() {return this;}
+		public IEnumerator GetEnumerator() {Reset(); return this;}
 		public Note this[int index]
 		{
 			get 
