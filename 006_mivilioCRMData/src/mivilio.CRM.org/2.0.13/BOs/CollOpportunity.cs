@@ -43,7 +43,7 @@ namespace mivilio.CRM.Collections
 			while (e.MoveNext()) array.SetValue(e.Current, index++);
 		}
 
-		public IEnumerator GetEnumerator() {return this;}
+		public IEnumerator GetEnumerator() {Reset(); return this;}
 
 		public Opportunity this[int index]
 		{
