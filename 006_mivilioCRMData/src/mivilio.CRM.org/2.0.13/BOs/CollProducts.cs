@@ -117,7 +117,7 @@ namespace mivilio.CRM.Collections
 		public int FindProduct(string productID)
 		{
 			for(int i=0; i<this._UIDs.Count; i++)
-				if (productID.CompareTo(this._UIDs[i]) == 0) return i;
+				if (!IsDeleted(i) && productID.CompareTo(this._UIDs[i]) == 0) return i;
 			return -1;
 		}
 
