@@ -21,7 +21,7 @@ namespace mivilio.CRM.Data.DAO
 				StringBuilder sbQuery = new StringBuilder();
 				sbQuery.Append("SELECT tsk.uniqueID, 'Task' AS 'boType' FROM tasks tsk ");
 				sbQuery.Append("INNER JOIN tasks2bo t2b ON tsk.uniqueID = t2b.taskGUID ");
-				sbQuery.Append("WHERE t2b.boGUID = '" + Utils.EscapeLiteral(id) + "' AND tsk.status = 2 ");
+				sbQuery.Append("WHERE t2b.boGUID = '" + Utils.EscapeLiteral(id) + "' AND tsk.isCompleted = 1 ");
 				sbQuery.Append("UNION ");
 				sbQuery.Append("SELECT evt.uniqueID, 'Event' AS 'boType' FROM events ");
 				sbQuery.Append("evt INNER JOIN events2bo e2b ON evt.uniqueID = e2b.eventGUID ");
