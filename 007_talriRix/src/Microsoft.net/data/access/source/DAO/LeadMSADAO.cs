@@ -117,7 +117,8 @@ namespace mivilio.CRM.Data.DAO
 				//get the GUIDs for the tasks to remove
 				sqlStr = 
 					"SELECT taskGUID, COUNT(taskGUID) as countTasks " + 
-					"FROM tasks2bo WHERE boGUID = '" + id + "' " + 
+					"FROM tasks2bo WHERE taskGUID IN " + 
+					"(SELECT taskGUID FROM tasks2bo WHERE boGUID = '" + id + "') " + 
 					"GROUP BY taskGUID";
 
 				DataSet tasks = QueryRunner.ExecuteBatch( conn, tran, sqlStr, "TaskGUIDs" );
