@@ -134,7 +134,7 @@ namespace mivilio.CRM.Data.DAO
 			
 				DBCommandWrapper updateCommand = CommandBuilder.GetUpdateCommand(table, new string[] { "uniqueID", "surveyID" }, "uniqueID");			
 			
-				_database.UpdateDataSet( data, table.TableName, null, updateCommand, null, UpdateBehavior.Standard );			
+				_database.UpdateDataSet( data, table.TableName, null, updateCommand, null, trans );			
 				trans.Commit();
 				return now;
 			} 
