@@ -65,7 +65,7 @@ namespace mivilio.CRM.UserUtilities.DAO
 			{
 				string ownerID = this._user.UniqueID;
 				DataRow row = data.Tables[0].Rows[0];
-				row["reportID"] = uniqueID;
+				row["uniqueID"] = uniqueID;
 				row["createDate"] = DateTime.Now;
 				row["createdByID"] = ownerID;
 				row["updateDate"] = DateTime.Now;
@@ -142,7 +142,7 @@ namespace mivilio.CRM.UserUtilities.DAO
 		{
 			try
 			{
-				string query = "SELECT * FROM Reports WHERE reportID = '" + EscapeQuotes(id) + "'";
+				string query = "SELECT * FROM Reports WHERE uniqueID = '" + EscapeQuotes(id) + "'";
 				DataSet ds = QueryRunner.ExecuteBatch(_connectionStr, query, "Reports");
 				if(ds.Tables["Reports"].Rows.Count != 1)
 					throw new Exception("Invalid Report ID!");
