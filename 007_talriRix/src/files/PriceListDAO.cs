@@ -304,20 +304,33 @@ namespace mivilio.CRM.Data.DAO
 
 		public void SetProducts(string id, DataSet data)
 		{
+			IDbConnection connection = null;
+			IDbTransaction transaction = null;
 			try
 			{
+				connection = _database.OpenConnection();
+				transaction = connection.BeginTransaction();
+
 				DBCommandWrapper deleteProducts = CommandBuilder.GetDeleteCommand("MSCRMPRICE2PRODUCT", "pricelistID", id);
-				_database.ExecuteNonQuery(deleteProducts);
+				_database.ExecuteNonQuery(deleteProducts, transaction);
 
 				if(data.Tables[0].Rows.Count > 0)
 				{
 					DBCommandWrapper insertProducts = CommandBuilder.GetDataTableInsertCommand(data.Tables[0], new string[]{});
-					_database.ExecuteNonQuery(insertProducts);
+					_database.ExecuteNonQuery(insertProducts, transaction);
 				}
+
+				transaction.Commit();
 			}
 			catch(Exception e)
 			{
+				if (transaction != null) transaction.Rollback();
 				throw e;
+			}
+			finally
+			{
+				if(connection != null && connection.State == ConnectionState.Open)
+					connection.Close();
 			}
 		}
 		#endregion
