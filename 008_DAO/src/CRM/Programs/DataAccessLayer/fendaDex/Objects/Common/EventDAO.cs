@@ -60,7 +60,6 @@ namespace mivilio.CRM.Data.DAO.Common {
 				row[Columns.UniqueID]=id;
 				if (row[Columns.OwnerID]==DBNull.Value)
 					row[Columns.OwnerID]=userUID;
-				row[Columns.OwnerID]=userUID;
 				row[Columns.CreateDate]=DateTime.Now;
 				row[Columns.CreatedByID]=userUID;
 				row[Columns.UpdateDate]=DateTime.Now;
