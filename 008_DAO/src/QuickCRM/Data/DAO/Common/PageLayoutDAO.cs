@@ -71,6 +71,7 @@ namespace mivilio.CRM.Data.DAO.Common
 
 				q.Where.Add(new Filter("botype", Operator.Equal, boType.FullName));
 				q.Where.Add(new Filter("layouttype", Operator.Equal, layoutType));
+				q.OrderBy.Add(new OrderByColumn(Columns.IsDefault, OrderType.DESC));
 
 				ds = DAOManager.GetInstance().Database.ExecuteQuery(q, string.Empty);
 
