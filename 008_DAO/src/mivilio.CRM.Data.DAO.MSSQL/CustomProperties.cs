@@ -52,7 +52,7 @@ namespace mivilio.CRM.Data.DAO.MSSQL
             foreach (DataRow dr in data.Tables[0].Rows)
             {
               tmp = dr["propertyKey"] as string;
-              if (tmp != null && tmp.Length > 0)
+              if (tmp != null && tmp.Length > 0 && properties[tmp] != null)
                 customProperties.Rows.Add(new object[] { tmp, CRMValue.CreateInstance(properties[tmp].Datatype, dr["propertyValue"]) });
             }
           }
