@@ -397,7 +397,7 @@ namespace mivilio.CRM.Data.DAO.MSSQL
 						diff2 = current2 - firstDow2;
 					else diff2 = 7 - (firstDow2 - current2);
 
-					param.Value = DateTime.Today.Add(new TimeSpan(-diff2 + 7, 23, 59, 59));
+					param.Value = DateTime.Today.Add(new TimeSpan(-diff2 + 6, 23, 59, 59));
 					break;
 				case "THISMONTH":
 					AddParameter(new Parameter("MonthStart", typeof(DateTime)), parameters);
@@ -841,7 +841,7 @@ namespace mivilio.CRM.Data.DAO.MSSQL
             if (val is string)
             {
                 string str = (val as string);
-                Regex ex = new Regex(@"(?>\[(?<id>.+)\])", RegexOptions.Compiled);
+                Regex ex = new Regex(@"(?>\[(?<id>\w+)\])", RegexOptions.Compiled);
                 
                 Match m = ex.Match(str);
 
