@@ -104,6 +104,15 @@ namespace mivilio.CRM.Data.View
 				//return an empty view
 				result = new View();
 			}
+			catch (InvalidOperationException ex)
+			{
+				if (!(ex.InnerException is XmlException))
+					throw;
+
+				//an error occured in parsing the xml
+				//return an empty view
+				result = new View();
+			}
 
 			return result;
 		}
