@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Resources;
+using System.Globalization;
 using System.Threading;
 using mivilio.CRM.Data.MetaData;
 using mivilio.CRM.Data.Collections;
@@ -108,7 +109,7 @@ namespace mivilio.CRM.Data
 						//assemblyname 
 						GetType().Assembly);
 
-					if (_resourceManager == null) 
+					if (_resourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, false) == null) 
 						_resourceManager = new ResourceManager("mivilio.CRM.Data.Resources.syvoNix_EN-US", GetType().Assembly);
 
 				} 
