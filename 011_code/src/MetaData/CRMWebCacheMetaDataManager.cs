@@ -59,7 +59,7 @@ namespace mivilio.CRM.Data.MetaData
 		{
 			get 
 			{
-				if(datatypesCache == null)
+				if(flagsCache == null)
 				{
 					Hashtable flags = c.Cache.Get("alsalix.flags") as Hashtable; 
 					if (flags == null) 
@@ -115,7 +115,8 @@ namespace mivilio.CRM.Data.MetaData
 				if(prp == null)
 					return null;
 				
-				this.PropertyCache.Add(prp.Key, prp);
+				lock (this.PropertyCache)
+					this.PropertyCache[prp.Key] = prp;
 
 				prop = prp;
 			}
@@ -167,8 +168,11 @@ namespace mivilio.CRM.Data.MetaData
 
 			CRMDatatypeCollection c = impl.FindDatatypes();
 			
-			this.DatatypesCache.Clear();
-			this.DatatypesCache.Add("alldatatypes", c);
+			lock (this.DatatypesCache)
+			{
+				this.DatatypesCache.Clear();
+				this.DatatypesCache["alldatatypes"] = c;
+			}
 
 			return c;
 		}
