@@ -414,7 +414,8 @@ namespace mivilio.CRM.Security
 				writer.Close();
 				DR["permissions"] = output.ToString();
 			}
-			DR["builtin"] = 0;
+			if ( IsNew )
+				DR["builtin"] = 0;
 			base.Save (); //perform the internal logic
 		}
 
