@@ -71,7 +71,7 @@ namespace mivilio.CRM.Web
 					//	Check permissions.
 					if(UserActions.CanDelete(User , _task))
 					{
-						string _deleteConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}" , _task.DisplayName);
+						string _deleteConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}" , HttpUtility.JavaScriptStringEncode(_task.DisplayName));
 						this._btnDelete.Attributes.Add("onclick" , "return window.confirm("+ _deleteConfirm+ ")") ;
 					}
 					else
