@@ -161,7 +161,7 @@ namespace mivilio.CRM.Web
 						_ddlRating.SelectedValue = lead.Rating;
 					
 					if ( lead.Status.Trim().Length>0 && _ddlLeadStatuses.Items.FindByValue( lead.Status.Trim() ) != null  )
-						_ddlLeadStatuses.SelectedValue = lead.Status;
+						_ddlLeadStatuses.SelectedValue = lead.Status.Trim();
 					
 					if (lead.AnnualRevenue!=Int32.MinValue)
 					_txtAnnualRevenue.Text = lead.AnnualRevenue.ToString();
@@ -269,12 +269,12 @@ namespace mivilio.CRM.Web
 		{
 			get
 			{ 
-				return this.Session["OPENED_LEAD"] as Lead;
+				return this.Session["OPENED_LEAD" + Request["id"]] as Lead;
 			}
 
 			set
 			{
-				this.Session["OPENED_LEAD"] = value;
+				this.Session["OPENED_LEAD" + Request["id"]] = value;
 			}
 		}
 
