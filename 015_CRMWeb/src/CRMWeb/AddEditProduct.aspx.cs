@@ -129,12 +129,12 @@ namespace mivilio.CRM.Web
 		{
 			get
 			{ 
-				return this.Session["OPENED_PRODUCT"] as Product;
+				return this.Session["OPENED_PRODUCT" + Request["id"]] as Product;
 			}
 
 			set
 			{
-				this.Session["OPENED_PRODUCT"] = value;
+				this.Session["OPENED_PRODUCT" + Request["id"]] = value;
 			}
 		}
 
