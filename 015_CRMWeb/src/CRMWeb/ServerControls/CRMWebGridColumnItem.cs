@@ -327,7 +327,7 @@ namespace mivilio.CRM.Web.ServerControls
 				//DataBase BOOL
 				//----------------
 			else if (_displayType == GridColumnType.Boolean)
-				if (_displayFlags.Length > 0 && _displayFlags[0] == "Check" && (bool)val)
+				if (_displayFlags.Length > 0 && _displayFlags[0] == "Check" && string.Equals(val as string, bool.TrueString, StringComparison.OrdinalIgnoreCase))
 					RenderImage(_cell, "~/styles/default/media/checked.gif");
 				else if (_displayFlags.Length > 0 && _displayFlags[0] == "Priority")
 					switch (val.ToString().ToUpper())
