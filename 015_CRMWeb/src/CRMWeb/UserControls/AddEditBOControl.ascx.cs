@@ -61,7 +61,7 @@ namespace mivilio.CRM.Web.UserControls
             this._imgBO.ImageUrl = utils.CommonFunctions.getBOImageBig(this.BusinessObject.GetType());
             this._lblViewBO.Text = Resources.GetString(string.Format("AddEditBOPage.{0}._lblViewBO.Text", this.BusinessObject.GetType().Name));
             if (!this.BusinessObject.IsNew)
-                this._lblBOName.Text = this.BusinessObject.DisplayName;
+                this._lblBOName.Text = HttpUtility.HtmlEncode(this.BusinessObject.DisplayName);
             else
                 this._lblBOName.Text = Resources.GetString(string.Format("AddEditBOPage.{0}._lblBOName.Text", this.BusinessObject.GetType().Name));
             #region Copy from BO
