@@ -12,7 +12,7 @@ namespace mivilio.CRM.Utilities.CSV
 		protected string _path;
 		
 		public TempFolder(string parentPath)
-			: this(parentPath, DateTime.Now.Ticks.ToString())
+			: this(parentPath, DateTime.Now.Ticks.ToString() + "_" + Guid.NewGuid().ToString("N"))
 		{
 		}
 
