@@ -513,10 +513,10 @@ namespace mivilio.CRM.Web.UserControls
 			if (obsoleteElements.Count != 0)
 			{
 				string[] location = null;
-				for (int i = 0; i < obsoleteElements.Count; i++)
+				for (int i = obsoleteElements.Count - 1; i >= 0; i--)
 				{
 					location = obsoleteElements[i] as string[];
-					if (location[0] == "false")
+					if (location[0] == "false" || !(PageLayout.Groups[group_index - 1].Columns[Convert.ToInt32(location[1]) - 1].ColumnItems[Convert.ToInt32(location[2]) - 1] is LayoutItem))
 					{	// remove simple field
 						PageLayout.Groups[group_index - 1].Columns[Convert.ToInt32(location[1]) - 1].ColumnItems.Remove(Convert.ToInt32(location[2]) - 1);
 						// insert empty field
@@ -853,7 +853,7 @@ namespace mivilio.CRM.Web.UserControls
 				int rows_to_remove = max_rows - new_rows;
 				foreach (LayoutColumn col in lg.Columns)
 				{
-					for (int i = 1; i <= rows_to_remove; i++)
+					for (int i = 1; i <= rows_to_remove && col.ColumnItems.Count > new_rows; i++)
 						col.ColumnItems.Remove(col.ColumnItems.Count - 1);
 				}
 			}
@@ -933,7 +933,7 @@ namespace mivilio.CRM.Web.UserControls
 			{
 				if (r.ClientID.Equals(dkType))
 				{
-					location = r.ID.Split('_');
+					location = r.ID.Split(new char[] { '_' }, 2);
 					break;
 				}
 			}
