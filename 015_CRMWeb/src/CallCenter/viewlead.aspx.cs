@@ -90,7 +90,7 @@ namespace mivilio.CRM.Web
 				//hide the controls
 				HideControls(User, lead);
 
-				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",lead.DisplayName);
+				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",HttpUtility.JavaScriptStringEncode(lead.DisplayName));
 				_btnDelete.Attributes.Add("onclick","return window.confirm(" + alertScript + ")");
 			}
 			_btnConvert.Visible = UserActions.CanAdd(User, "Contact");
