@@ -41,7 +41,7 @@ namespace mivilio.CRM.Web
 			{
 				SurveyQuestion _question = new SurveyQuestion(User,Request["id"]);
 
-				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",_question.DisplayName);
+				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",HttpUtility.JavaScriptStringEncode(_question.DisplayName));
 				_btnDelete.Attributes.Add("onclick","return window.confirm(" + alertScript + ")");
 			}
 		
