@@ -157,7 +157,7 @@ namespace mivilio.CRM.Web.UserControls
 				if(ibtDel!=null)
 				{
 					string strScript = ((alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}",
-					((IBusinessObject)e.Item.DataItem).DisplayName);
+					System.Web.HttpUtility.JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
 					ibtDel.Attributes.Add("onclick","return window.confirm(" + strScript + ")");
 					ibtDel.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_delete.gif");
 					ibtDel.CommandArgument = activity.GetType().Name + ";" + ((IBusinessObject)activity).UniqueID;
