@@ -144,7 +144,7 @@ namespace mivilio.CRM.Web.UserControls
 				if(control != null)
 				{
 					control.Visible = false;
-					control.Parent.Controls.Add(new LiteralControl(bo.DisplayName));
+					control.Parent.Controls.Add(new LiteralControl(System.Web.HttpUtility.HtmlEncode(bo.DisplayName)));
 				}
 			}
 
@@ -175,7 +175,7 @@ namespace mivilio.CRM.Web.UserControls
 				if(ibtDel!=null)
 				{
 					string strScript = ((alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}",
-					((IBusinessObject)e.Item.DataItem).DisplayName);
+					System.Web.HttpUtility.JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
 					ibtDel.Attributes.Add("onclick","return window.confirm(" + strScript + ")");
 					ibtDel.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_delete.gif");
 				}
