@@ -119,7 +119,7 @@ namespace mivilio.CRM.Web.ServerControls {
 				// Configure the menu properties
 				myRadMenu.Flow = ItemFlow.Horizontal;
 				myRadMenu.ClickToOpen = true;
-				myRadMenu.OnClientItemClicking = "MenuItemAction_" + ID;
+				myRadMenu.OnClientItemClicking = "MenuItemAction_" + ClientID;
 				string exportDecisionScript = null;
 				string exportImmediatelyScript = null;
 
@@ -189,13 +189,13 @@ namespace mivilio.CRM.Web.ServerControls {
 					"}}" +
 					"</script>";
 
-				string script = string.Format(postbackMenuScript, ID, 
+				string script = string.Format(postbackMenuScript, ClientID, 
 					_parent.Resources.GetString("belnoNiaGrid.DeleteConfirmation"),
 					string.Join ("$", myRadMenu.UniqueID.Split(':')),
 					exportDecisionScript, exportImmediatelyScript );
 
-				if ( !Page.IsClientScriptBlockRegistered ( "EXPORT_POSTBACK_SCRIPT") )
-					Page.RegisterClientScriptBlock ( "EXPORT_POSTBACK_SCRIPT" , script);
+				if ( !Page.IsClientScriptBlockRegistered ( "EXPORT_POSTBACK_SCRIPT_" + ClientID) )
+					Page.RegisterClientScriptBlock ( "EXPORT_POSTBACK_SCRIPT_" + ClientID , script);
 				
 				#endregion
 
