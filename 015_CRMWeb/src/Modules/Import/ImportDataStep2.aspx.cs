@@ -150,6 +150,8 @@ namespace mivilio.CRM.Web.UI
 				InitDataImport();
 
 			DataSet dsData = Session[Global.ImportDataKey] as DataSet;
+			if (dsData == null)
+				return;
 			dgData.VirtualItemCount = dsData.Tables[0].Rows.Count;
 			dgData.DataSource = dsData.Tables[0].DefaultView;
 			dgData.DataBind();
