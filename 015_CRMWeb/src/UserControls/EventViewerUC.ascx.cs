@@ -209,6 +209,9 @@ namespace mivilio.CRM.Web.UserControls
             DateTime dt = new DateTime(year, month, day);
             this.SelectedDate = dt;
             this.CurrentDate = dt;
+            DateTime[] weekFirstLastDay = this.GetFirstLastDayOfWeek(CurrentDate);
+            CurrentWeekFirstDay = weekFirstLastDay[0];
+            CurrentWeekLastDay = weekFirstLastDay[1];
 
             Mode = CalendarViewerMode.Daily;
             InitControl();
