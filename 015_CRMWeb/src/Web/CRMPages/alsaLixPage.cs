@@ -184,7 +184,9 @@ namespace mivilio.CRM.Web.UI
 			if (inicio == -1) return pathquery;
 
 			// Encontrar a posição para início da substituição
-			int posIni = pathquery.IndexOf(param + "=", inicio);
+			int posIni = pathquery.IndexOf("?" + param + "=", inicio);
+			if (posIni == -1) posIni = pathquery.IndexOf("&" + param + "=", inicio);
+			if (posIni != -1) posIni++;
 			if (posIni == -1) posIni = pathquery.Length;
 
 			// Encontrar a posição para final da substituição
@@ -687,7 +689,7 @@ namespace mivilio.CRM.Web.UI
                 string sValue = null;
 				if(v != null)sValue =  Convert.ToString(v);
 				else if(crmProperty.DefaultValue != mivilio.CRM.Data.MetaData.CRMValue.Empty) sValue = crmProperty.DefaultValue.ToString();							
-				UIHelpers.LoadValuesInComboBox(drop, crmProperty.EnumerationRange, crmProperty.IsMandatory, sValue); //If it's mandatory, don't add an empty string
+				UIHelpers.LoadValuesInComboBox(drop, crmProperty.EnumerationRange, mandatoryField, sValue); //If it's mandatory, don't add an empty string
 
 				if(drop.Items.Count > 10)drop.Height =  150; 
 				parent.Controls.Add(drop);
