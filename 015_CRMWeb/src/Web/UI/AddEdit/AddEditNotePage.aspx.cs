@@ -37,8 +37,11 @@ namespace mivilio.CRM.Web
 			if (IsValid)
 			{
 				Note nt = Note;
-				if (nt == null)
+				string editId = ViewState["ID"] as string;
+				if (editId == null)
 					nt = new Note(User);
+				else if (nt == null || nt.UniqueID != editId)
+					nt = new Note(User, editId);
 
 				nt.Subject = _txtSubject.Text.Trim();
 				nt.Description = _txtDescription.Text;
@@ -46,7 +49,10 @@ namespace mivilio.CRM.Web
 
 				try
 				{
+					UserActions.CheckCanAccess(User, _hdnboT.Value);
 					BusinessObject bo =  BusinessObject.GetBusinessObject(User, @"mivilio.CRM.Data." + _hdnboT.Value, _hdnboID.Value);
+					if (editId != null)
+						UserActions.CheckCanEdit(User, bo);
 					nt.RelatedTo.Add(bo);
 				}
 				catch(Exception ex)
