@@ -59,7 +59,7 @@ namespace mivilio.CRM.Web
             }
             _btnPrintReport.Value = Resources.GetString("ViewReportPage._btnPrintReport.Text");
             _btnExecuteReport.Text = Resources.GetString("ViewReportPage._btnExecuteReport.Text");
-            _btnPrintReport.Attributes.Add("onclick", string.Format("javascript:printPreviewReport(event,'{0}');", Request["ID"]));
+            _btnPrintReport.Attributes.Add("onclick", string.Format("javascript:printPreviewReport(event,'{0}');", System.Web.HttpUtility.JavaScriptStringEncode(Request["ID"])));
         }
 
         private void CreateParameterControls()
@@ -295,10 +295,10 @@ namespace mivilio.CRM.Web
                 switch (item.GetType().FullName)
                 {
                     case "System.String":
-                        if (((string)item).IndexOf(",") > -1)
+                        if (((string)item).IndexOfAny(new char[] {',', '"', '\r', '\n'}) > -1)
                         {
                             writer.Write('"');
-                            writer.Write(item.ToString());
+                            writer.Write(((string)item).Replace("\"", "\"\""));
                             writer.Write('"');
                         }
                         else
