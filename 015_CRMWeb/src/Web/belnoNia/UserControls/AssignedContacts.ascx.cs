@@ -85,7 +85,7 @@ namespace mivilio.CRM.Web.UserControls
 				if(ctrl != null)
 				{
 					ctrl.Visible = false;
-					ctrl.Parent.Controls.Add(new LiteralControl(item.DisplayName));
+					ctrl.Parent.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(item.DisplayName)));
 				}
 			}
 			if (!UserActions.CanEdit(_user, item))
@@ -130,7 +130,7 @@ namespace mivilio.CRM.Web.UserControls
 				ImageButton ibtnDeactivateContact = (ImageButton) e.Item.FindControl("_ibtDel");
 				if(ibtnDeactivateContact != null)
 				{
-					String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", ((IBusinessObject)e.Item.DataItem).DisplayName);
+					String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
 					ibtnDeactivateContact.Attributes.Add("onclick", "return window.confirm(" + scriptConfDel + ")");
 					ibtnDeactivateContact.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_delete.gif");
 				}
