@@ -94,7 +94,7 @@ namespace mivilio.CRM.Web.UserControls
                 if (ctrl != null)
                 {
                     ctrl.Visible = false;
-                    ctrl.Parent.Controls.Add(new LiteralControl(item.DisplayName));
+                    ctrl.Parent.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(item.DisplayName)));
                 }
             }
             if (!UserActions.CanEdit(_user, item))
@@ -144,7 +144,7 @@ namespace mivilio.CRM.Web.UserControls
                 ImageButton ibtnDeactivateDocument = (ImageButton)e.Item.FindControl("_ibtDel");
                 if (ibtnDeactivateDocument != null)
                 {
-                    String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", ((IBusinessObject)e.Item.DataItem).DisplayName);
+                    String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
                     ibtnDeactivateDocument.Attributes.Add("onclick", "return window.confirm(" + scriptConfDel + ")");
                     ibtnDeactivateDocument.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_delete.gif");
                 }
