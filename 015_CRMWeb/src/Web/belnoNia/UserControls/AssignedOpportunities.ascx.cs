@@ -84,7 +84,7 @@ namespace mivilio.CRM.Web.UserControls
 				if(ctrl != null)
 				{
 					ctrl.Visible = false;
-					ctrl.Parent.Controls.Add(new LiteralControl(item.DisplayName));
+					ctrl.Parent.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(item.DisplayName)));
 				}
 			}
 			if (!UserActions.CanEdit(_user, item))
@@ -120,7 +120,7 @@ namespace mivilio.CRM.Web.UserControls
 				ImageButton ibtnDelete = (ImageButton) e.Item.FindControl("_ibtDel");
 				if(ibtnDelete != null)
 				{
-					String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", ((IBusinessObject)e.Item.DataItem).DisplayName);
+					String scriptConfDel = ((UI.alsaLixPage)Page).Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(((IBusinessObject)e.Item.DataItem).DisplayName));
 					ibtnDelete.Attributes.Add("onclick", "return window.confirm(" + scriptConfDel + ")");
 					ibtnDelete.ImageUrl = Page.ResolveUrl("~/styles/default/media/but_delete.gif");
 				}
