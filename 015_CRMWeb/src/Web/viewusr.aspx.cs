@@ -103,16 +103,16 @@ namespace mivilio.CRM.Web
                 _imgSMTPAuthentication.Visible = profile.UseSMTPAuthentication;
 
                 _lblSMTPPassword.Text = "********";
-                _lblCompanyName.Text = profile.Company;
-                _lblDepartment.Text = profile.Department;
+                _lblCompanyName.Text = Server.HtmlEncode(profile.Company);
+                _lblDepartment.Text = Server.HtmlEncode(profile.Department);
                 if(profile.Birthdate != DateTime.MinValue)
                     _lblBirthdate.Text = profile.Birthdate.ToShortDateString();
-                _lblPhone.Text = profile.Phone;
-                _lblCellPhone.Text = profile.Mobile;
-                _lblFax.Text = profile.Fax;
-                _lblEmployeeNumber.Text = profile.EmployeeNr;
-                _lblTitle.Text = profile.Title;
-                _lblAddress.Text = profile.Address;	
+                _lblPhone.Text = Server.HtmlEncode(profile.Phone);
+                _lblCellPhone.Text = Server.HtmlEncode(profile.Mobile);
+                _lblFax.Text = Server.HtmlEncode(profile.Fax);
+                _lblEmployeeNumber.Text = Server.HtmlEncode(profile.EmployeeNr);
+                _lblTitle.Text = Server.HtmlEncode(profile.Title);
+                _lblAddress.Text = Server.HtmlEncode(profile.Address);	
 			}
 		}
 		
