@@ -56,7 +56,7 @@ namespace mivilio.CRM.Web.UI
 					else
 					{
 						_lblType.Text = "text";
-						_lblEmailBody.Text = _emailTemplate.MailBody.Replace("\n", "<br>");
+						_lblEmailBody.Text = Server.HtmlEncode(_emailTemplate.MailBody).Replace("\n", "<br>");
 					}
 					_lblDescription.Text = Server.HtmlEncode(_emailTemplate.Description);
 					_lblEmailSubject.Text = Server.HtmlEncode(_emailTemplate.MailSubject);
