@@ -28,7 +28,7 @@ namespace mivilio.CRM.Web
 					_ddlColumns.SelectedIndex = 1;
 
 				_btnSave.Attributes.Add("onclick", 
-				                        string.Format("Save('{0}');", Request["id"]));
+				                        string.Format("Save('{0}');", HttpUtility.JavaScriptStringEncode(Request["id"])));
 			}
 		}
 		#endregion
