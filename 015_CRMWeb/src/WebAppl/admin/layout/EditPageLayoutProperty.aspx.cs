@@ -62,7 +62,7 @@ namespace mivilio.CRM.Web
 				}
 
 				_btnSave.Attributes.Add("onclick", 
-				                        string.Format("Save('{0}');", Request["id"]));
+				                        string.Format("Save('{0}');", HttpUtility.JavaScriptStringEncode(Request["id"])));
 			}
 		}
 
