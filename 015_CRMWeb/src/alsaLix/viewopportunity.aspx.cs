@@ -69,7 +69,7 @@ namespace mivilio.CRM.Web
 				//hide the controls
 				HideControls(User, opportunity);
 
-				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",opportunity.DisplayName);
+				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",System.Web.HttpUtility.JavaScriptStringEncode(opportunity.DisplayName));
 				_btnDelete.Attributes.Add("onclick","return window.confirm(" + alertScript + ")");
 			}
 
