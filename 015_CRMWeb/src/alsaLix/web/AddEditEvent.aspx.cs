@@ -215,7 +215,8 @@ namespace mivilio.CRM.Web
                     _txtSubject.Text = _event.Subject;
                     if (_event.DateDue != DateTime.MinValue)
                         _datePicker.SelectedDate = _event.DateDue;                	
-                    _txtTimeDue.SelectedDate  = DateTime.Parse( _event.DateDue == DateTime.MinValue ? "" : _event.DateDue.ToShortTimeString() );
+                    if (_event.DateDue != DateTime.MinValue)
+                        _txtTimeDue.SelectedDate  = DateTime.Parse( _event.DateDue.ToShortTimeString() );
                     if (_ddlDurationHours.FindItemByValue(_event.Duration.Hours.ToString()) != null)
                         _ddlDurationHours.SelectedValue = _event.Duration.Hours.ToString();
                     if (_ddlDurationMinutes.FindItemByValue(_event.Duration.Minutes.ToString()) != null)
@@ -637,11 +638,11 @@ namespace mivilio.CRM.Web
         {
             set 
             { 
-                Session["OPENED_EVENT"] = value;
+                Session["OPENED_EVENT" + Request["id"]] = value;
             }
             get 
             { 
-                return Session["OPENED_EVENT"] as mivilio.CRM.Data.Event;
+                return Session["OPENED_EVENT" + Request["id"]] as mivilio.CRM.Data.Event;
             }
         }
 
