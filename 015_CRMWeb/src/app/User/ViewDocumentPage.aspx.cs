@@ -88,7 +88,7 @@ namespace mivilio.CRM.Web.UI
 				//Check if user can view
 				UserActions.CheckCanView(User,doc);
 				
-				string showConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}",doc.DisplayName);
+				string showConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}",System.Web.HttpUtility.JavaScriptStringEncode(doc.DisplayName));
 				this._btnDelete.Attributes.Add("onclick","return window.confirm(" + showConfirm + ")");
 			}
 
