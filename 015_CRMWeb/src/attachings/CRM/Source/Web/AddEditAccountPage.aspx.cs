@@ -238,10 +238,10 @@ namespace mivilio.CRM.Web {
 		#endregion
 		private Account Account {
 			get {
-				return Session["OPENED_ACCOUNT"] as Account;
+				return Session["OPENED_ACCOUNT" + Request["id"]] as Account;
 			}
 			set {
-				Session["OPENED_ACCOUNT"] = value;
+				Session["OPENED_ACCOUNT" + Request["id"]] = value;
 			}
 		}
 		private void _btnSave_Click(object sender, System.EventArgs e) {
