@@ -169,10 +169,10 @@ namespace mivilio.CRM.Web {
 		#endregion
 		private Campaign Campaign {
 			get	{
-				return Session["OPENED_CAMPAIGN"] as Campaign;
+				return Session["OPENED_CAMPAIGN" + Request["ID"]] as Campaign;
 			}
 			set {
-				Session["OPENED_CAMPAIGN"] = value;
+				Session["OPENED_CAMPAIGN" + Request["ID"]] = value;
 			}
 		}
 		#region _btnSave_Click
