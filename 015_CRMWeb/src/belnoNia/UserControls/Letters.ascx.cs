@@ -104,6 +104,11 @@ namespace mivilio.CRM.Web.UserControls {
   	    if (c != null)
   	      linkStartWith = (LinkButton) c;
   	  }
+  	  foreach (LinkButton link in new LinkButton[] { hlAll, hlA, hlB, hlC, hlD, hlE, hlF, hlG, hlH, hlI, hlJ, hlK, hlL, hlM, hlN, hlO, hlP, hlQ, hlR, hlS, hlT, hlU, hlV, hlW, hlX, hlY, hlZ })
+  	  {
+  	    link.Enabled = true;
+  	    link.ForeColor = Color.Empty;
+  	  }
   	  if (linkStartWith != null)
   	  {
   	    linkStartWith.Enabled = false;
