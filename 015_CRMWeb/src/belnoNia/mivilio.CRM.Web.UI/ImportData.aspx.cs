@@ -363,7 +363,8 @@ namespace mivilio.CRM.Web.UI
 											string useValue = createArray[1];
 											boz.Load(useValue);
 										}
-										BusinessObject.SetProperty(bo, column, boz);
+										if (selected.StartsWith("CREATE") || selected.StartsWith("REACTIVATE") || selected.StartsWith("USE"))
+											BusinessObject.SetProperty(bo, column, boz);
 									}
 								}
 							}
@@ -646,6 +647,7 @@ namespace mivilio.CRM.Web.UI
 				if (type == null)
 					throw new Exception("Please specify a valid business object type!");
 				BOType = type;
+				this.pnlSelectProperties.Controls.Clear();
 				CreateSelectPropertiesGrid();
 				this.rmpImportWizard.SelectedIndex = this.rmpImportWizard.SelectedIndex - 1;
 			}
@@ -1020,7 +1022,9 @@ namespace mivilio.CRM.Web.UI
 				{
 					string text2show = Convert.ToString(dataRow[_colIdx - 1]);
 					if (text2show.Length > CONTENT_MAX_LENGTH)
-						text2show = String.Format("{0} <i>[...]</i>", text2show.Substring(0, CONTENT_MAX_LENGTH));
+						text2show = String.Format("{0} <i>[...]</i>", HttpUtility.HtmlEncode(text2show.Substring(0, CONTENT_MAX_LENGTH)));
+					else
+						text2show = HttpUtility.HtmlEncode(text2show);
           label.Text = string.Format("<nobr>{0}</nobr>", text2show);         
 					label.ToolTip = Convert.ToString(dataRow[_colIdx - 1]);
 				}
@@ -1199,7 +1203,9 @@ namespace mivilio.CRM.Web.UI
 				{
 					string text2show = Convert.ToString(dataRow[_colIdx]);
 					if (text2show.Length > CONTENT_MAX_LENGTH)
-						text2show = String.Format("{0} <i>[...]</i>", text2show.Substring(0, CONTENT_MAX_LENGTH));
+						text2show = String.Format("{0} <i>[...]</i>", HttpUtility.HtmlEncode(text2show.Substring(0, CONTENT_MAX_LENGTH)));
+					else
+						text2show = HttpUtility.HtmlEncode(text2show);
 					label.Text = string.Format("<nobr>{0}</nobr>", text2show);
 					label.ToolTip = Convert.ToString(dataRow[_colIdx]);
 				}
