@@ -512,6 +512,7 @@ namespace mivilio.CRM.Web
 				_txtGenericFieldName.Text = prop.Key;
 				_txtGenericFieldName.Enabled = false;
                 _btnGenericPrev.Visible = false;
+				_txtGenericDescription.Text = prop.Description;
 				UDFWizard.SelectedIndex = 2;
 			}
 			else if (prop.IsString)
