@@ -56,7 +56,7 @@ namespace mivilio.CRM.Web
 				//hide the controls
 				HideControls(User, product);
 
-				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",product.DisplayName);
+				string alertScript = Resources.GetString("DeleteButton.Confirm").Replace("{0}",HttpUtility.JavaScriptStringEncode(product.DisplayName));
 				_btnDelete.Attributes.Add("onclick","return window.confirm(" + alertScript + ")");
 			}
 			if (!IsPostBack)
