@@ -294,11 +294,11 @@ namespace mivilio.CRM.Web
 		{
 			get
 			{
-				return Session["OPENED_CONTACT"] as Contact;
+				return Session["OPENED_CONTACT" + Request["id"]] as Contact;
 			}
 			set
 			{
-				Session["OPENED_CONTACT"] = value;
+				Session["OPENED_CONTACT" + Request["id"]] = value;
 			}
 		}
 		#endregion
