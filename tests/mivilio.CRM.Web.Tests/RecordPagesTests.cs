@@ -291,8 +291,8 @@ namespace mivilio.CRM.Web.Tests
 
 			site.Click(select.Groups[1].Value, CRMSite.Form());
 
-			Assert.Contains("window.opener.document.forms[0].owner_ID.value='" + AdminID + "'", site.Html);
-			Assert.Contains("window.opener.document.forms[0].owner_txtName.value= 'System Administrator'", site.Html);
+			Assert.Contains("window.opener.document.forms[0]['owner_ID'].value='" + AdminID + "'", site.Html);
+			Assert.Contains("window.opener.document.forms[0]['owner_txtName'].value= 'System Administrator'", site.Html);
 		}
 
 		[Fact]

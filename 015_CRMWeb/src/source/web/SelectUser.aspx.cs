@@ -86,15 +86,15 @@ namespace mivilio.CRM.Web {
 			// populate rest of page with new scripts
 			if(ViewState["IDCtrl"] != null)
 			{
-				OSC = OSC + "window.opener.document.forms[0]."+ ViewState["IDCtrl"].ToString() +".value= '"+ EscapeScriptString(collectarg[1]) +"';";
+				OSC = OSC + "window.opener.document.forms[0]['"+ EscapeScriptString(ViewState["IDCtrl"].ToString()) +"'].value= '"+ EscapeScriptString(collectarg[1]) +"';";
 			}
 			if(ViewState["IDHidden"] != null)
 			{
-				OSC = OSC + "window.opener.document.forms[0]."+ ViewState["IDHidden"].ToString() +".value='"+ EscapeScriptString(collectarg[0]) +"';";
+				OSC = OSC + "window.opener.document.forms[0]['"+ EscapeScriptString(ViewState["IDHidden"].ToString()) +"'].value='"+ EscapeScriptString(collectarg[0]) +"';";
 			}
 			if(ViewState["IDAction"] != null)
 			{
-				OSC = OSC + "window.opener.document.forms[0]."+ ViewState["IDAction"].ToString() +".click();";
+				OSC = OSC + "window.opener.document.forms[0]['"+ EscapeScriptString(ViewState["IDAction"].ToString()) +"'].click();";
 			}
 			OSC += "window.close();";
 			OSC += "</script>";
