@@ -65,7 +65,7 @@ namespace mivilio.CRM.Web {
 						throw new Exception(Resources.GetString("ErrorMessage.AccessDeletedObject.Text"));
 
 					if(mivilio.CRM.Web.utils.UserActions.CanDelete(this.User, taskEvent)) {
-						string strConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}", taskEvent.DisplayName );
+						string strConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(taskEvent.DisplayName) );
 						_btnDelete.Attributes.Add("onclick", "return window.confirm("+ strConfirm + ")");
 					} else
 						_btnDelete.Visible = false;
