@@ -45,7 +45,7 @@ namespace mivilio.CRM.Web {
 						throw new Exception(Resources.GetString("ErrorMessage.AccessDeletedObject.Text"));
 					
 					if(mivilio.CRM.Web.utils.UserActions.CanDelete(this.User, bo)) {
-						string strConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}", bo.DisplayName );
+						string strConfirm = Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(bo.DisplayName) );
 						_btnDelete.Attributes.Add("onclick", "return window.confirm("+ strConfirm + ")");
 					} else
 						_btnDelete.Visible = false;
