@@ -67,7 +67,10 @@ namespace Telerik.WebControls
         /// <param name="inputItem">The Telerik.WebControls.RadWindow object to insert.</param>
 		public virtual void Insert( int insertIndex, RadWindow inputItem ) 
 		{			
-			_ParentManager.Controls.AddAt(insertIndex, inputItem);
+			if ( insertIndex != List.Count )
+				_ParentManager.Controls.AddAt(_ParentManager.Controls.IndexOf((RadWindow)List[insertIndex]), inputItem);
+			else
+				_ParentManager.Controls.Add(inputItem);
 			List.Insert( insertIndex, inputItem );
 		}
 
@@ -87,7 +90,7 @@ namespace Telerik.WebControls
         /// <param name="index">The zero-based index of the inputItem to remove.</param>
 		public void RemoveAt( int index ) 
 		{
-			_ParentManager.Controls.RemoveAt(index);
+			_ParentManager.Controls.Remove((RadWindow)List[index]);
 			List.RemoveAt( index );
 		}
 
@@ -190,7 +193,10 @@ namespace Telerik.WebControls
 				return;
 			
 			for ( int positionIndex = 0; positionIndex < itemCount; positionIndex++ )			
+			{
+				_ParentManager.Controls.Remove((RadWindow)List[startIndex]);
 				List.RemoveAt( startIndex );			
+			}
 		}
 		
         /// <summary>
@@ -206,7 +212,10 @@ namespace Telerik.WebControls
 				return;			
 
 			for ( int i = 0 ; i < inputItems.Length ; i++ ) 			
+			{
+				_ParentManager.Controls.Add(inputItems[i]);
 				List.Add( inputItems[i] );			
+			}
 		}
 
         /// <summary>
