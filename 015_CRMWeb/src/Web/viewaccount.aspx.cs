@@ -103,7 +103,7 @@ namespace mivilio.CRM.Web
 
 				Account _account = new Account(User, Request["id"]);
 				UserActions.CheckCanView(User, _account);
-				string msg = Resources.GetString("DeleteButton.Confirm").Replace("{0}", _account.DisplayName);
+				string msg = Resources.GetString("DeleteButton.Confirm").Replace("{0}", HttpUtility.JavaScriptStringEncode(_account.DisplayName));
 				_btnDelete.Attributes.Add("onclick", "return window.confirm(" + msg +")" );
 				PopulateForm(_account);
 				HideControls(User, _account);
