@@ -200,8 +200,9 @@ namespace mivilio.CRM.Web.Tests
 		public void AccountIsDeleted()
 		{
 			SiteClient site = CRMSite.Administrator();
-			string id = CRMSite.AddAccount(site, CRMSite.Unique("Deleted"));
+			string id = CRMSite.AddAccount(site, CRMSite.Unique("O'Deleted"));
 			site.Get("/viewaccount.aspx?id=" + id);
+			Assert.Contains("delete O\\u0027Deleted", site.Html);
 			CRMSite.Submit(site, CRMSite.Form("_btnDelete", "Delete"));
 
 			Assert.Equal("/accounts.aspx", site.Url.AbsolutePath);
