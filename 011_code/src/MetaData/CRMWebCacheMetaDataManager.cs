@@ -151,7 +151,8 @@ namespace mivilio.CRM.Data.MetaData
 				{
 					d = impl.FindDatatype( key );
 					if(d != null)
-						DatatypesCache.Add( key, d );
+						lock (DatatypesCache)
+							DatatypesCache[key] = d;
 				}
 			}	
 
