@@ -159,6 +159,12 @@ namespace mivilio.CRM.UO
 			{
 				layout = new Layout();
 			}
+			catch(InvalidOperationException ex)
+			{
+				if(!(ex.InnerException is XmlException))
+					throw;
+				layout = new Layout();
+			}
 			return layout;
 		}
 
