@@ -256,6 +256,10 @@ namespace mivilio.CRM.Tests
 		[Fact]
 		public void PageLayoutIsSavedAndLoadedForAUser()
 		{
+			// with no default layout the user gets another one; once there is a default, the default
+			PageLayout other = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Solution), "Other");
+			other.Save();
+			Assert.Equal(other.UniqueID, PageLayout.GetLayout(_admin, typeof(Solution), PageLayoutType.AddEdit).UniqueID);
 			PageLayout layout = new PageLayout(_admin, PageLayoutType.AddEdit, typeof(Solution), "Solution edit " + Guid.NewGuid().ToString("N"));
 			layout.IsDefault = true;
 			LayoutGroup group = new LayoutGroup();

@@ -141,6 +141,15 @@ namespace mivilio.CRM.Tests
 				Assert.Throws<DAOException>(delegate { dao.GetData(_admin, id); });
 		}
 
+		/// <summary>An event created for another user (addeditevent.aspx's Assigned to) keeps that owner.</summary>
+		[Fact]
+		public void EventKeepsTheOwnerItIsCreatedFor()
+		{
+			string owner = Guid.NewGuid().ToString();
+			string id = Create(Family("Event"), NewData("Event", "subject", "Assigned " + owner, "ownerID", owner));
+			Assert.Equal(owner, Family("Event").GetData(_admin, id).Tables[0].Rows[0]["ownerID"]);
+		}
+
 		[Fact]
 		public void AccountReadsItsContactsOpportunitiesOrdersActivitiesNotesAndAttachments()
 		{
