@@ -41,8 +41,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            AccountsCollection e = (AccountsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Account this[int index]
