@@ -41,8 +41,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            ContactsCollection e = (ContactsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Contact this[int index]
