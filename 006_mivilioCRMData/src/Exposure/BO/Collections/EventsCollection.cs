@@ -41,8 +41,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            EventsCollection e = (EventsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Event this[int index]
