@@ -42,8 +42,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            LeadsCollection e = (LeadsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Lead this[int index]
