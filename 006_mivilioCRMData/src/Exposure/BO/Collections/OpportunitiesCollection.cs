@@ -41,8 +41,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            OpportunitiesCollection e = (OpportunitiesCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Opportunity this[int index]
