@@ -36,8 +36,9 @@ namespace mivilio.CRM.Data.Collections
         // IEnumerable
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            OrdersCollection e = (OrdersCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         // IEnumerator
