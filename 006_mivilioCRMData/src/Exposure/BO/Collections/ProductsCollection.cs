@@ -55,8 +55,9 @@ namespace mivilio.CRM.Data.Collections
 
         public IEnumerator GetEnumerator()
         {
-            Reset();
-            return this;
+            ProductsCollection e = (ProductsCollection)MemberwiseClone();
+            e.Reset();
+            return e;
         }
 
         public Product this[int index]
