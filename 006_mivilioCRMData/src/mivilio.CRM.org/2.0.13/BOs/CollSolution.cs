@@ -43,7 +43,7 @@ namespace mivilio.CRM.Data.Collections
 			while (e.MoveNext()) array.SetValue(e.Current, index++);
 		}
 
-		public IEnumerator GetEnumerator() {Reset(); return this;}
+		public IEnumerator GetEnumerator() {SolutionsCollection e = (SolutionsCollection)MemberwiseClone(); e.Reset(); return e;}
 
 		public Solution this[int index]
 		{
