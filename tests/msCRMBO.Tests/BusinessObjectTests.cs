@@ -132,6 +132,7 @@ namespace mivilio.CRM.Tests
 			other.Save();
 			Task task = new Task(_admin);
 			task.Subject = "Call back";
+			task.DateDue = DateTime.Today.AddHours(10);
 			task.RelatedTo.Add(account);
 			task.Save();
 
@@ -140,6 +141,7 @@ namespace mivilio.CRM.Tests
 			Assert.Equal("Contact", account.Contacts[0].LastName);
 			Assert.Equal(1, account.OpenActivities.Count);
 			Assert.Equal(task.UniqueID, account.OpenActivities[0].UniqueID);
+			Assert.Equal(1, CountOf(Task.Find(_admin, DateTime.Today), task.UniqueID));
 			contact = new Contact(_admin, contact.UniqueID);
 			Assert.Equal(account.UniqueID, contact.Account.UniqueID);
 			Assert.Equal(1, contact.Cases.Count);
