@@ -71,8 +71,9 @@ namespace mivilio.CRM.UO.Collections
 
 		public IEnumerator GetEnumerator()
 		{
-			Reset();
-			return this;
+			PageLayoutsCollection e = (PageLayoutsCollection)MemberwiseClone();
+			e.Reset();
+			return e;
 		}
 
 		public PageLayout this[int index]
