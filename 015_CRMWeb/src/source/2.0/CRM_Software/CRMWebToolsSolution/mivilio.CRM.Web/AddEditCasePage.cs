@@ -211,11 +211,11 @@ namespace mivilio.CRM.Web
 		{
 			get
 			{
-				return Session["OPENED_CASE"] as Case;
+				return Session["OPENED_CASE" + Request["id"]] as Case;
 			}
 			set
 			{
-				Session["OPENED_CASE"] = value;
+				Session["OPENED_CASE" + Request["id"]] = value;
 			}
 		}
 		#endregion
