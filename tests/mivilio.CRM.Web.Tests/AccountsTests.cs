@@ -162,6 +162,25 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void AccountEditedBesideAnotherIsSavedToItself()
+		{
+			SiteClient site = CRMSite.Administrator();
+			string first = CRMSite.AddAccount(site, CRMSite.Unique("First tab"));
+			string second = CRMSite.AddAccount(site, CRMSite.Unique("Second tab"));
+			site.Get("/addeditaccount.aspx?id=" + first);
+			Uri url = site.Url;
+			string html = site.Html;
+			site.Get("/addeditaccount.aspx?id=" + second);
+
+			site.Url = url;
+			site.Html = html;
+			CRMSite.Submit(site, CRMSite.Form("_txtPhone", "555-0133", "_btnSave", "Save"));
+
+			Assert.Equal("555-0133", CRMSite.Scalar("SELECT telefon FROM accounts WHERE uniqueID = @p", first));
+			Assert.Equal("555-0100", CRMSite.Scalar("SELECT telefon FROM accounts WHERE uniqueID = @p", second));
+		}
+
+		[Fact]
 		public void AccountIsShownWithItsContacts()
 		{
 			SiteClient site = CRMSite.Administrator();
