@@ -304,7 +304,7 @@ namespace mivilio.CRM.Web.UserControls
         {
             get
             {
-                return this.Session["ADDEDIT_BUSINESSOBJECT"] as mivilio.CRM.Data.BusinessObject;
+                return this.Session["ADDEDIT_BUSINESSOBJECT" + Request["bot"] + Request["id"]] as mivilio.CRM.Data.BusinessObject;
             }
             set
             {
@@ -312,7 +312,7 @@ namespace mivilio.CRM.Web.UserControls
                     throw new ArgumentNullException();
 
                 mivilio.CRM.Data.BusinessObject bo = value;
-                this.Session["ADDEDIT_BUSINESSOBJECT"] = bo;
+                this.Session["ADDEDIT_BUSINESSOBJECT" + Request["bot"] + Request["id"]] = bo;
                 this.BOType = bo.GetType().Name;
                 if (!bo.IsNew) this.BOID = bo.UniqueID;
                
