@@ -166,6 +166,19 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void BackFromTheOptionsStepShowsTheFieldsOnce()
+		{
+			SiteClient site = CRMSite.Administrator();
+			UploadedFile(site, "Contact", "Una," + CRMSite.Unique("Company"));
+			MapAndCheck(site, new string[] { "LastName", "Account" }, 0);
+			CRMSite.Submit(site, CRMSite.Form("btnBackSelectProperties", "Back"));
+
+			Assert.Contains("id=\"pwSelectProperties\"", site.Html);
+			Assert.Equal(1, Regex.Matches(site.Html, "id=\"rgrSelectProperties\"").Count);
+			Assert.Contains("title=\"Una\"", site.Html);
+		}
+
+		[Fact]
 		public void ImportPageOpensOnTheTypeOfTheLink()
 		{
 			SiteClient site = CRMSite.Administrator();
