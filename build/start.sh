@@ -50,7 +50,7 @@ stop >/dev/null
 
 # Build when needed
 dll=$site/bin/mivilio.CRM.Web.dll
-if [ ! -f "$dll" ] || [ -n "$(find [0-9][0-9][0-9]_*/src build stubs \( -name bin -o -name obj -o -name out \) -prune -o -newer "$dll" \( -name '*.cs' -o -name '*.resx' -o -name '*.csproj' -o -name '*.xml' \) -print -quit 2>/dev/null)" ]; then
+if [ ! -f "$dll" ] || [ -n "$(find src build stubs \( -name bin -o -name obj -o -name out \) -prune -o -newer "$dll" \( -name '*.cs' -o -name '*.resx' -o -name '*.csproj' -o -name '*.xml' \) -print -quit 2>/dev/null)" ]; then
 	echo "building..."
 	dotnet build build/Web/mivilio.CRM.Web.csproj -c Release -nologo -v q || { echo "build failed"; exit 1; }
 fi
