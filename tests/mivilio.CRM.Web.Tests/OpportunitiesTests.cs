@@ -8,7 +8,7 @@ using Xunit;
 namespace mivilio.CRM.Web.Tests
 {
 	/// <summary>
-	/// Opportunities and orders with their products through the running test copy of the site (issue 15): opportunities
+	/// Opportunities and orders with their products through the running test copy of the site: opportunities
 	/// added, edited, viewed, listed, quick-created and deleted; products put on an opportunity or an order from a price
 	/// list, their quantities and prices edited all at once or one by one, and removed.
 	/// Account creation stops at the licence check: these tests run behind it.

@@ -5,7 +5,7 @@ using Xunit;
 namespace mivilio.CRM.Web.Tests
 {
 	/// <summary>
-	/// Products and price lists through the running test copy of the site (issue 16): products added, edited, listed,
+	/// Products and price lists through the running test copy of the site: products added, edited, listed,
 	/// quick-created and deleted; price lists added, edited and deleted; products put on price lists with their prices
 	/// from either side; a page layout started.
 	/// </summary>
