@@ -3,7 +3,7 @@
 // GridTableHeaderCell, GridTemplateColumn, GridColumnCollection, GridItemEventArgs, GridItemEventHandler,
 // GridNeedDataSourceEventArgs, GridNeedDataSourceEventHandler, GridInitializePagerItem, GridPagingManager,
 // GridPagerStyle, GridClientSettings), written from their callers in 015 (CRMWebGrid, CRMWebGridPager,
-// CRMWebGridColumnItem, ImportData, ViewRelatedList, MassEmailPage, LasyOut ...). The column base is not
+// CRMWebGridColumnItem, ImportData, ViewRelatedList, MassEmailPage, LayoutsPage ...). The column base is not
 // named GridColumn: 015 has its own mivilio.CRM.Data.View.GridColumn beside "using Telerik.WebControls".
 using System;
 using System.Collections;
