@@ -108,10 +108,13 @@ namespace mivilio.CRM.Web.Tests
 			SiteClient site = CRMSite.Administrator();
 			string subject = CRMSite.Unique("Calendar");
 			AddEvent(site, AddCase(site), subject, DateTime.Today.AddHours(10));
+			string midnight = CRMSite.Unique("Midnight");
+			AddEvent(site, AddCase(site), midnight, DateTime.Today.AddDays(1));
 
 			site.Get("/EventCalendar.aspx?mode=Daily");
 			Assert.Contains("<span id=\"ucEventViewer_lblTimePeriod\">" + DateTime.Today.ToString("M/d/yyyy") + "</span>", site.Html);
 			Assert.Contains(">" + subject + "</a>", site.Html);
+			Assert.DoesNotContain(">" + midnight + "</a>", site.Html);
 			Assert.Contains("10:00-11:30", site.Html);
 
 			site.Get("/EventCalendar.aspx?mode=Weekly");
@@ -203,6 +206,12 @@ namespace mivilio.CRM.Web.Tests
 			Submit(site, CRMSite.Form("_ddlStatus", "In Progress", "_btnSave", "Save"));
 			Assert.Equal("In Progress", CRMSite.Scalar("SELECT status FROM tasks WHERE uniqueID = @p", id));
 			Assert.Equal(id, CRMSite.Scalar("SELECT slaveBOGUID FROM bo2bo WHERE masterBOGUID = @p", caseID));
+
+			// a mail kept as a task shows its markup without its scripts
+			RecordPagesTests.Execute("UPDATE tasks SET description = N'<b>Quote</b><script>alert(1)</script>', descriptionFormat = N'html' WHERE uniqueID = @p0", id);
+			site.Get("/viewtask.aspx?id=" + id);
+			Assert.Contains("<b>Quote</b>", site.Html);
+			Assert.DoesNotContain("<script>alert(1)", site.Html);
 
 			site.PostBack(CRMSite.Form("_btnDelete", "Delete"));
 			Assert.Equal("/default.aspx", site.Url.AbsolutePath);

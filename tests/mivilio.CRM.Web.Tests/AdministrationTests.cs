@@ -342,6 +342,8 @@ namespace mivilio.CRM.Web.Tests
 			Assert.DoesNotContain("/user/roles.aspx", site.Html);
 			site.Get("/user/users.aspx");
 			Assert.Equal("/ErrorPage.aspx", site.Url.AbsolutePath);
+			site.Get("/admin/layout/newpl.aspx?bot=Product");
+			Assert.Equal("/ErrorPage.aspx", site.Url.AbsolutePath);
 		}
 	}
 }

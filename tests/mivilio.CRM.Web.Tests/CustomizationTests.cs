@@ -255,6 +255,32 @@ namespace mivilio.CRM.Web.Tests
 		}
 
 		[Fact]
+		public void AnEditedRelationshipFieldKeepsItsRelatedType()
+		{
+			SiteClient site = Administrator();
+			site.Get("/admin/addeditudf.aspx?bot=Contact");
+			NameValueCollection fields = new NameValueCollection();
+			fields["_txtRelationshipFieldLabel"] = "Origin";
+			fields["_txtRelationshipFieldName"] = "originCampaign";
+			fields["_ddlRelationshipRelatedTo"] = "Campaign";
+			AddField(site, "_chkRelationship", "Relationship", fields);
+			string typeOf = "SELECT f.value FROM msbasepropertyfacets f INNER JOIN msbaseproperties p ON p.id = f.pid WHERE p.[key] = N'originCampaign' AND f.facet = N'typeOf'";
+			Assert.StartsWith("mivilio.CRM.Data.Campaign,", (string)Scalar(typeOf));
+
+			fields = AdministrationTests.Selects(site.Get("/admin/addeditudf.aspx?bot=Contact&key=originCampaign"));
+			fields["UDFType"] = "_chkRelationship";
+			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
+			fields["_txtRelationshipFieldLabel"] = "Origin campaign";
+			fields["_btnRelationshipNext"] = "Next";
+			site.PostBack(fields);
+			fields.Remove("_btnRelationshipNext");
+			fields["_btnFinishSave"] = "Save";
+			site.PostBack(fields);
+			Assert.Equal("Origin campaign", Scalar("SELECT displayName FROM msbaseproperties WHERE [key] = N'originCampaign'"));
+			Assert.StartsWith("mivilio.CRM.Data.Campaign,", (string)Scalar(typeOf));
+		}
+
+		[Fact]
 		public void AFieldWithoutLabelStaysOnItsStep()
 		{
 			SiteClient site = Administrator();

@@ -245,6 +245,16 @@ namespace mivilio.CRM.Web.Tests
 		public void ChangedPasswordLogsOnAndTheOldOneNot()
 		{
 			Licence(true);
+			SiteClient differing = LogOn("admin", "admin");
+			differing.Get("/user/changepassword.aspx");
+			NameValueCollection form = new NameValueCollection();
+			form["_txtOldPassword"] = "admin";
+			form["_txtNewPassword"] = "n3w-Secret";
+			form["_txtConfirmNewPassword"] = "n3w-Secre";
+			form["_btnSave"] = "Save";
+			differing.PostBack(form);
+			Assert.Equal("/user/changepassword.aspx", differing.Url.AbsolutePath);
+
 			ChangePassword(LogOn("admin", "admin"), "admin", "n3w-Secret");
 			try
 			{

@@ -121,6 +121,15 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("<span id=\"_lblQuestionType\">Choise</span>", site.Html);
 			site.Get("/viewSurvey.aspx?id=" + surveyID);
 			Assert.Contains("viewQuestion.aspx?id=" + id + "\">" + subject + "</a>", site.Html);
+
+			// a survey and question of another user show their owner
+			string owner = Guid.NewGuid().ToString();
+			RecordPagesTests.Execute("INSERT INTO securityUsers (firstName, lastName, logonID, email, uniqueID, isActive, password) VALUES (N'Quinn', N'Asker', @p0, N'', @p0, 0, N''); " +
+				"UPDATE SurveyQuestions SET ownerID = @p0 WHERE uniqueID = @p1; UPDATE Surveys SET ownerID = @p0 WHERE uniqueID = @p2", owner, id, surveyID);
+			site.Get("/viewQuestion.aspx?id=" + id);
+			Assert.Contains("<span id=\"_lblOwner\">Quinn Asker</span>", site.Html);
+			site.Get("/viewSurvey.aspx?id=" + surveyID);
+			Assert.Contains("<span id=\"_lblOwner\">Quinn Asker</span>", site.Html);
 		}
 
 		[Fact]

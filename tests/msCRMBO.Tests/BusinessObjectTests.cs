@@ -83,6 +83,9 @@ namespace mivilio.CRM.Tests
 			// remove
 			BusinessObject.Remove(_admin, type, id);
 			Assert.Equal(0, CountOf(BusinessObject.Find(_admin, type, FindXml("description", second)), id));
+			// kept as deleted (all but price lists and surveys), it is found where the deleted ones are asked for
+			bool kept = typeName != "PriceList" && !typeName.StartsWith("Survey");
+			Assert.Equal(kept ? 1 : 0, CountOf(BusinessObject.Find(_admin, type, FindXml("description", second), true), id));
 		}
 
 		[Fact]
@@ -154,6 +157,11 @@ namespace mivilio.CRM.Tests
 			Product product = new Product(_admin);
 			product.Name = "Product " + Guid.NewGuid().ToString("N");
 			product.Save();
+			// its price in the default price list, which does not hold it yet
+			Assert.Equal(-1, product.Price);
+			product.Price = 9.5;
+			product.Save();
+			Assert.Equal(9.5, PriceList.GetDefaultPriceList(_admin).GetProductPrice(product.UniqueID));
 			PriceList priceList = new PriceList(_admin);
 			priceList.Name = "Price list";
 			priceList.Products.Add(product);

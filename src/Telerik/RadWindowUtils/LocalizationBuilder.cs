@@ -140,7 +140,7 @@ namespace Telerik.RadWindowUtils
 				}
 				if( string.Empty != id)
 				{
-                    this._jsBuilder.AppendFormat("loc[\"{0}\"] = \"{1}\";\n", id, currentNode.InnerText);
+                    this._jsBuilder.AppendFormat("loc[\"{0}\"] = \"{1}\";\n", HttpUtility.JavaScriptStringEncode(id), HttpUtility.JavaScriptStringEncode(currentNode.InnerText));
 				}
 			}
 		}

@@ -187,7 +187,7 @@ public class Campaign : BusinessObject {
       
         try{
             Query query = Query.LoadFromXml(findXml);
-            DataSet ds = ((IFindOperations)CampaignDAO).Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.SummaryInfo);
+            DataSet ds = ((IFindOperations)CampaignDAO).Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.SummaryInfo, includeDeleted);
             return Campaign.FillCampaigns(user, ds);
         }catch(Exception exp){
             throw exp;

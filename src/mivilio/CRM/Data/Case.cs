@@ -712,7 +712,8 @@ namespace mivilio.CRM.Data
 					query.Where, 
 					query.OrderBy,
 					query.Parameters,
-					LoadMode.Active);
+					LoadMode.Active,
+					includeDeleted);
 				
 				return FillCases(user,ds);
 			}

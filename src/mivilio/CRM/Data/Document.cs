@@ -353,7 +353,7 @@ namespace mivilio.CRM.Data
 			{
 				Query q = Query.LoadFromXml(findXml);
 
-				DataSet ds = DocumentDAO.Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.PropertiesList);
+				DataSet ds = DocumentDAO.Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.PropertiesList, includeDeleted);
 				
 				return FillDocuments(user, ds);
 			}

@@ -413,7 +413,7 @@ namespace mivilio.CRM.Data
 			{
 				Query q = Query.LoadFromXml(findXml);
 
-				DataSet ds = EventDAO.Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.PropertiesList);
+				DataSet ds = EventDAO.Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.PropertiesList, includeDeleted);
 				
 				return FillEvents(user, ds);
 			}
@@ -433,7 +433,7 @@ namespace mivilio.CRM.Data
 				sDate = sDate.AddMinutes(-sDate.Minute);
 				sDate = sDate.AddSeconds(-sDate.Second);
 				//trim end date
-				DateTime eDate = date.AddDays(1);
+				DateTime eDate = date.Date.AddDays(1);
 				eDate = eDate.AddHours(-eDate.Hour);
 				eDate = eDate.AddMinutes(-eDate.Minute);
 				eDate = eDate.AddSeconds(-eDate.Second);
@@ -452,7 +452,7 @@ namespace mivilio.CRM.Data
 			{
 				Filters f = new Filters();
 				f.Add(new Filter("dateDue", Operator.GreaterThanEqual, beginDate));
-				f.Add(new Filter("dateDue", Operator.LessThanEqual, endDate));
+				f.Add(new Filter("dateDue", Operator.LessThan, endDate));
 				f.Add(new Filter("ownerID", Operator.Equal, user.UniqueID));
 
 				OrderBy orderBy = new OrderBy();

@@ -788,7 +788,7 @@ namespace mivilio.CRM.Data
             try
             {
                 Query query = Query.LoadFromXml(findXml);
-                DataSet ds = LeadDAO.Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.DataOnly);
+                DataSet ds = LeadDAO.Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.DataOnly, includeDeleted);
 
                 return FillLeads(user, ds);
             }

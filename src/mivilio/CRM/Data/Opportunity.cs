@@ -566,7 +566,7 @@ namespace mivilio.CRM.Data
             try
             {				
                 Query findQuery = Query.LoadFromXml(findXml);				
-                DataSet ds = ((IFindOperations)OpportunityDAO).Find(user,(FilterBase)findQuery.Where,findQuery.OrderBy,findQuery.Parameters,LoadMode.Full);
+                DataSet ds = ((IFindOperations)OpportunityDAO).Find(user,(FilterBase)findQuery.Where,findQuery.OrderBy,findQuery.Parameters,LoadMode.Full,includeDeleted);
 				
                 return FillOpportunities(user,ds);				
             }

@@ -102,7 +102,7 @@ namespace mivilio.CRM.Data
 			try
 			{
 				Query query =  Query.LoadFromXml(findXml);
-				DataSet	ds = OrderDAO.Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.Quick);
+				DataSet	ds = OrderDAO.Find(user, query.Where, query.OrderBy, query.Parameters, LoadMode.Quick, includeDeleted);
 
 				return FillOrders(user, ds);
 			}

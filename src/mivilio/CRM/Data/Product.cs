@@ -322,7 +322,7 @@ namespace mivilio.CRM.Data
 			try
 			{
 				Query query=Query.LoadFromXml(findXml);
-				DataSet ds=ProductDAO.Find(user,query.Where,query.OrderBy,query.Parameters,LoadMode.DataDefinition);
+				DataSet ds=ProductDAO.Find(user,query.Where,query.OrderBy,query.Parameters,LoadMode.DataDefinition,includeDeleted);
 				return FillProducts(user,ds);
 			}
 			catch(Exception ex)
@@ -379,8 +379,16 @@ namespace mivilio.CRM.Data
 		public override void Save()
 		{
 			base.Save();
-			if(_defaultPriceList !=null && this._price>=0)
-				this._defaultPriceList.SetProductPrice(this.UniqueID,this._price);
+			PriceList priceList=this._defaultPriceList;
+			if(priceList !=null && this._price>=0)
+			{
+				// the list saves its products: this one as itself, once
+				this._defaultPriceList=null;
+				priceList.Products.Remove(this);
+				priceList.Products.Add(this);
+				priceList.SetProductPrice(this.UniqueID,this._price);
+				priceList.Save();
+			}
 
 		}
 		#endregion

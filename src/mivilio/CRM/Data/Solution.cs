@@ -211,7 +211,7 @@ namespace mivilio.CRM.Data
 			try
 			{
 				View.Query q = View.Query.LoadFromXml(findXml);
-				DataSet ds = SolutionDAO.Find(user, q.Where, q.OrderBy, q.Parameters, mivilio.CRM.Data.DAO.LoadMode.Normal);
+				DataSet ds = SolutionDAO.Find(user, q.Where, q.OrderBy, q.Parameters, mivilio.CRM.Data.DAO.LoadMode.Normal, includeDeleted);
 				return FillSolutions(user, ds);
 			}
 			catch(Exception exc)

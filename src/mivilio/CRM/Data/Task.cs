@@ -445,7 +445,7 @@ namespace mivilio.CRM.Data
 			try
 			{
 				Query q = Query.LoadFromXml(findXml);
-				DataSet ds = TaskDAO.Find(user, q.Where, q.OrderBy, q.Parameters);
+				DataSet ds = ((IFindOperations)TaskDAO).Find(user, q.Where, q.OrderBy, q.Parameters, LoadMode.UniqueIDs, includeDeleted);
 				return FillTasks(user, ds);
 			}
 			catch (Exception e)

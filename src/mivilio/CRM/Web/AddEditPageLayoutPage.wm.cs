@@ -26,6 +26,7 @@ namespace mivilio.CRM.Web
 		{
 			if(!User.Identity.IsAuthenticated)
 				Response.Redirect("~/user/logon.aspx");
+			((mivilio.CRM.Security.ICRMUser) User).CheckIsAdministrator();
 			
 			Response.Cache.SetCacheability(HttpCacheability.NoCache);
 			if(!IsPostBack)

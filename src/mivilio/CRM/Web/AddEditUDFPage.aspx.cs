@@ -201,6 +201,11 @@ namespace mivilio.CRM.Web
 				//load the metadata
 				CRMMetaDataManager metaManager = new CRMMetaDataManager((ICRMUser)User);
 
+				foreach (CRMType type in metaManager.FindTypes())				
+				{
+					_ddlRelationshipRelatedTo.Items.Add(new ListItem(Resources.GetString(type.Key), type.Key));
+				}
+
 				//lookup the UDF object to display and either populate the control from cugstom field
 				//or set the ViewState variables for later writing by the save loigc
 				string key = Request["key"];
@@ -213,11 +218,6 @@ namespace mivilio.CRM.Web
 					ViewState["key"] = prop.Key;					
 
 					LoadProperty(prop);
-				}
-
-				foreach (CRMType type in metaManager.FindTypes())				
-				{
-					_ddlRelationshipRelatedTo.Items.Add(new ListItem(Resources.GetString(type.Key), type.Key));
 				}
 			}
 		}
@@ -428,6 +428,7 @@ namespace mivilio.CRM.Web
 				_txtRelationshipFieldName.Enabled = false;
                 _btnRelationshipPrev.Visible = false;
 				_txtRelationshipDescription.Text = prop.Description;
+				_ddlRelationshipRelatedTo.SelectedValue = Type.GetType(prop.AppliedFacets["typeOf"].AppliedValue.ToCRMString(), false, true).Name;
 				UDFWizard.SelectedIndex = 7;
 			}
 			else if (prop.IsBoolean)

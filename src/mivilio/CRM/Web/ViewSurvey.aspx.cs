@@ -53,7 +53,7 @@ namespace mivilio.CRM.Web
 					
 					Survey survey = new Survey((mivilio.CRM.Security.ICRMUser)this.User, id);
 					
-					this._lblOwner.Text = Server.HtmlEncode(((System.Security.Principal.IIdentity)(mivilio.CRM.Security.ICRMUser)User).Name);
+					this._lblOwner.Text = Server.HtmlEncode(new mivilio.CRM.Security.CRMUser((mivilio.CRM.Security.ICRMUser)this.User, survey.OwnerID).Name);
 					this._lblViewSurvey.Text = Server.HtmlEncode(survey.Name);					
 
 					this._lblSurveyName.Text = Server.HtmlEncode(survey.Name);

@@ -119,7 +119,7 @@ namespace mivilio.CRM.Web
 					if(_task.DescriptionFormat == DescriptionFormat.Text )
 						this._lblDescription.Text = Server.HtmlEncode(_task.Description).Replace("\n", "<br>");
 					else
-						this._lblDescription.Text = _task.Description;
+						this._lblDescription.Text = new Ganss.Xss.HtmlSanitizer().Sanitize(_task.Description);
 
 					this._lblLastModifiedDate.Text = _task.UpdateDate.ToString();
 					this._lblCreateDate.Text = _task.CreateDate.ToString();						

@@ -24,6 +24,7 @@ namespace mivilio.CRM.Web {
 			private void Page_Load(object sender, System.EventArgs e) {
 				if (!User.Identity.IsAuthenticated)
 					Response.Redirect("~/user/logon.aspx");
+				((ICRMUser)User).CheckIsAdministrator();
 				string strBO = Request["bot"];
 				if (strBO == null || strBO == String.Empty)
 					throw new ArgumentNullException("bot", "You must specify a business object type!");

@@ -54,7 +54,7 @@ namespace mivilio.CRM.Web
 					SurveyQuestion _question = new SurveyQuestion(User,_questionID);
 					
 					//details info
-					_lblOwner.Text = Server.HtmlEncode(User.Name);
+					_lblOwner.Text = Server.HtmlEncode(new CRMUser(User, _question.OwnerID).Name);
 					_lblViewQuestion.Text = Server.HtmlEncode(_question.DisplayName);
 					_lblSurveyName.Text = Server.HtmlEncode(_question.Survey.Name);
 					_lblQuestionType.Text = _question.Type.ToString();

@@ -105,7 +105,6 @@ namespace Telerik.WebControls.Design.Ajax
 				}
 				
 				ajaxSettings.Add(newAjaxSetting);
-				return;
 			}    
 			
 			foreach (TreeNode child in node.Nodes)

@@ -104,8 +104,8 @@ namespace mivilio.CRM.Web.UI
 					return;
 				}
 				user.SetPassword(_txtNewPassword.Text);
+				Response.Redirect("viewuser.aspx?id=" + (string)ViewState["ID"]);
 			}
-            Response.Redirect("viewuser.aspx?id=" + (string)ViewState["ID"]);
 		}
 
 		

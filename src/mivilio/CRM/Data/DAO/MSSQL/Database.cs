@@ -337,7 +337,7 @@ namespace mivilio.CRM.Data.DAO.MSSQL
 			else if (_type.Equals(typeof(int))) return SqlDbType.Int;
 			else if (_type.Equals(typeof(long))) return SqlDbType.BigInt;
 			else if (_type.Equals(typeof(string))) return SqlDbType.NVarChar;
-            else if (_type.Equals(typeof(TimeSpan))) return SqlDbType.DateTime;
+            else if (_type.Equals(typeof(TimeSpan))) return SqlDbType.Time;
             else if (_type.Equals(typeof(ushort))) return SqlDbType.SmallInt;
             else if (_type.Equals(typeof(uint))) return SqlDbType.Int;
             else if (_type.Equals(typeof(ulong))) return SqlDbType.BigInt;
