@@ -39,12 +39,21 @@ namespace mivilio.CRM.Web.Tests
 			site.PostBack(form);
 			form.Remove("_btnStartNext");
 			form.Add(fields);
-			form["_btn" + step + "Next"] = "Next";
-			site.PostBack(form);
-			form.Remove("_btn" + step + "Next");
-			form["_btnFinishSave"] = "Save";
-			site.PostBack(form);
+			SaveField(site, type, step, form);
 		}
+
+		/// <summary>Saves the field from the step that addeditudf.aspx shows (with ?key= the step of the field's type): its Next, then save on the summary.</summary>
+		static void SaveField(SiteClient site, string type, string step, NameValueCollection fields)
+		{
+			fields["UDFType"] = type;
+			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
+			fields["_btn" + step + "Next"] = "Next";
+			site.PostBack(fields);
+			fields.Remove("_btn" + step + "Next");
+			fields["_btnFinishSave"] = "Save";
+			site.PostBack(fields);
+		}
+
 		/// <summary>
 		/// A new administrator (the password is the logon) with a contact add/edit layout of one group: last name
 		/// (mandatory) and first name. Returns the layout's id.
@@ -168,16 +177,10 @@ namespace mivilio.CRM.Web.Tests
 			Assert.Contains("value=\"Ticker symbol\"", site.Html);
 			Assert.Contains("value=\"12\"", site.Html);
 			fields = new NameValueCollection();
-			fields["UDFType"] = "_chkText";
-			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
 			fields["_txtTextFieldLabel"] = "Ticker";
 			fields["_txtTextFieldName"] = "ticker";
 			fields["_txtTextMaxLength"] = "10";
-			fields["_btnTextNext"] = "Next";
-			site.PostBack(fields);
-			fields.Remove("_btnTextNext");
-			fields["_btnFinishSave"] = "Save";
-			site.PostBack(fields);
+			SaveField(site, "_chkText", "Text", fields);
 			Assert.Equal("Ticker", Scalar("SELECT displayName FROM msbaseproperties WHERE [key] = N'ticker'"));
 			Assert.Equal("10", Scalar("SELECT f.value FROM msbasepropertyfacets f INNER JOIN msbaseproperties p ON p.id = f.pid WHERE p.[key] = N'ticker' AND f.facet = N'maxLength'"));
 
@@ -242,14 +245,8 @@ namespace mivilio.CRM.Web.Tests
 
 			site.Get("/admin/addeditudf.aspx?bot=Opportunity&key=discount");
 			Assert.Matches("id=\"_chkPercent\"[^>]*checked=\"checked\"|checked=\"checked\"[^>]*id=\"_chkPercent\"", site.Html);
-			fields["UDFType"] = "_chkPercent";
-			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
 			fields["_txtNumberFieldLabel"] = "Discount rate";
-			fields["_btnNumberNext"] = "Next";
-			site.PostBack(fields);
-			fields.Remove("_btnNumberNext");
-			fields["_btnFinishSave"] = "Save";
-			site.PostBack(fields);
+			SaveField(site, "_chkPercent", "Number", fields);
 			Assert.Equal("Discount rate", Scalar("SELECT displayName FROM msbaseproperties WHERE [key] = N'discount'"));
 			Assert.Equal(1, Scalar(facet));
 		}
@@ -268,14 +265,8 @@ namespace mivilio.CRM.Web.Tests
 			Assert.StartsWith("mivilio.CRM.Data.Campaign,", (string)Scalar(typeOf));
 
 			fields = AdministrationTests.Selects(site.Get("/admin/addeditudf.aspx?bot=Contact&key=originCampaign"));
-			fields["UDFType"] = "_chkRelationship";
-			fields["CheckboxDefault"] = "_rdoCheckboxUncheked";
 			fields["_txtRelationshipFieldLabel"] = "Origin campaign";
-			fields["_btnRelationshipNext"] = "Next";
-			site.PostBack(fields);
-			fields.Remove("_btnRelationshipNext");
-			fields["_btnFinishSave"] = "Save";
-			site.PostBack(fields);
+			SaveField(site, "_chkRelationship", "Relationship", fields);
 			Assert.Equal("Origin campaign", Scalar("SELECT displayName FROM msbaseproperties WHERE [key] = N'originCampaign'"));
 			Assert.StartsWith("mivilio.CRM.Data.Campaign,", (string)Scalar(typeOf));
 		}

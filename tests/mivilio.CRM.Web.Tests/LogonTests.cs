@@ -41,13 +41,13 @@ namespace mivilio.CRM.Web.Tests
 			return site;
 		}
 
-		static void ChangePassword(SiteClient site, string oldPassword, string newPassword)
+		static void ChangePassword(SiteClient site, string oldPassword, string newPassword, string confirmation = null)
 		{
 			site.Get("/user/changepassword.aspx");
 			NameValueCollection form = new NameValueCollection();
 			form["_txtOldPassword"] = oldPassword;
 			form["_txtNewPassword"] = newPassword;
-			form["_txtConfirmNewPassword"] = newPassword;
+			form["_txtConfirmNewPassword"] = confirmation ?? newPassword;
 			form["_btnSave"] = "Save";
 			site.PostBack(form);
 		}
@@ -246,13 +246,7 @@ namespace mivilio.CRM.Web.Tests
 		{
 			Licence(true);
 			SiteClient differing = LogOn("admin", "admin");
-			differing.Get("/user/changepassword.aspx");
-			NameValueCollection form = new NameValueCollection();
-			form["_txtOldPassword"] = "admin";
-			form["_txtNewPassword"] = "n3w-Secret";
-			form["_txtConfirmNewPassword"] = "n3w-Secre";
-			form["_btnSave"] = "Save";
-			differing.PostBack(form);
+			ChangePassword(differing, "admin", "n3w-Secret", "n3w-Secre");
 			Assert.Equal("/user/changepassword.aspx", differing.Url.AbsolutePath);
 
 			ChangePassword(LogOn("admin", "admin"), "admin", "n3w-Secret");
